@@ -75,6 +75,13 @@ public class AnimalManager : MonoBehaviour {
     }
   }
 
+	// Master only: one alpha of each kind in a ring around the food bowl, left to its AI (no ControlAnimal)
+	public void SpawnAlphas () {
+		for (int i = 0; i < animals.Length; i++) {
+			PhotonNetwork.Instantiate ("Animals/" + animals [i], alphaSpawnPosition.transform.position + Quaternion.Euler (0, 360f * i / animals.Length, 0) * Vector3.forward * 3f, Quaternion.identity, 0);
+		}
+	}
+
   public void ResetMe () {
     animalSelectionMenu.SetActive(false);
     isPlayer = false;

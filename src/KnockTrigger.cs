@@ -26,9 +26,8 @@ public class KnockTrigger : Trigger
         //Up
         if (type == UP)
         {
-            // The RPC goes only to the player found by the view id, so knockback runs on that
-            // client.
-            c.phoView.RPC("KnockUp", PhotonPlayer.Find(c.phoView.viewID), force, time);
+            // The RPC goes only to the view's owner, so knockback runs on that client.
+            c.phoView.RPC("KnockUp", c.phoView.owner, force, time);
         }
         //Knock target character back
         else if(type == BACK)
@@ -37,17 +36,17 @@ public class KnockTrigger : Trigger
             // from the attacker.
             Vector3 closest = new Vector3(other.transform.position.x, 0, other.transform.position.z);
             Vector3 us = new Vector3(attacker.transform.position.x, 0, attacker.transform.position.z);
-            c.phoView.RPC("KnockMeBack", PhotonPlayer.Find(c.phoView.viewID), (closest - us).normalized, force,time);
+            c.phoView.RPC("KnockMeBack", c.phoView.owner, (closest - us).normalized, force,time);
         }
         else if (type == MEGA)
         {
             Vector3 closest = new Vector3(other.transform.position.x, 0, other.transform.position.z);
             Vector3 us = new Vector3(attacker.transform.position.x, 0, attacker.transform.position.z);
-            c.phoView.RPC("KnockMeBackMega", PhotonPlayer.Find(c.phoView.viewID), (closest - us).normalized, force, time);
+            c.phoView.RPC("KnockMeBackMega", c.phoView.owner, (closest - us).normalized, force, time);
         }
         else if (type == UPMEGA)
         {
-            c.phoView.RPC("KnockUpMega", PhotonPlayer.Find(c.phoView.viewID), force, time);
+            c.phoView.RPC("KnockUpMega", c.phoView.owner, force, time);
         }
     }
 }

@@ -791,7 +791,7 @@ public class ZooicideNetworkManager : MonoBehaviour {
 			if (isHuman) {
 				HumanManager.instance.SpawnHuman ();
 			} else {
-				AnimalManager.instance.SpawnPlayer ();
+				AnimalManager.instance.SpawnAnimal ();
 			}
 
 			if (PhotonNetwork.isMasterClient) {
@@ -868,7 +868,7 @@ public class ZooicideNetworkManager : MonoBehaviour {
 							GameManager.instance.phoView.RPC ("EndGame", PhotonTargets.AllBuffered, "Animals");
 						}
 					} else {
-						GameManager.instance.phoView.RPC ("StopCountdown", PhotonTargets.All);
+						phoView.RPC ("StopCountdown", PhotonTargets.All);
 					}
 				} 
 			}
@@ -1080,13 +1080,13 @@ public class ZooicideNetworkManager : MonoBehaviour {
 
 		quickplayReady.gameObject.SetActive (false);
 		quickplayReady.interactable = true;
-		Text quickplayReadyText = quickplayReady.GetComponentInChildren<Text> ();
+		Text quickplayReadyText = quickplayReady.GetComponentInChildren<Text> (true);
 		quickplayReadyText.text = "Vote to Start";
 		quickplayReadyText.fontSize = 35;
 		
 		animalbrawlReady.gameObject.SetActive (false);
 		animalbrawlReady.interactable = true;
-		Text animalReadyText = animalbrawlReady.GetComponentInChildren<Text> ();
+		Text animalReadyText = animalbrawlReady.GetComponentInChildren<Text> (true);
 		animalReadyText.text = "Vote to Start";
 		animalReadyText.fontSize = 35; 
 	}
@@ -1154,8 +1154,8 @@ public class ZooicideNetworkManager : MonoBehaviour {
 
 		if (!joinedAsSpectator) {
 			PhotonNetwork.player.SetCustomProperties (new Hashtable{ { "spectating", null } });
-			AnimalManager.instance.SpawnPlayer ();
-			AnimalManager.instance.SpawnUniqueAnimal ();
+			AnimalManager.instance.SpawnAnimalBrawl ((int)PhotonNetwork.player.customProperties ["teamNumber"]);
+			AnimalManager.instance.SpawnDummy ((int)PhotonNetwork.player.customProperties ["teamNumber"]);
 		} else {
 			Spectate ();
 			joinedAsSpectator = false;

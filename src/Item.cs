@@ -78,6 +78,11 @@ public abstract class Item : MonoBehaviour
                 {
                     phoView.RPC("EnableSyncAndPickUp", PhotonTargets.All);
                 }
+                // Limbs are local copies, so each client makes its own pickable again.
+                if (GetComponent<Limb>())
+                {
+                    EnableSyncAndPickUp();
+                }
                 // The thrower is cleared after use, because the next collision reads myHuman only
                 // while thrown is set.
                 myHuman = null;
@@ -94,7 +99,10 @@ public abstract class Item : MonoBehaviour
     [PunRPC]
     public void EnableSyncAndPickUp()
     {
-        pSync.enabled = true;
+        if (pSync)
+        {
+            pSync.enabled = true;
+        }
         Collider[] theseColliders = GetComponentsInChildren<Collider>();
         for (int i = 0; i < theseColliders.Length; i++)
         {
@@ -121,14 +129,14 @@ public abstract class Item : MonoBehaviour
     {
         // Requires myHuman and isRight to be set by the caller beforehand.
         myHuman.RemoveInteractable(gameObject);
-        if (myHuman.phoView.isMine)
+        if (myHuman.phoView.isMine && phoView)
         {
             // The owning client takes ownership of the photon view so its position and RPCs come
             // from the holder.
             phoView.RequestOwnership();
         }
 
-        if (TYPE == "HAND")
+        if (TYPE == "HAND" || TYPE == "LIMB")
         {
             //Removes Trigger
             Collider[] theseColliders = GetComponentsInChildren<Collider>();
@@ -317,7 +325,8 @@ public abstract class Item : MonoBehaviour
         }
         if (GetComponent<Limb>())
         {
-            SyncAndThrow(myHuman.body.main.transform.position, myHuman.body.main.transform.up, myHuman.cam.transform.forward);
+            // dir is the thrower's aim sent with the drop, the same on every client
+            SyncAndThrow(myHuman.body.main.transform.position, myHuman.body.main.transform.up, dir);
         }
 
     }

@@ -1,0 +1,326 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using ExitGames.Client.Photon;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+// Starts the game on the stand-ins and plays the player's part: the example and the tests drive
+// the game through these calls. Each action runs one frame after it, as a click would in Unity.
+public static class Game
+{
+    // Scenes in build order: Application.LoadLevel(1) is the menu scene.
+    public static void Start()
+    {
+        EngineHost.Reset();
+        PhotonHost.Reset();
+        EngineHost.RegisterScene("Main", MainScene.Build);
+        EngineHost.RegisterScene("MapModeling", MenuScene.Build);
+        EngineHost.RegisterScene("MapModeling 1", MapScene.Build);
+        Prefabs.RegisterAll();
+        EngineHost.LoadScene("Main");
+        EngineHost.Step();
+    }
+
+    // Invokes the onClick of the active Button named name.
+    public static void Click(string name)
+    {
+        Button button = Active<Button>(name);
+        if (!button.interactable)
+        {
+            throw new InvalidOperationException(name + " is not interactable");
+        }
+        InFrame(button.onClick.Invoke);
+    }
+
+    // Sets the text of the active InputField named name, then ends the edit as leaving the field does.
+    public static void Type(string name, string text)
+    {
+        InputField field = Active<InputField>(name);
+        InFrame(() =>
+        {
+            field.text = text;
+            field.onEndEdit.Invoke(field.text);
+        });
+    }
+
+    public static void Toggle(string name, bool on)
+    {
+        Toggle toggle = Active<Toggle>(name);
+        InFrame(() => toggle.isOn = on);
+    }
+
+    public static void Slide(string name, float value)
+    {
+        Slider slider = Active<Slider>(name);
+        InFrame(() => slider.value = value);
+    }
+
+    // Runs one frame with the action done at its start, as Unity's event system handles the UI
+    // during a frame (so what the action destroys is gone before a scene it loads is built).
+    // An exception is logged as Unity logs it.
+    static void InFrame(Action action)
+    {
+        Action handler = null;
+        handler = () =>
+        {
+            EngineHost.FrameStarted -= handler;
+            try
+            {
+                action();
+            }
+            catch (Exception ex)
+            {
+                Debug.LogException(ex);
+            }
+        };
+        EngineHost.FrameStarted += handler;
+        EngineHost.Step();
+    }
+
+    public static void Key(KeyCode key, bool down)
+    {
+        EngineHost.SetKey(key, down);
+        EngineHost.Step();
+    }
+
+    public static void Axis(string name, float value)
+    {
+        EngineHost.SetAxis(name, value);
+        EngineHost.Step();
+    }
+
+    public static void Mouse(int button, bool down)
+    {
+        EngineHost.SetMouseButton(button, down);
+        EngineHost.Step();
+    }
+
+    public static void Wait(float seconds)
+    {
+        EngineHost.Run(seconds);
+    }
+
+    // The active menu panels, the active buttons and every active Text that shows something.
+    public static List<string> Show()
+    {
+        List<string> panels = new List<string>();
+        if (MenuController.instance)
+        {
+            AddActive(panels, MenuController.instance.menus);
+        }
+        if (InGameMenuController.instance)
+        {
+            AddActive(panels, InGameMenuController.instance.menus);
+        }
+        List<string> buttons = new List<string>();
+        foreach (Button b in Object.FindObjectsOfType<Button>())
+        {
+            if (b.interactable && !buttons.Contains(b.name))
+            {
+                buttons.Add(b.name);
+            }
+        }
+        List<string> lines = new List<string>();
+        lines.Add("menus: " + string.Join(", ", panels));
+        lines.Add("buttons: " + string.Join(", ", buttons));
+        foreach (Text t in Object.FindObjectsOfType<Text>())
+        {
+            if (!string.IsNullOrEmpty(t.text))
+            {
+                lines.Add(t.name + ": " + t.text.Replace("\n", "\\n"));
+            }
+        }
+        return lines;
+    }
+
+    static void AddActive(List<string> names, GameObject[] menus)
+    {
+        foreach (GameObject m in menus)
+        {
+            if (m && m.activeInHierarchy)
+            {
+                names.Add(m.name);
+            }
+        }
+    }
+
+    // The component T on the object named name: an active one first, else an inactive one.
+    public static T Find<T>(string name) where T : Component
+    {
+        foreach (T c in Object.FindObjectsOfType<T>())
+        {
+            if (c.name == name)
+            {
+                return c;
+            }
+        }
+        foreach (Transform t in Object.FindObjectsOfType<Transform>())
+        {
+            if (t.parent == null)
+            {
+                foreach (T c in t.GetComponentsInChildren<T>(true))
+                {
+                    if (c.name == name)
+                    {
+                        return c;
+                    }
+                }
+            }
+        }
+        return null;
+    }
+
+    static T Active<T>(string name) where T : Component
+    {
+        foreach (T c in Object.FindObjectsOfType<T>())
+        {
+            if (c.name == name)
+            {
+                return c;
+            }
+        }
+        throw new ArgumentException("no active " + typeof(T).Name + " named " + name);
+    }
+
+    // Another client's room in a lobby, with the properties this game's own clients give their
+    // rooms (room names end in a 36-character GUID, as the game makes them); extra overrides them.
+    public static void RemoteRoom(string owner, string room, string lobby, Hashtable extra)
+    {
+        RoomOptions options = new RoomOptions();
+        options.MaxPlayers = 8;
+        options.CustomRoomProperties = new Hashtable { { "inGame", 0 }, { "curHumans", 0 }, { "curAnimals", 0 } };
+        options.CustomRoomPropertiesForLobby = new string[] { "inGame" };
+        if (lobby == "Public" || lobby == "Private")
+        {
+            options.CustomRoomProperties["mode"] = "Classic";
+            options.CustomRoomProperties["map"] = MainScene.MapName;
+            options.CustomRoomProperties["p"] = string.Empty;
+            options.CustomRoomPropertiesForLobby = new string[] { "mode", "map", "p", "inGame" };
+        }
+        if (extra != null)
+        {
+            foreach (object key in extra.Keys)
+            {
+                options.CustomRoomProperties[key] = extra[key];
+            }
+        }
+        PhotonHost.CreateRemoteRoom(owner, room + Guid.NewGuid().ToString(), lobby, options);
+        EngineHost.Step();
+    }
+
+    // A command value: int, float, bool, null, @NAME for that player, else the string.
+    public static object Parse(string value)
+    {
+        int i;
+        float f;
+        bool b;
+        if (int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out i))
+        {
+            return i;
+        }
+        if (float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out f))
+        {
+            return f;
+        }
+        if (bool.TryParse(value, out b))
+        {
+            return b;
+        }
+        if (value == "null")
+        {
+            return null;
+        }
+        if (value.StartsWith("@"))
+        {
+            string player = value.Substring(1);
+            return PhotonNetwork.player.name == player ? PhotonNetwork.player : PhotonHost.Remote(player);
+        }
+        return value;
+    }
+
+    // Runs one command line and returns what it prints.
+    public static List<string> Run(string line)
+    {
+        List<string> output = new List<string>();
+        string[] w = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        if (w.Length == 0 || w[0].StartsWith("#"))
+        {
+            return output;
+        }
+        switch (w[0])
+        {
+            case "click": Click(w[1]); break;
+            case "type": Type(w[1], Rest(line, 2)); break;
+            case "toggle": Toggle(w[1], w[2] == "on"); break;
+            case "slide": Slide(w[1], Float(w[2])); break;
+            case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true), w[2] == "down"); break;
+            case "axis": Axis(string.Join(" ", w, 1, w.Length - 2), Float(w[w.Length - 1])); break;
+            case "mouse": Mouse(int.Parse(w[1]), w[2] == "down"); break;
+            case "wait": Wait(Float(w[1])); break;
+            case "show": output.AddRange(Show()); break;
+            case "peer": Peer(w); break;
+            default: output.Add("unknown command: " + w[0]); break;
+        }
+        return output;
+    }
+
+    static void Peer(string[] w)
+    {
+        if (w[1] == "join")
+        {
+            PhotonHost.AddRemotePlayer(w[2]);
+        }
+        else if (w[1] == "leave")
+        {
+            PhotonHost.RemoveRemotePlayer(w[2]);
+        }
+        else if (w[2] == "prop")
+        {
+            PhotonHost.SetRemoteProperties(w[1], new Hashtable { { w[3], Parse(w[4]) } });
+        }
+        else if (w[2] == "rpc")
+        {
+            object[] args = new object[w.Length - 5];
+            for (int i = 0; i < args.Length; i++)
+            {
+                args[i] = Parse(w[5 + i]);
+            }
+            PhotonHost.RemoteRpc(w[1], int.Parse(w[3]), w[4], args);
+        }
+        else if (w[2] == "room")
+        {
+            Hashtable extra = new Hashtable();
+            for (int i = 5; i < w.Length; i++)
+            {
+                string[] kv = w[i].Split('=');
+                extra[kv[0]] = kv.Length > 1 ? Parse(kv[1]) : string.Empty;
+            }
+            RemoteRoom(w[1], w[3], w[4], extra);
+            return;
+        }
+        else
+        {
+            throw new ArgumentException("unknown peer command: " + w[2]);
+        }
+        EngineHost.Step();
+    }
+
+    static float Float(string s)
+    {
+        return float.Parse(s, CultureInfo.InvariantCulture);
+    }
+
+    // The text after the first n words of the line.
+    static string Rest(string line, int n)
+    {
+        string rest = line.TrimStart();
+        for (int i = 0; i < n; i++)
+        {
+            int space = rest.IndexOf(' ');
+            rest = space < 0 ? string.Empty : rest.Substring(space + 1).TrimStart();
+        }
+        return rest;
+    }
+}

@@ -22,9 +22,11 @@ public class PhotonView : Photon.MonoBehaviour
 
 	public PhotonPlayer owner { get { return PhotonPlayer.Find(ownerId); } }
 	public bool isSceneView { get { return ownerId == 0; } }
+	// As in PUN 1.x: the owner is in the room; a scene view or one whose owner left is the master's.
+	public bool isOwnerActive { get { return ownerId != 0 && owner != null; } }
 	public bool isMine
 	{
-		get { return (ownerId != 0 && ownerId == PhotonNetwork.player.ID) || (ownerId == 0 && PhotonNetwork.isMasterClient); }
+		get { return (ownerId != 0 && ownerId == PhotonNetwork.player.ID) || (!isOwnerActive && PhotonNetwork.isMasterClient); }
 	}
 
 	void Awake()

@@ -266,7 +266,8 @@ namespace UnityEngine
             if (v == null) return null;
             if (v is Object o) return map.TryGetValue(o, out object m) ? m : o;
             Type t = v.GetType();
-            if (t.IsValueType || v is string || v is Delegate) return v;
+            if (t.IsValueType || v is string) return v;
+            if (v is Delegate d) return Repoint(d, map);
             if (map.TryGetValue(v, out object done)) return done;
             if (v is Array a)
             {
@@ -286,6 +287,31 @@ namespace UnityEngine
             object n = t.GetConstructor(All, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
             map[v] = n;
             CopyFields(v, n, t, map);
+            return n;
+        }
+
+        // A listener on an object inside the copy calls the copy, as Unity re-points persistent
+        // listeners; a lambda's captured objects are re-pointed the same way.
+        static Delegate Repoint(Delegate d, Dictionary<object, object> map)
+        {
+            object target = d.Target;
+            object copy = target is Object ? CopyValue(target, map) : Captures(target) ? CopyCaptures(target, map) : target;
+            return copy == target ? d : Delegate.CreateDelegate(d.GetType(), copy, d.Method);
+        }
+        static bool Captures(object o)
+        {
+            return o != null && o.GetType().IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), false);
+        }
+        static object CopyCaptures(object c, Dictionary<object, object> map)
+        {
+            if (map.TryGetValue(c, out object done)) return done;
+            object n = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(c.GetType());
+            map[c] = n;
+            foreach (FieldInfo f in c.GetType().GetFields(All))
+            {
+                object v = f.GetValue(c);
+                f.SetValue(n, v is Object ? CopyValue(v, map) : Captures(v) ? CopyCaptures(v, map) : v);
+            }
             return n;
         }
 
@@ -372,6 +398,7 @@ namespace UnityEngine
                 RunInvokes();
                 ResumeCoroutines(Plain);
                 Broadcast("LateUpdate");
+                GUI.drawn.Clear();
                 Broadcast("OnGUI");
                 ResumeCoroutines(c => c.wait is WaitForEndOfFrame);
                 FlushDestroys();

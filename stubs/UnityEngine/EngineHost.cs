@@ -9,6 +9,8 @@ namespace UnityEngine
     {
         public static readonly List<string> Log = new List<string>();
         public static bool QuitRequested;
+        // What the last frame's OnGUI drew (GUI.Label texts).
+        public static IReadOnlyList<string> GuiLabels { get { return GUI.drawn; } }
         public static event Action Resetting;
         // Raised at the start of each frame, before FixedUpdate.
         public static event Action FrameStarted;

@@ -197,6 +197,8 @@ namespace UnityEngine
 
     public class GUI
     {
-        public static void Label(Rect position, string text, GUIStyle style) { }
+        // The labels drawn by this frame's OnGUI pass, for the host to read.
+        internal static readonly List<string> drawn = new List<string>();
+        public static void Label(Rect position, string text, GUIStyle style) { drawn.Add(text); }
     }
 }

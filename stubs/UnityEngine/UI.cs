@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: UnityEvent, the EventSystem and the UI components (Text, Image,
+// Stand-in for the Unity engine: UnityEvent, the EventSystem, EventTrigger and the UI components (Text, Image,
 // Button, Toggle, Slider, InputField). Nothing is drawn; setting a toggle, slider or input field
 // value raises its onValueChanged as in Unity.
 using System;
@@ -47,6 +47,37 @@ namespace UnityEngine.EventSystems
     {
         public GameObject currentSelectedGameObject { get; private set; }
         public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
+    }
+
+    public enum EventTriggerType { PointerEnter = 0, PointerExit = 1 }
+
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem) { }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+    }
+
+    // Runs its entries' callbacks when the pointer enters or leaves the object.
+    public class EventTrigger : MonoBehaviour
+    {
+        public class TriggerEvent : UnityEvent<BaseEventData> { }
+        public class Entry
+        {
+            public EventTriggerType eventID = EventTriggerType.PointerEnter;
+            public TriggerEvent callback = new TriggerEvent();
+        }
+        public List<Entry> triggers { get; set; } = new List<Entry>();
+
+        public virtual void OnPointerEnter(PointerEventData eventData) { Execute(EventTriggerType.PointerEnter, eventData); }
+        public virtual void OnPointerExit(PointerEventData eventData) { Execute(EventTriggerType.PointerExit, eventData); }
+        void Execute(EventTriggerType id, BaseEventData eventData)
+        {
+            foreach (Entry entry in triggers.ToArray()) if (entry.eventID == id) entry.callback.Invoke(eventData);
+        }
     }
 }
 

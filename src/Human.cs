@@ -469,7 +469,7 @@ public class Human : Character
 		StartCoroutine(SingleSpeedAnimate(leftArm, leftArm.transform.parent, Poses(LEFTSWING), 30, trigger, 1, false, 0.15f));
 	}
 
-	// swings through the whole pose
+	// swings to the end of the pose
 	public void BatSwing(GameObject trigger, bool right)
 	{
 		Rigidbody arm = right ? rightArm : leftArm;
@@ -510,52 +510,10 @@ public class Human : Character
 		armsUp[right ? 1 : 0] = false;
 	}
 
-	/// <summary>
-	/// Moves the limb at one speed through targets[1..targetIndex] (targets[0] is their parent),
-	/// relative to the pivot's body, for at most maxTime; hold keeps it at the last target until
-	/// then. A trigger given is spawned on the limb as this human's hit.
-	/// </summary>
-	public IEnumerator SingleSpeedAnimate(Rigidbody limb, Transform pivot, Transform[] targets, float speed, GameObject trigger, int targetIndex, bool hold, float maxTime)
+	// drives a limb to a pose with this human's hit zone on it (BodyAnimation.SingleSpeed)
+	public IEnumerator SingleSpeedAnimate(Rigidbody limb, Transform pivot, Transform[] targets, float speed, GameObject trigger, int targetIndex, bool keepTrigger, float maxTime)
 	{
-		if (trigger)
-		{
-			GameObject t = Instantiate(trigger, limb.transform.position, limb.transform.rotation);
-			t.transform.parent = limb.transform;
-			Trigger tr = t.GetComponent<Trigger>();
-			tr.team = team;
-			tr.mine = phoView.isMine;
-			tr.attacker = gameObject;
-		}
-
-		Rigidbody pivotBody = pivot ? pivot.GetComponent<Rigidbody>() : null;
-		int i = Mathf.Min(1, targets.Length - 1);
-		targetIndex = Mathf.Min(targetIndex, targets.Length - 1);
-		float timer = 0;
-		while (timer < maxTime)
-		{
-			Vector3 baseVelocity = pivotBody ? pivotBody.velocity : Vector3.zero;
-			Vector3 to = targets[i].position - limb.position;
-			if (to.magnitude <= speed * Time.fixedDeltaTime)
-			{
-				// reached: on to the next target
-				limb.velocity = baseVelocity + to / Time.fixedDeltaTime;
-				if (i < targetIndex)
-				{
-					i++;
-				}
-				else if (!hold)
-				{
-					break;
-				}
-			}
-			else
-			{
-				limb.velocity = baseVelocity + to.normalized * speed;
-			}
-			timer += Time.deltaTime;
-			yield return new WaitForFixedUpdate();
-		}
-		limb.velocity = pivotBody ? pivotBody.velocity : Vector3.zero;
+		return BodyAnimation.SingleSpeed(this, limb, pivot, targets, speed, trigger, targetIndex, keepTrigger, maxTime);
 	}
 
 	// goes limp for a while: the torso may fall over

@@ -78,11 +78,6 @@ public abstract class Item : MonoBehaviour
                 {
                     phoView.RPC("EnableSyncAndPickUp", PhotonTargets.All);
                 }
-                // Limbs are local copies, so each client makes its own pickable again.
-                if (GetComponent<Limb>())
-                {
-                    EnableSyncAndPickUp();
-                }
                 // The thrower is cleared after use, because the next collision reads myHuman only
                 // while thrown is set.
                 myHuman = null;
@@ -99,10 +94,7 @@ public abstract class Item : MonoBehaviour
     [PunRPC]
     public void EnableSyncAndPickUp()
     {
-        if (pSync)
-        {
-            pSync.enabled = true;
-        }
+        pSync.enabled = true;
         Collider[] theseColliders = GetComponentsInChildren<Collider>();
         for (int i = 0; i < theseColliders.Length; i++)
         {
@@ -129,14 +121,14 @@ public abstract class Item : MonoBehaviour
     {
         // Requires myHuman and isRight to be set by the caller beforehand.
         myHuman.RemoveInteractable(gameObject);
-        if (myHuman.phoView.isMine && phoView)
+        if (myHuman.phoView.isMine)
         {
             // The owning client takes ownership of the photon view so its position and RPCs come
             // from the holder.
             phoView.RequestOwnership();
         }
 
-        if (TYPE == "HAND" || TYPE == "LIMB")
+        if (TYPE == "HAND")
         {
             //Removes Trigger
             Collider[] theseColliders = GetComponentsInChildren<Collider>();
@@ -325,8 +317,7 @@ public abstract class Item : MonoBehaviour
         }
         if (GetComponent<Limb>())
         {
-            // dir is the thrower's aim sent with the drop, the same on every client
-            SyncAndThrow(myHuman.body.main.transform.position, myHuman.body.main.transform.up, dir);
+            SyncAndThrow(myHuman.body.main.transform.position, myHuman.body.main.transform.up, myHuman.cam.transform.forward);
         }
 
     }

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A limb knocked off a body (TYPE "LIMB"). Every client spawns its own copy, so it has no
-/// PhotonView: it is put back on a body missing it (LegMovement.ReconnectLimb) or held and
+/// A limb knocked off a body (TYPE "LIMB"). Every client spawns its own copy (its PhotonView is
+/// a local one): it is put back on a body missing it (LegMovement.ReconnectLimb) or held and
 /// thrown like a hand item.
 /// </summary>
 public class Limb : Item
@@ -17,6 +17,14 @@ public class Limb : Item
 	{
 		TYPE = "LIMB";
 		base.Start();
+	}
+
+	// sits in the hand as a hand item does
+	public override void Equip()
+	{
+		TYPE = "HAND";
+		base.Equip();
+		TYPE = "LIMB";
 	}
 
 	// stays where the trap holds it

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using ExitGames.Client.Photon;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
@@ -10,8 +11,9 @@ using Object = UnityEngine.Object;
 // the game through these calls. Each action runs one frame after it, as a click would in Unity.
 public static class Game
 {
-    // Scenes in build order: Application.LoadLevel(1) is the menu scene.
-    public static void Start()
+    // Scenes in build order: Application.LoadLevel(1) is the menu scene. The game starts in
+    // "Main"; another first scene is one opened on its own, as in the editor.
+    public static void Start(string scene = "Main")
     {
         EngineHost.Reset();
         PhotonHost.Reset();
@@ -19,7 +21,7 @@ public static class Game
         EngineHost.RegisterScene("MapModeling", MenuScene.Build);
         EngineHost.RegisterScene("MapModeling 1", MapScene.Build);
         Prefabs.RegisterAll();
-        EngineHost.LoadScene("Main");
+        EngineHost.LoadScene(scene);
         EngineHost.Step();
     }
 
@@ -56,6 +58,24 @@ public static class Game
         Slider slider = Active<Slider>(name);
         InFrame(() => slider.value = value);
     }
+
+    // Moves the pointer onto the active object named name: the EventTrigger it left gets
+    // PointerExit, this one PointerEnter.
+    public static void Hover(string name)
+    {
+        EventTrigger trigger = Active<EventTrigger>(name);
+        InFrame(() =>
+        {
+            if (hovered)
+            {
+                hovered.OnPointerExit(new PointerEventData(null));
+            }
+            hovered = trigger;
+            trigger.OnPointerEnter(new PointerEventData(null));
+        });
+    }
+
+    static EventTrigger hovered;
 
     // Runs one frame with the action done at its start, as Unity's event system handles the UI
     // during a frame (so what the action destroys is gone before a scene it loads is built).
@@ -102,7 +122,8 @@ public static class Game
         EngineHost.Run(seconds);
     }
 
-    // The active menu panels, the active buttons and every active Text that shows something.
+    // The active menu panels, the active buttons, every active Text that shows something and
+    // the labels OnGUI drew in the last frame.
     public static List<string> Show()
     {
         List<string> panels = new List<string>();
@@ -131,6 +152,10 @@ public static class Game
             {
                 lines.Add(t.name + ": " + t.text.Replace("\n", "\\n"));
             }
+        }
+        foreach (string label in EngineHost.GuiLabels)
+        {
+            lines.Add("gui: " + label);
         }
         return lines;
     }
@@ -255,15 +280,35 @@ public static class Game
             case "type": Type(w[1], Rest(line, 2)); break;
             case "toggle": Toggle(w[1], w[2] == "on"); break;
             case "slide": Slide(w[1], Float(w[2])); break;
+            case "hover": Hover(w[1]); break;
             case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true), w[2] == "down"); break;
             case "axis": Axis(string.Join(" ", w, 1, w.Length - 2), Float(w[w.Length - 1])); break;
             case "mouse": Mouse(int.Parse(w[1]), w[2] == "down"); break;
             case "wait": Wait(Float(w[1])); break;
             case "show": output.AddRange(Show()); break;
             case "peer": Peer(w); break;
+            case "net": Net(w[1]); break;
             default: output.Add("unknown command: " + w[0]); break;
         }
         return output;
+    }
+
+    // The server's part: "fail" fails the next connect, "drop" drops the connection.
+    static void Net(string what)
+    {
+        if (what == "fail")
+        {
+            PhotonHost.FailNextConnect = true;
+        }
+        else if (what == "drop")
+        {
+            PhotonHost.Disconnect();
+            EngineHost.Step();
+        }
+        else
+        {
+            throw new ArgumentException("unknown net command: " + what);
+        }
     }
 
     static void Peer(string[] w)
@@ -299,6 +344,12 @@ public static class Game
             }
             RemoteRoom(w[1], w[3], w[4], extra);
             return;
+        }
+        else if (w[2] == "spawn")
+        {
+            // that player's character or item appears here (as its PhotonNetwork.Instantiate)
+            GameObject go = PhotonHost.RemoteInstantiate(w[1], w[3], new Vector3(Float(w[4]), Float(w[5]), Float(w[6])), Quaternion.identity);
+            Console.WriteLine(w[3] + " of " + w[1] + ": view " + go.GetComponent<PhotonView>().viewID);
         }
         else
         {

@@ -23,14 +23,21 @@ public static class MainScene
         splashFade.fadeTime = 1;
         splashFade.fadeOnStart = true;
         splashFade.loadOnFade = true;
+        Menu();
+    }
 
-        // The network manager's object; MenuController names its PhotonView 999 on every client
+    // The "Menu" object (also the managers prefab SpawnManagerObject makes when a scene is opened
+    // without it). The network manager's object; MenuController names its PhotonView 999 on every client
+    public static GameObject Menu()
+    {
         GameObject menu = new GameObject("Menu");
         menu.AddComponent<PhotonView>();
         AudioSource music = menu.AddComponent<AudioSource>();
         music.loop = true;
         ZooicideNetworkManager net = menu.AddComponent<ZooicideNetworkManager>();
         net.skyBox = menu.AddComponent<SkyboxCycleManager>();
+        // the rain and storm clouds over the park, off unless a weather turns them on
+        net.skyBox.storm = AddChild("Storm", menu.transform, false);
         Player1Input input = menu.AddComponent<Player1Input>();
         net.version = "V0.0.1";
         net.lightMat = new Material(Shader.Find("Standard"));
@@ -68,9 +75,11 @@ public static class MainScene
         menus.firstSelected = new GameObject[names.Length];
         for (int i = 0; i < names.Length; i++)
         {
-            menus.menus[i] = AddChild(names[i], canvas.transform, i == menus.startMenu);
+            // the settings panel is awake at load too, so its saved settings are applied on load;
+            // MenuController.Start hides it
+            menus.menus[i] = AddChild(names[i], canvas.transform, i == menus.startMenu || i == 4);
         }
-        canvas.AddComponent<UIManager>().visionText = AddLabel("VisionText", canvas.transform, "");
+        UIManager vision = canvas.AddComponent<UIManager>();
         net.countdown = AddLabel("Countdown", canvas.transform, "");
         net.waitingText = AddLabel("WaitingText", canvas.transform, "Waiting for players...").gameObject;
         net.waitingText.SetActive(false);
@@ -98,6 +107,10 @@ public static class MainScene
             AddButton("CustomGame", main, () => menus.ChangeMenu(2)).gameObject,
             AddButton("GameList", main, () => menus.ChangeMenu(3)).gameObject,
         };
+        for (int i = 0; i < help.helpPhrases.Length; i++)
+        {
+            HoverHelp(count.objectsToShow[i], help, i);
+        }
         menus.firstSelected[1] = count.objectsToShow[0];
         AddButton("Settings", main, () => menus.ChangeMenu(4));
         AddButton("Controls", main, () => menus.ChangeMenu(5));
@@ -142,6 +155,10 @@ public static class MainScene
 
         // 4: graphics, audio and display settings
         Transform settings = menus.menus[4].transform;
+        // a voice sample that follows the voice volume (awake before the settings load)
+        GameObject voice = AddChild("VoiceSample", settings, true);
+        voice.AddComponent<AudioSource>();
+        voice.AddComponent<VoiceFX>();
         EditPostEffects effects = settings.gameObject.AddComponent<EditPostEffects>();
         effects.nameField = nameInput;
         nameInput.onEndEdit.AddListener(effects.SaveName);
@@ -155,14 +172,11 @@ public static class MainScene
             AddToggle("MotionBlur", settings, false, on => effects.ToggleMotionBlur()),
             AddToggle("Shadows", settings, false, on => effects.ToggleShaddows()),
             AddToggle("VSync", settings, false, on => effects.ToggleVSync()),
-            AddToggle("Fullscreen", settings, false, on => effects.ToggleFullscreen()),
+            AddToggle("Fullscreen", settings, true, on => effects.ToggleFullscreen()),
         };
         effects.masterVolume = Volume("MasterVolume", settings, effects.ChangeMasterVolume);
         effects.musicVolume = Volume("MusicVolume", settings, effects.ChangeMusicVolume);
         effects.voiceVolume = Volume("VoiceVolume", settings, effects.ChangeVoiceVolume);
-        // a voice sample that follows the voice volume
-        effects.voiceVolume.gameObject.AddComponent<AudioSource>();
-        effects.voiceVolume.gameObject.AddComponent<VoiceFX>();
         effects.curResolutionText = AddLabel("Resolution", settings, "");
         AddButton("ResolutionUp", settings, () => effects.ChangeResolution(true));
         AddButton("ResolutionDown", settings, () => effects.ChangeResolution(false));
@@ -249,6 +263,8 @@ public static class MainScene
         pause.e = events;
         pause.menus = new GameObject[] { AddChild("Playing", inGame.transform, true), AddChild("PauseMenu", inGame.transform, false), AddChild("PauseControls", inGame.transform, false) };
         pause.pauseMenu = pause.menus[1];
+        // what the player's human looks at, shown over the game
+        vision.visionText = AddLabel("VisionText", pause.menus[0].transform, "");
         Transform paused = pause.menus[1].transform;
         pause.firstSelected = new GameObject[]
         {
@@ -260,6 +276,7 @@ public static class MainScene
         AddButton("Controls", paused, () => pause.ChangeMenu(2));
         AddButton("Quit", paused, pause.QuitGame);
         AddButton("Back", pause.menus[2].transform, () => pause.ChangeMenu(1));
+        return menu;
     }
 
     // A row of the custom game list: name, mode, players, map, join button (read by child index)
@@ -312,6 +329,19 @@ public static class MainScene
         Button vote = Hidden(AddButton("VoteToStart", lobby, net.SetReady));
         AddLabel("VoteToStartText", vote.transform, "Vote to Start").fontSize = 35;
         return vote;
+    }
+
+    // An EventTrigger as wired in the inspector: the pointer on a mode button shows its help phrase
+    static void HoverHelp(GameObject button, HelpText help, int phrase)
+    {
+        EventTrigger.Entry enter = new EventTrigger.Entry();
+        enter.callback.AddListener(data => help.SetPhrase(phrase));
+        EventTrigger.Entry exit = new EventTrigger.Entry();
+        exit.eventID = EventTriggerType.PointerExit;
+        exit.callback.AddListener(data => help.Clear());
+        EventTrigger trigger = button.AddComponent<EventTrigger>();
+        trigger.triggers.Add(enter);
+        trigger.triggers.Add(exit);
     }
 
     static Button Hidden(Button button)

@@ -8,13 +8,18 @@ public static class MapScene
 {
     public static void Build()
     {
-        GameObject ground = Box("Ground", null, new Vector3(0, -0.5f, 0), new Vector3(400, 1, 400), false);
+        // the scene's lighting: the ambient intensity the low-quality lighting setting starts from
+        RenderSettings.ambientIntensity = 2;
+        // thick enough that a dive at 80 m/s is stopped, not pushed through
+        GameObject ground = Box("Ground", null, new Vector3(0, -5, 0), new Vector3(400, 10, 400), false);
         ground.layer = LayerMask.NameToLayer("Ground");
         Box("Stairs", null, new Vector3(0, 1, 60), new Vector3(6, 2, 6), false).layer = LayerMask.NameToLayer("Stairs");
 
         GameObject cam = new GameObject("Main Camera");
         cam.tag = "MainCamera";
         cam.transform.position = new Vector3(0, 40, -60);
+        // an overview looking down on the park
+        cam.transform.rotation = Quaternion.Euler(30, 0, 0);
         cam.AddComponent<Camera>();
         cam.AddComponent<FpsDisplay>();
         new GameObject("DofTarget").AddComponent<DofTarget>().cam = cam.transform;
@@ -73,7 +78,9 @@ public static class MapScene
         {
             GameObject vent = new GameObject("GasVent " + (i + 1));
             vent.transform.position = new Vector3(20 * i, 0, 30);
-            vent.AddComponent<AudioSource>();
+            AudioSource hiss = vent.AddComponent<AudioSource>();
+            hiss.clip = Clip("GasHiss", 2);
+            hiss.loop = true;
             ParticleSystem.MainModule gas = vent.AddComponent<ParticleSystem>().main;
             gas.duration = 5;
             map.gasVents[i] = vent.AddComponent<GasController>();
@@ -113,6 +120,8 @@ public static class MapScene
 
         // Hazards and food
         GetFatTrigger food = Hazard<GetFatTrigger>("Food", new Vector3(-20, 0.5f, 40));
+        // eating only fattens
+        food.damage = 0;
         food.gameObject.AddComponent<PhotonView>();
         Hazard<InstaKillTrigger>("Grinder", new Vector3(150, 1, 150));
 
@@ -127,13 +136,27 @@ public static class MapScene
         GameObject speaker = Reach(new GameObject("Speaker"));
         speaker.transform.position = new Vector3(-30, 1, 20);
         speaker.AddComponent<AudioSource>();
+        speaker.AddComponent<VoiceFX>();
         TalkingEffect.SoundProfile voice = new TalkingEffect.SoundProfile();
         voice.sounds = new AudioClip[] { Clip("Hello", 1), Clip("Key", 0.5f) };
         speaker.AddComponent<TalkingEffect>().soundProfiles = new TalkingEffect.SoundProfile[] { voice };
         GameObject wheel = new GameObject("Wheel");
         wheel.transform.position = new Vector3(10, 1, 60);
         wheel.AddComponent<Rigidbody>().useGravity = false;
-        wheel.AddComponent<ExampleWheelController>().acceleration = 10;
+        ExampleWheelController wheelSpin = wheel.AddComponent<ExampleWheelController>();
+        wheelSpin.acceleration = 10;
+        wheelSpin.motionVectorRenderer = wheel.AddComponent<MeshRenderer>();
+
+        // The effects demo: an explosion flash restarted every few seconds, with its frame counter
+        GameObject demo = new GameObject("ExplosionDemo");
+        demo.transform.position = new Vector3(100, 1, 100);
+        demo.AddComponent<ExplosionDemoReactivator>().TimeDelayToReactivate = 3;
+        demo.AddComponent<ExplosionsFPS>();
+        GameObject flash = Prefabs.Node("Flash", demo.transform, 0, 1, 0);
+        flash.AddComponent<Light>();
+        flash.AddComponent<ExplosionsLightCurves>();
+        flash.AddComponent<MeshRenderer>();
+        flash.AddComponent<ExplosionsDeactivateRendererByTime>().TimeDelay = 0.5f;
     }
 
     static GameObject Box(string name, Transform parent, Vector3 position, Vector3 size, bool trigger)

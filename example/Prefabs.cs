@@ -10,6 +10,8 @@ public static class Prefabs
 {
     // Prefab fields for the scene builders (ZooicideNetworkManager.spectateCam, ItemManager, ...)
     public static GameObject SpectateCam;
+    // The "Menu" managers SpawnManagerObject makes when a scene is opened without them
+    public static GameObject Managers;
     public static GameObject Key;
     public static GameObject[] Tier1Items, Tier2Items, Tier3Items;
     // Hit zones and effects the rigs hold
@@ -106,6 +108,8 @@ public static class Prefabs
             {
                 Trigger t = Zone<Trigger>("Bullet", 0.2f, 3f);
                 t.hasLifeTime = false;
+                // kinematic, so the flying trigger meets static walls and the ground too
+                t.gameObject.AddComponent<Rigidbody>().isKinematic = true;
                 t.gameObject.AddComponent<Bullet>();
                 return t.gameObject;
             });
@@ -132,6 +136,7 @@ public static class Prefabs
         });
 
         Rigs.RegisterAll();
+        Managers = EngineHost.BuildPrefab(null, MainScene.Menu);
     }
 
     // An empty child at a local position
@@ -156,6 +161,8 @@ public static class Prefabs
     internal static T Zone<T>(string name, float radius, float lifeTime) where T : Trigger
     {
         GameObject go = new GameObject(name);
+        // on the layer hit zones share: no ground for casts, no wall for the camera, no hit for each other
+        go.layer = LayerMask.NameToLayer("IgnoreSelf");
         SphereCollider c = go.AddComponent<SphereCollider>();
         c.isTrigger = true;
         c.radius = radius;
@@ -224,6 +231,7 @@ public static class Prefabs
         g.shootPos = Node("ShootPos", go.transform, 0, 0, 0.8f).transform;
         g.trailStart = g.shootPos;
         g.emptyClip = go.AddComponent<AudioSource>();
+        g.emptyClip.clip = AudioClip.Create("EmptyClip", 22050, 1, 44100, false);
         g.ammoCosmetic = Node("Ammo", go.transform, 0, 0, 0);
         g.gunEffects = go.AddComponent<GunScript>();
         g.gunEffects.muzzleFlash = Node("MuzzleFlash", g.shootPos, 0, 0, 0);

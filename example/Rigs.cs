@@ -29,7 +29,8 @@ public static class Rigs
         GameObject[] limbs = Limbs();
         EngineHost.BuildPrefab("Humans/Human", () => Human(limbs));
         EngineHost.BuildPrefab("Animals/Gorilla", () => Gorilla("Gorilla", limbs));
-        Dummy = EngineHost.BuildPrefab("Dummies/Dummy", () => Gorilla("Dummy", limbs));
+        // a brawl's practice dummy: a body to hit, not an animal, so it never counts as one left standing
+        Dummy = EngineHost.BuildPrefab("Dummies/Dummy", () => Body("Dummy", 1, limbs).root);
         EngineHost.BuildPrefab("Animals/Kangaroo", () =>
         {
             Kangaroo k = Alpha<Kangaroo, KangarooLegMovement>("Kangaroo", 7, limbs, Prefabs.Fist, "Animals/Squadaroo");
@@ -61,6 +62,9 @@ public static class Rigs
     {
         Rig r = Body("Human", 2, limbs);
         Human h = r.root.AddComponent<Human>();
+        // the armature carries the body's weight (its bones ride on it): a jump of 500 lifts it 2 m
+        r.main.mass = 50;
+        r.main.GetComponent<ExtraGravity>().gravity = 1250;
         LegMovement legs = Legs<LegMovement>(r, limbs, true);
         MouseLook look = Look(r, legs, true);
         look.chest = r.neck.transform;
@@ -97,6 +101,10 @@ public static class Rigs
     static T Alpha<T, L>(string name, int poses, GameObject[] limbs, GameObject basicTrigger, string squad) where T : Animal where L : LegMovement
     {
         Rig r = Body(name, poses, limbs);
+        // the armature carries the body's weight; falling at 10 m/s² a jump lasts 2 s (past the 1 s
+        // jump cooldown, so a kangaroo can double jump and an ostrich flap)
+        r.main.mass = 50;
+        r.main.GetComponent<ExtraGravity>().gravity = 500;
         T a = r.root.AddComponent<T>();
         a.body = Legs<L>(r, limbs, false);
         a.mouseLook = Look(r, a.body, false);
@@ -120,6 +128,8 @@ public static class Rigs
     static T Baby<T>(string name, int poses, GameObject[] limbs) where T : Squad
     {
         Rig r = Body(name, poses, limbs);
+        r.main.mass = 50;
+        r.main.GetComponent<ExtraGravity>().gravity = 500;
         SquadMovement move = r.root.AddComponent<SquadMovement>();
         move.main = r.main;
         move.massCenter = Prefabs.Node("MassCenter", r.main.transform, 0, 0, 0.5f).transform;
@@ -173,6 +183,8 @@ public static class Rigs
         r.neck = Part("Neck", r.mid.transform, 0, 0, 0.8f, r.mid);
         r.limbCols = new GameObject[5];
         r.head = Limb(r, 0, r.neck.transform, 0, 0, 0.4f);
+        // the head's hinge is left unconnected: SetAnchorToParent connects it to the neck at wake
+        r.head.GetComponent<HingeJoint>().connectedBody = null;
         r.head.gameObject.AddComponent<SetAnchorToParent>();
         r.eye = Prefabs.Node("Eye", r.head.transform, -0.1f, -0.2f, 0.1f).AddComponent<MeshRenderer>();
         r.eye2 = Prefabs.Node("Eye2", r.head.transform, 0.1f, -0.2f, 0.1f).AddComponent<MeshRenderer>();
@@ -180,7 +192,8 @@ public static class Rigs
         {
             float side = i == 0 ? -1 : 1;
             r.hips[i] = Limb(r, 1 + i, body, 0.3f * side, 0, -0.2f);
-            r.feet[i] = Part(limbNames[1 + i] + "Foot", r.hips[i].transform, 0, 0, -1, r.hips[i]);
+            // no position lock on a foot: a bear trap holds it where it caught it
+            r.feet[i] = Part(limbNames[1 + i] + "Foot", r.hips[i].transform, 0, 0, -1, r.hips[i], false);
             r.arms[i] = Limb(r, 3 + i, r.mid.transform, 0.6f * side, 0, 0.6f);
             r.forearms[i] = Part(limbNames[3 + i] + "Forearm", r.arms[i].transform, 0.4f * side, 0, 0, r.arms[i]);
             r.hands[i] = Part(limbNames[3 + i] + "Hand", r.forearms[i].transform, 0.4f * side, 0, 0, r.forearms[i]);
@@ -206,7 +219,7 @@ public static class Rigs
     }
 
     // A bone: tagged body rigidbody on the character layer, hinged to its parent bone
-    static Rigidbody Part(string name, Transform parent, float x, float y, float z, Rigidbody joint)
+    static Rigidbody Part(string name, Transform parent, float x, float y, float z, Rigidbody joint, bool posLock = true)
     {
         GameObject go = Prefabs.Node(name, parent, x, y, z);
         go.tag = "Character";
@@ -218,7 +231,8 @@ public static class Rigs
             rb.isKinematic = true;
             rb.useGravity = false;
             go.AddComponent<HingeJoint>().connectedBody = joint;
-            go.AddComponent<JointPosLock>().useStart = true;
+            if (posLock)
+                go.AddComponent<JointPosLock>().useStart = true;
         }
         return rb;
     }
@@ -264,6 +278,7 @@ public static class Rigs
                 BoxCollider reach = bone.AddComponent<BoxCollider>();
                 reach.isTrigger = true;
                 reach.size = new Vector3(1, 1, 1);
+                bone.AddComponent<PhotonView>().ObservedComponents.Add(bone.AddComponent<PositionSync>());
                 Limb limb = bone.AddComponent<Limb>();
                 limb.limbNumber = index;
                 limb.trigger = Prefabs.Fist;

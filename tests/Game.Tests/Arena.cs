@@ -1,0 +1,70 @@
+using ExitGames.Client.Photon;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+// The quick way into a round for the character tests: a player connected by the menu, master of a
+// classic custom room (lobby "Public"), on the map "MapModeling 1" with nothing spawned yet.
+public static class Arena
+{
+    // Loads the map for a player of team "human" or "animal"
+    public static void Map(string team)
+    {
+        Game.Start();
+        Game.Type("NameInput", "Tester");
+        Game.Click("Play");
+        Game.Wait(1.2f);
+        RoomOptions options = new RoomOptions { MaxPlayers = 8 };
+        options.CustomRoomProperties = new Hashtable { { "mode", "Classic" }, { "map", MainScene.MapName }, { "p", "" }, { "inGame", 0 }, { "curHumans", 0 }, { "curAnimals", 0 } };
+        PhotonNetwork.CreateRoom("Arena" + System.Guid.NewGuid(), options, new TypedLobby("Public", LobbyType.Default));
+        EngineHost.Step(2);
+        PhotonNetwork.player.SetCustomProperties(new Hashtable { { "team", team } });
+        SceneManager.LoadScene("MapModeling 1");
+        EngineHost.Step(2);
+    }
+
+    // The map with this player's human spawned by HumanManager and standing on the ground
+    public static Human Human()
+    {
+        Map("human");
+        HumanManager.instance.SpawnHuman();
+        EngineHost.Run(0.5f);
+        return Object.FindObjectOfType<Human>();
+    }
+
+    // Moves the human's body to stand at a spot on the ground
+    public static void Put(Human h, float x, float z)
+    {
+        h.body.main.position = new Vector3(x, 1.3f, z);
+        EngineHost.Step(2);
+    }
+
+    // A human of another side standing at a spot: spawned by this client and left to itself
+    public static Human Target(Vector3 at)
+    {
+        Human t = PhotonNetwork.Instantiate("Humans/Human", at, Quaternion.identity, 0).GetComponent<Human>();
+        t.team = 1;
+        EngineHost.Run(0.3f);
+        return t;
+    }
+
+    // An item of Items/ put down by this client on the ground in front of the human, in its reach
+    public static T Item<T>(string name, Human near) where T : Item
+    {
+        Vector3 at = near.body.main.position;
+        GameObject go = PhotonNetwork.Instantiate("Items/" + name, new Vector3(at.x, 0.2f, at.z + 1), Quaternion.identity, 0);
+        EngineHost.Step();
+        return go.GetComponent<T>();
+    }
+
+    // A hit zone of another side dealt by this client at a spot: it touches what is there
+    public static T Hit<T>(GameObject prefab, Vector3 at, int damage = 1) where T : Trigger
+    {
+        T t = Object.Instantiate(prefab, at, Quaternion.identity).GetComponent<T>();
+        t.team = 99;
+        t.mine = true;
+        t.attacker = t.gameObject;
+        t.damage = damage;
+        EngineHost.Step(2);
+        return t;
+    }
+}

@@ -1,0 +1,68 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// J23: the babies of an alpha, as this player's gorilla and kangaroo lead them.
+public class SquadTests
+{
+    [Fact]
+    public void BabiesFollowRideAndAreUsedUp()
+    {
+        Gorilla g = AnimalTests.PlayerGorilla();
+        g.quickCast = true;
+        Squad first = g.mySquad[0], second = g.mySquad[1];
+        Assert.All(g.mySquad, s => Assert.True(s.alpha == g && s.team == g.team));
+        // the first rides on the back, the other follows when the alpha gets away
+        Assert.Equal(g.backSpot, first.body.main.transform.parent);
+        Assert.DoesNotContain(first.body.GetComponentsInChildren<Collider>(), c => c.enabled);
+        g.body.main.position += new Vector3(0, 0, 25);
+        EngineHost.Step(2);
+        Vector3 toAlpha = g.body.main.position - second.body.main.position;
+        Assert.True(Vector3.Dot(second.body.main.velocity, toAlpha.normalized) > 4);
+        // E smashes the rider into the ground, the next one climbs on and R throws it
+        AnimalTests.Press(KeyCode.E);
+        Assert.Equal(first.transform, first.body.main.transform.parent);
+        Game.Wait(1.3f);
+        Assert.True(first.dead);
+        Assert.Equal(g.backSpot, second.body.main.transform.parent);
+        AnimalTests.Press(KeyCode.R);
+        Game.Wait(0.8f);
+        Assert.Equal(second.transform, second.body.main.transform.parent);
+        Assert.True(second.rbMove == null);
+        Assert.True(second.body.main.velocity.magnitude > 10);
+        Assert.Empty(g.mySquad);
+        Assert.True(AnimalTests.Clean());
+    }
+
+    [Fact]
+    public void ABabyLosesLimbsAndLeavesTheSquadWhenItsHeadGoes()
+    {
+        Gorilla g = AnimalTests.PlayerGorilla();
+        Squad baby = g.mySquad[1];
+        Arena.Hit<Trigger>(Prefabs.Fist, baby.bodyParts.lForearm.position);
+        Assert.True(baby.body.dcedLimbs[3]);
+        Assert.Contains(g.mySquad, s => s == baby);
+        Arena.Hit<Trigger>(Prefabs.Fist, baby.body.limbCols[0].transform.position);
+        Assert.True(baby.dead && baby.body.dcedLimbs[0]);
+        Assert.DoesNotContain(g.mySquad, s => s == baby);
+        Assert.Single(g.mySquad);
+        Assert.True(AnimalTests.Clean());
+    }
+
+    [Fact]
+    public void TheKangarooLaunchesTheBabyInItsPouchAndReloadsTheNext()
+    {
+        Kangaroo k = AnimalTests.TakeAlpha<Kangaroo>();
+        k.quickCast = true;
+        Squad first = k.mySquad[0], second = k.mySquad[1];
+        Assert.Equal(k.pouch, first.body.main.transform.parent);
+        Assert.NotEqual(k.pouch, second.body.main.transform.parent);
+        AnimalTests.Press(KeyCode.R);
+        Game.Wait(0.7f);
+        Assert.Contains(PhotonHost.Sent, m => m.Method == "AbilityTwo" && m.ViewID == first.phoView.viewID);
+        Assert.True(first.body.main.velocity.magnitude > 10);
+        Assert.Equal(k.pouch, second.body.main.transform.parent);
+        Assert.Equal(new[] { second }, k.mySquad);
+        Assert.True(AnimalTests.Clean());
+    }
+}

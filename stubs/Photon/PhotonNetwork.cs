@@ -428,8 +428,7 @@ public static class PhotonNetwork
 
 	static void Serialize(PhotonView v, List<UnityEngine.MonoBehaviour> observed, PhotonStream stream)
 	{
-		PhotonMessageInfo info = new PhotonMessageInfo { sender = v.owner, photonView = v, timestamp = Time.time };
-		object[] args = { stream, info };
+		object[] args = { stream, new PhotonMessageInfo() };
 		foreach (UnityEngine.MonoBehaviour mb in observed)
 		{
 			MethodInfo m = mb == null ? null : FindMethod(mb.GetType(), "OnPhotonSerializeView", args, false);

@@ -34,12 +34,7 @@ public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffer
 [AttributeUsage(AttributeTargets.Method)]
 public class PunRPC : Attribute { }
 
-public struct PhotonMessageInfo
-{
-	public PhotonPlayer sender;
-	public PhotonView photonView;
-	public double timestamp;
-}
+public struct PhotonMessageInfo { }
 
 public class TypedLobby
 {
@@ -180,11 +175,7 @@ public class Room : RoomInfo
 		return true;
 	}
 
-	public void SetCustomProperties(ExitGames.Client.Photon.Hashtable propertiesToSet, ExitGames.Client.Photon.Hashtable expectedValues = null, bool webForward = false)
-	{
-		if (!Expected(customProperties, expectedValues)) return;
-		customProperties.Merge(propertiesToSet);
-	}
+	public void SetCustomProperties(ExitGames.Client.Photon.Hashtable propertiesToSet) { customProperties.Merge(propertiesToSet); }
 }
 
 public class PhotonStream

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: AnimationCurve and Keyframe (Hermite interpolation between keys,
+// Stand-in for the Unity engine: AnimationCurve and Keyframe (Hermite interpolation with flat tangents between keys,
 // clamped to the first and last key outside them).
 using System;
 
@@ -6,12 +6,8 @@ namespace UnityEngine
 {
     public struct Keyframe
     {
-        public float time, value, inTangent, outTangent;
-        public Keyframe(float time, float value) : this(time, value, 0, 0) { }
-        public Keyframe(float time, float value, float inTangent, float outTangent)
-        {
-            this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
-        }
+        public float time, value;
+        public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
     [Serializable]
@@ -39,9 +35,8 @@ namespace UnityEngine
             int i = 0;
             while (time > keys[i + 1].time) i++;
             Keyframe a = keys[i], b = keys[i + 1];
-            float dt = b.time - a.time, t = (time - a.time) / dt, t2 = t * t, t3 = t2 * t;
-            return (2 * t3 - 3 * t2 + 1) * a.value + (t3 - 2 * t2 + t) * dt * a.outTangent
-                + (-2 * t3 + 3 * t2) * b.value + (t3 - t2) * dt * b.inTangent;
+            float t = (time - a.time) / (b.time - a.time), t2 = t * t, t3 = t2 * t;
+            return (2 * t3 - 3 * t2 + 1) * a.value + (-2 * t3 + 3 * t2) * b.value;
         }
     }
 }

@@ -13,16 +13,8 @@ namespace UnityEngine
         static string Text(object message) { return message == null ? "Null" : message.ToString(); }
 
         public static void Log(object message) { Write(Text(message), false); }
-        public static void Log(object message, Object context) { Write(Text(message), false); }
-        public static void LogFormat(string format, params object[] args) { Write(string.Format(format, args), false); }
         public static void LogWarning(object message) { Write(Text(message), false); }
-        public static void LogWarning(object message, Object context) { Write(Text(message), false); }
         public static void LogError(object message) { Write(Text(message), true); }
-        public static void LogError(object message, Object context) { Write(Text(message), true); }
         public static void LogException(Exception exception) { Engine.LogException(exception); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
 }

@@ -172,7 +172,7 @@ namespace UnityEngine
         // ---- instantiate ----
         static readonly Assembly stubs = typeof(Engine).Assembly;
 
-        internal static Object Clone(Object original, Transform parent, bool worldStays, bool posed, Vector3 pos, Quaternion rot, bool wake)
+        internal static Object Clone(Object original, Transform parent, bool posed, Vector3 pos, Quaternion rot)
         {
             if (!Object.Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.go;
@@ -192,15 +192,14 @@ namespace UnityEngine
             root.name = src.name + "(Clone)";
             Transform rt = root.transform;
             if (posed) { rt.SetParent(parent, false); rt.position = pos; rt.rotation = rot; }
-            else if (parent != null && !worldStays) rt.SetParent(parent, false);
+            else if (parent != null) rt.SetParent(parent, false);
             else
             {
                 rt.SetParent(null, false);
                 rt.position = src.transform.position;
                 rt.rotation = src.transform.rotation;
-                if (parent != null) rt.SetParent(parent, true);
             }
-            if (wake && assetMode == 0) RefreshTree(rt);
+            if (assetMode == 0) RefreshTree(rt);
             return (Object)map[original];
         }
         static GameObject CopyTree(GameObject src, Dictionary<object, object> map, List<Component> pairs)
@@ -446,7 +445,6 @@ namespace UnityEngine
             behaviours.RemoveAll(b => b.destroyed);
             sceneName = name;
             sceneIndex = index;
-            Time.levelLoadTime = Time.timeD;
             deferring++;
             try { scenes[index].Value(); }
             finally { deferring--; }
@@ -465,7 +463,6 @@ namespace UnityEngine
             assetMode = deferring = 0;
             loading = inFrame = false;
             Physics.gravity = new Vector3(0, -9.81f, 0);
-            Physics.queriesHitTriggers = true;
             Physics.contacts.Clear();
             Time.Reset();
         }

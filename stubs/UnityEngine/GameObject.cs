@@ -1,12 +1,9 @@
 // Stand-in for the Unity engine: GameObject (components, activation, tags, layers, Find).
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-
     public sealed class GameObject : Object
     {
         internal readonly List<Component> comps = new List<Component>();
@@ -15,12 +12,7 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(typeof(Transform), name) { }
-        public GameObject(string name, params Type[] components) : this(typeof(Transform), name)
-        {
-            if (components != null) foreach (Type t in components) AddComponent(t);
-        }
         internal GameObject(Type transformType, string name)
         {
             this.name = name;
@@ -48,7 +40,6 @@ namespace UnityEngine
             Engine.RefreshTree(transform);
         }
 
-        public bool CompareTag(string t) { return tag == t; }
 
         // Adds the component raw: no RequireComponent, no Awake.
         internal Component AddRaw(Type type)
@@ -74,8 +65,7 @@ namespace UnityEngine
                 return rt;
             }
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type need in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (need != null && GetComponent(need) == null) AddComponent(need);
+                if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             Component c = AddRaw(type);
             if (c is MonoBehaviour mb) Engine.Refresh(mb);
             return c;
@@ -129,25 +119,6 @@ namespace UnityEngine
             Collect(l, includeInactive, false);
             return l.ToArray();
         }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parentField)
-                if (t.gameObject.activeInHierarchy) { T c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
-            return default(T);
-        }
-
-        // Calls the named method on every MonoBehaviour here (disabled ones too, as Unity does).
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            bool any = false;
-            foreach (Component c in comps.ToArray())
-                if (c is MonoBehaviour mb && Engine.Send(mb, methodName, value == null ? new object[0] : new[] { value })) any = true;
-            if (!any && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
 
         // Active scene objects only; a path with '/' starts at a root object.
         public static GameObject Find(string name)
@@ -162,12 +133,6 @@ namespace UnityEngine
                 if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
             }
             return null;
-        }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
         }
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {

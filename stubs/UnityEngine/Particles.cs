@@ -26,6 +26,5 @@ namespace UnityEngine
             m_StartTime = Time.time;
         }
 
-        public void Stop() { m_Playing = false; }
     }
 }

@@ -1,20 +1,19 @@
 // Stand-in for the Unity engine: plain physics. Rigidbodies integrate velocity and gravity each
 // fixed step and are pushed out of static colliders; colliders are world-space boxes (AABBs)
-// that send trigger/collision messages and answer ray, sphere and overlap queries. Joints hold values.
+// that send trigger/collision messages and answer ray and sphere casts. Joints hold values.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-    public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
 
     [Flags]
     public enum RigidbodyConstraints
     {
         None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
         FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-        FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+        FreezeAll = 126
     }
 
     public class Rigidbody : Component
@@ -23,18 +22,11 @@ namespace UnityEngine
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
         public float mass { get; set; } = 1;
-        public float drag { get; set; }
         public float angularDrag { get; set; } = 0.05f;
         public float maxAngularVelocity { get; set; } = 7;
         public float maxDepenetrationVelocity { get; set; } = 1e10f;
         public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
-        public bool detectCollisions { get; set; } = true;
-        public bool freezeRotation
-        {
-            get { return (constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation; }
-            set { constraints = value ? constraints | RigidbodyConstraints.FreezeRotation : constraints & ~RigidbodyConstraints.FreezeRotation; }
-        }
         public RigidbodyConstraints constraints { get; set; }
         public Vector3 centerOfMass { get; set; }
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
@@ -52,22 +44,9 @@ namespace UnityEngine
             }
         }
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { if (!isKinematic) dv += Change(force, mode, mass); }
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
-        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.TransformDirection(force), mode); }
         // Torque over a unit inertia scaled by mass.
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { if (!isKinematic) dw += Change(torque, mode, mass); }
         public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { AddTorque(transform.TransformDirection(torque), mode); }
-        public void AddExplosionForce(float force, Vector3 at, float radius, float upwards = 0, ForceMode mode = ForceMode.Force)
-        {
-            Vector3 d = position - at;
-            float m = d.magnitude;
-            if (radius > 0 && m > radius) return;
-            AddForce((m > 0 ? d * (1 / m) : Vector3.up) * (force * (radius > 0 ? 1 - m / radius : 1)) + Vector3.up * upwards, mode);
-        }
-        public void MovePosition(Vector3 p) { position = p; }
-        public void MoveRotation(Quaternion r) { rotation = r; }
-        public void Sleep() { velocity = angularVelocity = Vector3.zero; }
-        public void WakeUp() { }
     }
 
     public class Collider : Component
@@ -135,21 +114,17 @@ namespace UnityEngine
     public class Collision
     {
         internal Collider m_Collider;
-        internal Vector3 m_Relative;
         public Collider collider { get { return m_Collider; } }
         public Rigidbody rigidbody { get { return m_Collider.attachedRigidbody; } }
         public GameObject gameObject { get { Rigidbody rb = rigidbody; return rb != null ? rb.gameObject : m_Collider.gameObject; } }
         public Transform transform { get { return gameObject.transform; } }
-        public Vector3 relativeVelocity { get { return m_Relative; } }
     }
 
     public struct Ray
     {
-        Vector3 m_Origin, m_Direction;
-        public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
-        public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
-        public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
-        public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+        public Vector3 origin { get; }
+        public Vector3 direction { get; }
     }
 
     public struct RaycastHit
@@ -159,8 +134,6 @@ namespace UnityEngine
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
         public float distance { get; set; }
-        public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
-        public Transform transform { get { Rigidbody rb = rigidbody; return rb != null ? rb.transform : m_Collider != null ? m_Collider.transform : null; } }
     }
 
     // One fixed layer table holding every layer the scripts name; 8 and 9 are the numbers Item.cs
@@ -175,11 +148,9 @@ namespace UnityEngine
             names[12] = "GroundOnly"; names[13] = "Character";
         }
         int m_Mask;
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
         public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
         public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }
         public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? names[layer] ?? "" : ""; }
         public static int GetMask(params string[] layerNames)
         {
             int m = 0;
@@ -190,9 +161,8 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = -5, AllLayers = -1;
+        public const int DefaultRaycastLayers = -5;
         public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
-        public static bool queriesHitTriggers { get; set; } = true;
         const float Touch = 0.01f;
 
         internal static readonly Dictionary<(Collider, Collider), bool> contacts = new Dictionary<(Collider, Collider), bool>();
@@ -243,7 +213,6 @@ namespace UnityEngine
                 rb.dv = rb.dw = Vector3.zero;
                 if (rb.isKinematic) continue;
                 if (rb.useGravity) v += gravity * dt;
-                v *= Math.Max(0, 1 - rb.drag * dt);
                 w *= Math.Max(0, 1 - rb.angularDrag * dt);
                 v = Frozen(v, rb.constraints, 2);
                 w = Frozen(w, rb.constraints, 16);
@@ -303,15 +272,10 @@ namespace UnityEngine
             foreach (var e in entered)
             {
                 if (e.Item3) { Notify(e.Item1, "OnTriggerEnter", e.Item2); Notify(e.Item2, "OnTriggerEnter", e.Item1); }
-                else { Notify(e.Item1, "OnCollisionEnter", Hit(e.Item1, e.Item2)); Notify(e.Item2, "OnCollisionEnter", Hit(e.Item2, e.Item1)); }
+                else { Notify(e.Item1, "OnCollisionEnter", new Collision { m_Collider = e.Item2 }); Notify(e.Item2, "OnCollisionEnter", new Collision { m_Collider = e.Item1 }); }
             }
             foreach (var e in exited)
                 if (e.Item3) { Notify(e.Item1, "OnTriggerExit", e.Item2); Notify(e.Item2, "OnTriggerExit", e.Item1); }
-        }
-        static Collision Hit(Collider self, Collider other)
-        {
-            Rigidbody a = self.attachedRigidbody, b = other.attachedRigidbody;
-            return new Collision { m_Collider = other, m_Relative = (b != null ? b.velocity : Vector3.zero) - (a != null ? a.velocity : Vector3.zero) };
         }
         // To the scripts on the collider's GameObject and on its rigidbody's (disabled scripts too, as in Unity).
         static void Notify(Collider c, string message, object arg)
@@ -326,11 +290,8 @@ namespace UnityEngine
         }
 
         // ---- queries over collider boxes ----
-        static bool Hits(Collider c, int mask, QueryTriggerInteraction q)
-        {
-            if (!c.enabled || (mask & (1 << c.gameObject.layer)) == 0) return false;
-            return !c.isTrigger || (q == QueryTriggerInteraction.Collide || q == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
-        }
+        // Triggers are hit too (queriesHitTriggers is on by default).
+        static bool Hits(Collider c, int mask) { return c.enabled && (mask & (1 << c.gameObject.layer)) != 0; }
         // Slab test of a ray against the box grown by radius; a box the ray starts in is skipped, as in Unity.
         static bool Cast(Vector3 o, Vector3 d, float radius, float max, Collider c, out RaycastHit hit)
         {
@@ -355,12 +316,12 @@ namespace UnityEngine
             hit = new RaycastHit { m_Collider = c, distance = tmin, normal = n, point = o + d * tmin - n * radius };
             return true;
         }
-        static List<RaycastHit> CastAll(Vector3 o, Vector3 d, float radius, float max, int mask, QueryTriggerInteraction q)
+        static List<RaycastHit> CastAll(Vector3 o, Vector3 d, float radius, float max, int mask)
         {
             var hits = new List<RaycastHit>();
             d = d.normalized;
             foreach (Collider c in All<Collider>())
-                if (Hits(c, mask, q) && Cast(o, d, radius, max, c, out RaycastHit h)) hits.Add(h);
+                if (Hits(c, mask) && Cast(o, d, radius, max, c, out RaycastHit h)) hits.Add(h);
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits;
         }
@@ -370,54 +331,21 @@ namespace UnityEngine
             return hits.Count > 0;
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
-            return CastAll(origin, direction, 0, maxDistance, layerMask, q).Count > 0;
+            return CastAll(origin, direction, 0, maxDistance, layerMask).Count > 0;
         }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
-            return First(CastAll(origin, direction, 0, maxDistance, layerMask, q), out hitInfo);
+            return First(CastAll(origin, direction, 0, maxDistance, layerMask), out hitInfo);
         }
-        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
-            return Raycast(ray.origin, ray.direction, maxDistance, layerMask, q);
+            return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
         }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
+        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
-            return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, q);
-        }
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
-        {
-            return CastAll(origin, direction, 0, maxDistance, layerMask, q).ToArray();
-        }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
-        {
-            return RaycastAll(ray.origin, ray.direction, maxDistance, layerMask, q);
-        }
-        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
-        {
-            return First(CastAll(origin, direction, radius, maxDistance, layerMask, q), out hitInfo);
-        }
-        public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
-        {
-            return SphereCast(ray.origin, radius, ray.direction, out hitInfo, maxDistance, layerMask, q);
-        }
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
-        {
-            var l = new List<Collider>();
-            foreach (Collider c in All<Collider>())
-            {
-                if (!Hits(c, layerMask, q)) continue;
-                Vector3 mn, mx;
-                c.Box(out mn, out mx);
-                Vector3 near = Vector3.Max(mn, Vector3.Min(mx, position));
-                if ((near - position).sqrMagnitude <= radius * radius) l.Add(c);
-            }
-            return l.ToArray();
-        }
-        public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
-        {
-            return OverlapSphere(position, radius, layerMask, q).Length > 0;
+            return First(CastAll(origin, direction, radius, maxDistance, layerMask), out hitInfo);
         }
     }
 
@@ -426,27 +354,14 @@ namespace UnityEngine
     {
         public Rigidbody connectedBody { get; set; }
         public Vector3 axis { get; set; } = Vector3.right;
-        public Vector3 anchor { get; set; }
-        public Vector3 connectedAnchor { get; set; }
-        public bool autoConfigureConnectedAnchor { get; set; } = true;
-        public bool enableCollision { get; set; }
-        public float breakForce { get; set; } = Mathf.Infinity;
-        public float breakTorque { get; set; } = Mathf.Infinity;
     }
 
-    public struct JointSpring { public float spring, damper, targetPosition; }
-    public struct JointLimits { public float min, max, bounciness, bounceMinVelocity, contactDistance; }
-    public struct JointMotor { public float targetVelocity, force; public bool freeSpin; }
+    public struct JointSpring { public float spring, targetPosition; }
 
     public class HingeJoint : Joint
     {
         Quaternion? m_Rest;
         public JointSpring spring { get; set; }
-        public JointLimits limits { get; set; }
-        public JointMotor motor { get; set; }
-        public bool useSpring { get; set; }
-        public bool useLimits { get; set; }
-        public bool useMotor { get; set; }
         // Degrees turned about the axis since the first read, relative to the connected body.
         public float angle
         {

@@ -1,12 +1,11 @@
 // Stand-in for the Unity engine: renderers, materials, cameras, lights, screen, quality and
 // immediate-mode GUI settings. Nothing is drawn; they hold their values.
-using System;
 using System.Collections.Generic;
 using UnityEngine.Rendering;
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off = 0, On = 1, TwoSided = 2, ShadowsOnly = 3 }
+    public enum ShadowCastingMode { On = 1, ShadowsOnly = 3 }
 }
 
 namespace UnityEngine
@@ -23,10 +22,10 @@ namespace UnityEngine
         {
             get
             {
-                if (m_MaterialOwner != GetInstanceID())
+                if (m_MaterialOwner != id)
                 {
                     m_Material = m_Material is null ? new Material((Shader)null) : new Material(m_Material);
-                    m_MaterialOwner = GetInstanceID();
+                    m_MaterialOwner = id;
                 }
                 return m_Material;
             }
@@ -40,16 +39,7 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         Vector3[] m_Positions = new Vector3[2];
-        public int positionCount
-        {
-            get { return m_Positions.Length; }
-            set { Array.Resize(ref m_Positions, value); }
-        }
-        public void SetPosition(int index, Vector3 position)
-        {
-            m_Positions[index] = position;
-        }
-        public Vector3 GetPosition(int index) { return m_Positions[index]; }
+        public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
     }
 
     public class Shader : Object
@@ -82,7 +72,6 @@ namespace UnityEngine
         }
 
         public void SetColor(string name, Color value) { colors[Shader.PropertyToID(name)] = value; }
-        public Color GetColor(string name) { colors.TryGetValue(Shader.PropertyToID(name), out Color c); return c; }
         public void SetFloat(int nameID, float value) { floats[nameID] = value; }
         public float GetFloat(int nameID) { floats.TryGetValue(nameID, out float f); return f; }
 
@@ -135,7 +124,7 @@ namespace UnityEngine
         public static float ambientIntensity { get; set; } = 1;
     }
 
-    public enum ShadowQuality { Disable = 0, HardOnly = 1, All = 2 }
+    public enum ShadowQuality { Disable = 0, All = 2 }
 
     public static class QualitySettings
     {
@@ -175,13 +164,9 @@ namespace UnityEngine
         public static Display[] displays = { new Display() };
     }
 
-    public enum HideFlags
-    {
-        None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8,
-        DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61
-    }
+    public enum HideFlags { DontSave = 52 }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { UpperLeft = 0 }
 
     public class GUIStyleState
     {

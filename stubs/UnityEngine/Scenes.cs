@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: scenes (built by host-registered builders), Application and
 // Resources (host-registered prefabs).
-using System;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine.SceneManagement
@@ -10,13 +9,10 @@ namespace UnityEngine.SceneManagement
         internal string m_Name;
         internal int m_Index;
         public string name { get { return m_Name; } }
-        public int buildIndex { get { return m_Index; } }
-        public bool IsValid() { return m_Index >= 0; }
     }
 
     public static class SceneManager
     {
-        public static int sceneCountInBuildSettings { get { return Engine.scenes.Count; } }
         public static Scene GetActiveScene() { return new Scene { m_Name = Engine.sceneName, m_Index = Engine.sceneIndex }; }
         // At the end of the current frame (at once between frames).
         public static void LoadScene(string sceneName) { Engine.RequestScene(sceneName); }
@@ -32,14 +28,7 @@ namespace UnityEngine
 {
     public static class Application
     {
-        public static bool isPlaying { get { return true; } }
-        public static bool runInBackground { get; set; }
-        public static int targetFrameRate { get; set; } = -1;
-        public static string version { get { return "1.0"; } }
-        public static int loadedLevel { get { return Engine.sceneIndex; } }
-        public static string loadedLevelName { get { return Engine.sceneName; } }
         public static void LoadLevel(int index) { SceneManager.LoadScene(index); }
-        public static void LoadLevel(string name) { SceneManager.LoadScene(name); }
         public static void Quit() { EngineHost.QuitRequested = true; }
     }
 
@@ -49,11 +38,6 @@ namespace UnityEngine
         {
             Engine.prefabs.TryGetValue(path, out GameObject go);
             return go;
-        }
-        public static Object Load(string path, Type systemTypeInstance)
-        {
-            Object o = Load(path);
-            return systemTypeInstance.IsInstanceOfType(o) ? o : null;
         }
         public static T Load<T>(string path) where T : Object { return Load(path) as T; }
     }

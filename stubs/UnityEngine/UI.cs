@@ -21,7 +21,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { calls.Add(call); }
-        public void RemoveListener(UnityAction call) { calls.Remove(call); }
         public void Invoke()
         {
             foreach (UnityAction call in calls.ToArray()) call();
@@ -31,7 +30,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
         public void Invoke(T0 arg0)
         {
             foreach (UnityAction<T0> call in calls.ToArray()) call(arg0);
@@ -124,15 +122,14 @@ namespace UnityEngine.UI
     public class Slider : Selectable
     {
         public class SliderEvent : UnityEvent<float> { }
-        float m_Min, m_Max = 1, m_Value;
+        float m_Max = 1, m_Value;
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-        public float minValue { get { return m_Min; } set { m_Min = value; Set(m_Value); } }
         public float maxValue { get { return m_Max; } set { m_Max = value; Set(m_Value); } }
-        // Clamped to minValue..maxValue.
+        // Clamped to 0..maxValue.
         public float value { get { return m_Value; } set { Set(value); } }
         void Set(float v)
         {
-            v = Mathf.Clamp(v, m_Min, m_Max);
+            v = Mathf.Clamp(v, 0, m_Max);
             if (v == m_Value) return;
             m_Value = v;
             onValueChanged.Invoke(v);

@@ -199,14 +199,12 @@ public static class Game
 
     static T Active<T>(string name) where T : Component
     {
-        foreach (T c in Object.FindObjectsOfType<T>())
+        T c = Find<T>(name);
+        if (c == null || !c.gameObject.activeInHierarchy)
         {
-            if (c.name == name)
-            {
-                return c;
-            }
+            throw new ArgumentException("no active " + typeof(T).Name + " named " + name);
         }
-        throw new ArgumentException("no active " + typeof(T).Name + " named " + name);
+        return c;
     }
 
     // Another client's room in a lobby, with the properties this game's own clients give their
@@ -270,14 +268,14 @@ public static class Game
     {
         List<string> output = new List<string>();
         string[] w = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-        if (w.Length == 0 || w[0].StartsWith("#"))
+        if (w.Length == 0)
         {
             return output;
         }
         switch (w[0])
         {
             case "click": Click(w[1]); break;
-            case "type": Type(w[1], Rest(line, 2)); break;
+            case "type": Type(w[1], string.Join(" ", w, 2, w.Length - 2)); break;
             case "toggle": Toggle(w[1], w[2] == "on"); break;
             case "slide": Slide(w[1], Float(w[2])); break;
             case "hover": Hover(w[1]); break;
@@ -361,17 +359,5 @@ public static class Game
     static float Float(string s)
     {
         return float.Parse(s, CultureInfo.InvariantCulture);
-    }
-
-    // The text after the first n words of the line.
-    static string Rest(string line, int n)
-    {
-        string rest = line.TrimStart();
-        for (int i = 0; i < n; i++)
-        {
-            int space = rest.IndexOf(' ');
-            rest = space < 0 ? string.Empty : rest.Substring(space + 1).TrimStart();
-        }
-        return rest;
     }
 }

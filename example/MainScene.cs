@@ -42,12 +42,12 @@ public static class MainScene
         net.version = "V0.0.1";
         net.lightMat = new Material(Shader.Find("Standard"));
         net.spectateCam = Prefabs.SpectateCam;
-        net.lobbySong = Clip("LobbySong", 120);
-        net.mainSong = Clip("MainSong", 180);
-        net.animalWinSong = Clip("AnimalWinSong", 7);
-        net.animalLoseSong = Clip("AnimalLoseSong", 7);
-        net.humanWinSong = Clip("HumanWinSong", 7);
-        net.humanLoseSong = Clip("HumanLoseSong", 7);
+        net.lobbySong = Prefabs.Clip("LobbySong", 120);
+        net.mainSong = Prefabs.Clip("MainSong", 180);
+        net.animalWinSong = Prefabs.Clip("AnimalWinSong", 7);
+        net.animalLoseSong = Prefabs.Clip("AnimalLoseSong", 7);
+        net.humanWinSong = Prefabs.Clip("HumanWinSong", 7);
+        net.humanLoseSong = Prefabs.Clip("HumanLoseSong", 7);
         music.clip = net.lobbySong;
         net.defaultTextColor = Color.white;
         net.leaderTextColor = new Color(1, 0.8f, 0);
@@ -81,10 +81,8 @@ public static class MainScene
         }
         UIManager vision = canvas.AddComponent<UIManager>();
         net.countdown = AddLabel("Countdown", canvas.transform, "");
-        net.waitingText = AddLabel("WaitingText", canvas.transform, "Waiting for players...").gameObject;
-        net.waitingText.SetActive(false);
-        net.searchingText = AddLabel("SearchingText", canvas.transform, "Searching for a game...").gameObject;
-        net.searchingText.SetActive(false);
+        net.waitingText = Hidden(AddLabel("WaitingText", canvas.transform, "Waiting for players...")).gameObject;
+        net.searchingText = Hidden(AddLabel("SearchingText", canvas.transform, "Searching for a game...")).gameObject;
 
         // 0: name and connect
         Transform title = menus.menus[0].transform;
@@ -180,10 +178,9 @@ public static class MainScene
         effects.curResolutionText = AddLabel("Resolution", settings, "");
         AddButton("ResolutionUp", settings, () => effects.ChangeResolution(true));
         AddButton("ResolutionDown", settings, () => effects.ChangeResolution(false));
-        effects.multiDisplayGroup = AddChild("DisplayGroup", settings, true);
-        effects.curMonitorText = AddLabel("Display", effects.multiDisplayGroup.transform, "");
-        AddButton("DisplayUp", effects.multiDisplayGroup.transform, () => effects.ChangeDisplay(true));
-        AddButton("DisplayDown", effects.multiDisplayGroup.transform, () => effects.ChangeDisplay(false));
+        effects.curMonitorText = AddLabel("Display", settings, "");
+        AddButton("DisplayUp", settings, () => effects.ChangeDisplay(true));
+        AddButton("DisplayDown", settings, () => effects.ChangeDisplay(false));
         effects.applyResolutionButton = AddButton("Apply", settings, effects.ApplyResolution);
         effects.applyResolutionButton.interactable = false;
         menus.firstSelected[4] = effects.buttons[0].gameObject;
@@ -211,17 +208,12 @@ public static class MainScene
         net.animalsInQuickplay = new Text[8];
         net.classicKickButts = new Button[16];
         net.classicSwitchButts = new Button[16];
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < 16; i++)
         {
-            net.humansInQuickplay[i] = AddLabel("Human" + (i + 1), quick, "");
-            net.classicKickButts[i] = Hidden(AddButton("KickHuman" + (i + 1), quick, null));
-            net.classicSwitchButts[i] = Hidden(AddButton("SwitchHuman" + (i + 1), quick, null));
-        }
-        for (int i = 0; i < 8; i++)
-        {
-            net.animalsInQuickplay[i] = AddLabel("Animal" + (i + 1), quick, "");
-            net.classicKickButts[8 + i] = Hidden(AddButton("KickAnimal" + (i + 1), quick, null));
-            net.classicSwitchButts[8 + i] = Hidden(AddButton("SwitchAnimal" + (i + 1), quick, null));
+            string slot = (i < 8 ? "Human" : "Animal") + (i % 8 + 1);
+            (i < 8 ? net.humansInQuickplay : net.animalsInQuickplay)[i % 8] = AddLabel(slot, quick, "");
+            net.classicKickButts[i] = Hidden(AddButton("Kick" + slot, quick, null));
+            net.classicSwitchButts[i] = Hidden(AddButton("Switch" + slot, quick, null));
         }
         net.quickplayReady = Vote(quick, net);
         Button quitQuick = AddButton("Quit", quick, net.QuitALobby);
@@ -262,7 +254,6 @@ public static class MainScene
         InGameMenuController pause = inGame.AddComponent<InGameMenuController>();
         pause.e = events;
         pause.menus = new GameObject[] { AddChild("Playing", inGame.transform, true), AddChild("PauseMenu", inGame.transform, false), AddChild("PauseControls", inGame.transform, false) };
-        pause.pauseMenu = pause.menus[1];
         // what the player's human looks at, shown over the game
         vision.visionText = AddLabel("VisionText", pause.menus[0].transform, "");
         Transform paused = pause.menus[1].transform;
@@ -327,7 +318,7 @@ public static class MainScene
     static Button Vote(Transform lobby, ZooicideNetworkManager net)
     {
         Button vote = Hidden(AddButton("VoteToStart", lobby, net.SetReady));
-        AddLabel("VoteToStartText", vote.transform, "Vote to Start").fontSize = 35;
+        AddLabel("VoteToStartText", vote.transform, "Vote to Start");
         return vote;
     }
 
@@ -344,15 +335,10 @@ public static class MainScene
         trigger.triggers.Add(exit);
     }
 
-    static Button Hidden(Button button)
+    static T Hidden<T>(T c) where T : Component
     {
-        button.gameObject.SetActive(false);
-        return button;
-    }
-
-    static AudioClip Clip(string name, int seconds)
-    {
-        return AudioClip.Create(name, seconds * 44100, 2, 44100, false);
+        c.gameObject.SetActive(false);
+        return c;
     }
 
     static GameObject AddChild(string name, Transform parent, bool active)

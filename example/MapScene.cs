@@ -11,9 +11,9 @@ public static class MapScene
         // the scene's lighting: the ambient intensity the low-quality lighting setting starts from
         RenderSettings.ambientIntensity = 2;
         // thick enough that a dive at 80 m/s is stopped, not pushed through
-        GameObject ground = Box("Ground", null, new Vector3(0, -5, 0), new Vector3(400, 10, 400), false);
+        GameObject ground = Box("Ground", new Vector3(0, -5, 0), new Vector3(400, 10, 400), false);
         ground.layer = LayerMask.NameToLayer("Ground");
-        Box("Stairs", null, new Vector3(0, 1, 60), new Vector3(6, 2, 6), false).layer = LayerMask.NameToLayer("Stairs");
+        Box("Stairs", new Vector3(0, 1, 60), new Vector3(6, 2, 6), false).layer = LayerMask.NameToLayer("Stairs");
 
         GameObject cam = new GameObject("Main Camera");
         cam.tag = "MainCamera";
@@ -27,7 +27,7 @@ public static class MapScene
 
         // On-screen texts of the round
         Transform hud = new GameObject("HUD").AddComponent<Canvas>().transform;
-        GameManager game = Net("GameManager", null, 0, 0, 0).AddComponent<GameManager>();
+        GameManager game = Net("GameManager", Vector3.zero).AddComponent<GameManager>();
         game.humans = new List<GameObject>();
         game.gameWinText = Label("GameWinText", hud);
         game.connectionDebugs = Label("ConnectionText", hud);
@@ -49,7 +49,7 @@ public static class MapScene
         animals.alphaSpawnPosition.transform.position = new Vector3(60, 1, 0);
 
         // ItemManager draws up to 30, 16 and 9 points of the tiers (key included)
-        ItemManager items = Net("ItemManager", null, 0, 0, 0).AddComponent<ItemManager>();
+        ItemManager items = Net("ItemManager", Vector3.zero).AddComponent<ItemManager>();
         items.key = Prefabs.Key;
         items.tier1Items = Prefabs.Tier1Items;
         items.tier2Items = Prefabs.Tier2Items;
@@ -79,7 +79,7 @@ public static class MapScene
             GameObject vent = new GameObject("GasVent " + (i + 1));
             vent.transform.position = new Vector3(20 * i, 0, 30);
             AudioSource hiss = vent.AddComponent<AudioSource>();
-            hiss.clip = Clip("GasHiss", 2);
+            hiss.clip = Prefabs.Clip("GasHiss", 2);
             hiss.loop = true;
             ParticleSystem.MainModule gas = vent.AddComponent<ParticleSystem>().main;
             gas.duration = 5;
@@ -107,16 +107,16 @@ public static class MapScene
         breakable.script = broken.GetComponent<Door>();
         breakable.trigger = broken.GetComponent<SphereCollider>();
 
-        AutomaticDoor auto = Box("AutomaticDoor", null, new Vector3(-20, 2, 0), new Vector3(4, 4, 4), true).AddComponent<AutomaticDoor>();
+        AutomaticDoor auto = Box("AutomaticDoor", new Vector3(-20, 2, 0), new Vector3(4, 4, 4), true).AddComponent<AutomaticDoor>();
         auto.objectsInside = new List<GameObject>();
         auto.innerRDoor = Prefabs.Node("InnerRDoor", auto.transform, 1.2f, 0, -0.34f).transform;
         auto.innerLDoor = Prefabs.Node("InnerLDoor", auto.transform, -1.2f, 0, -0.34f).transform;
 
-        GameObject gate = Box("Gate", null, new Vector3(20, 2, -40), new Vector3(6, 4, 0.5f), false);
+        GameObject gate = Box("Gate", new Vector3(20, 2, -40), new Vector3(6, 4, 0.5f), false);
         gate.AddComponent<PhotonView>();
         GateDoor gateDoor = gate.AddComponent<GateDoor>();
         gateDoor.openHeight = 4;
-        Reach(Net("GateButton", null, 16, 1, -40)).AddComponent<GateButton>().door = gateDoor;
+        Reach(Net("GateButton", new Vector3(16, 1, -40))).AddComponent<GateButton>().door = gateDoor;
 
         // Hazards and food
         GetFatTrigger food = Hazard<GetFatTrigger>("Food", new Vector3(-20, 0.5f, 40));
@@ -138,7 +138,7 @@ public static class MapScene
         speaker.AddComponent<AudioSource>();
         speaker.AddComponent<VoiceFX>();
         TalkingEffect.SoundProfile voice = new TalkingEffect.SoundProfile();
-        voice.sounds = new AudioClip[] { Clip("Hello", 1), Clip("Key", 0.5f) };
+        voice.sounds = new AudioClip[] { Prefabs.Clip("Hello", 1), Prefabs.Clip("Key", 0.5f) };
         speaker.AddComponent<TalkingEffect>().soundProfiles = new TalkingEffect.SoundProfile[] { voice };
         GameObject wheel = new GameObject("Wheel");
         wheel.transform.position = new Vector3(10, 1, 60);
@@ -159,10 +159,9 @@ public static class MapScene
         flash.AddComponent<ExplosionsDeactivateRendererByTime>().TimeDelay = 0.5f;
     }
 
-    static GameObject Box(string name, Transform parent, Vector3 position, Vector3 size, bool trigger)
+    static GameObject Box(string name, Vector3 position, Vector3 size, bool trigger)
     {
         GameObject go = new GameObject(name);
-        go.transform.parent = parent;
         go.transform.position = position;
         BoxCollider box = go.AddComponent<BoxCollider>();
         box.size = size;
@@ -171,9 +170,10 @@ public static class MapScene
     }
 
     // An object with a scene PhotonView (ID given in wake order)
-    static GameObject Net(string name, Transform parent, float x, float y, float z)
+    static GameObject Net(string name, Vector3 position)
     {
-        GameObject go = Prefabs.Node(name, parent, x, y, z);
+        GameObject go = new GameObject(name);
+        go.transform.position = position;
         go.AddComponent<PhotonView>();
         return go;
     }
@@ -209,7 +209,7 @@ public static class MapScene
     // A door that swings its panel open (cage doors, the breakable door)
     static Door Door(string name, Vector3 position)
     {
-        GameObject go = Reach(Net(name, null, position.x, position.y, position.z));
+        GameObject go = Reach(Net(name, position));
         go.AddComponent<BoxCollider>().size = new Vector3(4, 4, 0.5f);
         go.AddComponent<AudioSource>();
         Door door = go.AddComponent<Door>();
@@ -221,7 +221,7 @@ public static class MapScene
     // A hinged item on a rigidbody: the hinge door and the lever
     static T Hinged<T>(string name, Vector3 position) where T : Item
     {
-        GameObject go = Reach(Net(name, null, position.x, position.y, position.z));
+        GameObject go = Reach(Net(name, position));
         go.AddComponent<BoxCollider>().size = new Vector3(1, 2, 0.2f);
         go.AddComponent<Rigidbody>();
         go.AddComponent<HingeJoint>();
@@ -238,10 +238,5 @@ public static class MapScene
         t.mine = true;
         t.team = -1;
         return t;
-    }
-
-    static AudioClip Clip(string name, float seconds)
-    {
-        return AudioClip.Create(name, (int)(44100 * seconds), 1, 44100, false);
     }
 }

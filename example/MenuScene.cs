@@ -10,8 +10,6 @@ public static class MenuScene
         // the scene's lighting: the ambient intensity the low-quality lighting setting starts from
         RenderSettings.ambientIntensity = 2;
         new GameObject("ManagerSpawner").AddComponent<SpawnManagerObject>().managerObject = Prefabs.Managers;
-        GameObject sun = new GameObject("Sun");
-        sun.AddComponent<Light>();
-        sun.AddComponent<Sun>();
+        new GameObject("Sun").AddComponent<Light>().gameObject.AddComponent<Sun>();
     }
 }

@@ -225,13 +225,18 @@ public static class Prefabs
         });
     }
 
+    internal static AudioClip Clip(string name, float seconds)
+    {
+        return AudioClip.Create(name, (int)(44100 * seconds), 1, 44100, false);
+    }
+
     static void Guns(GameObject go, Gun g, int ammo)
     {
         g.ammoCount = ammo;
         g.shootPos = Node("ShootPos", go.transform, 0, 0, 0.8f).transform;
         g.trailStart = g.shootPos;
         g.emptyClip = go.AddComponent<AudioSource>();
-        g.emptyClip.clip = AudioClip.Create("EmptyClip", 22050, 1, 44100, false);
+        g.emptyClip.clip = Clip("EmptyClip", 0.5f);
         g.ammoCosmetic = Node("Ammo", go.transform, 0, 0, 0);
         g.gunEffects = go.AddComponent<GunScript>();
         g.gunEffects.muzzleFlash = Node("MuzzleFlash", g.shootPos, 0, 0, 0);

@@ -28,7 +28,16 @@ public static class Rigs
     {
         GameObject[] limbs = Limbs();
         EngineHost.BuildPrefab("Humans/Human", () => Human(limbs));
-        EngineHost.BuildPrefab("Animals/Gorilla", () => Gorilla("Gorilla", limbs));
+        EngineHost.BuildPrefab("Animals/Gorilla", () =>
+        {
+            Gorilla g = Alpha<Gorilla, LegMovement>("Gorilla", 15, limbs, Prefabs.Fist, "Animals/SquadGorilla");
+            g.jumpTrigger = Prefabs.Smash;
+            g.jumpEffect = Armature(g).gameObject.AddComponent<ParticleSystem>();
+            g.backSpot = Prefabs.Node("BackSpot", Armature(g), 0, 0.8f, 1.2f).transform;
+            g.bbLeftHand = Prefabs.Node("BabyLeftHand", g.backSpot, -0.5f, 0, 0).transform;
+            g.bbRightHand = Prefabs.Node("BabyRightHand", g.backSpot, 0.5f, 0, 0).transform;
+            return g.gameObject;
+        });
         // a brawl's practice dummy: a body to hit, not an animal, so it never counts as one left standing
         Dummy = EngineHost.BuildPrefab("Dummies/Dummy", () => Body("Dummy", 1, limbs).root);
         EngineHost.BuildPrefab("Animals/Kangaroo", () =>
@@ -36,7 +45,6 @@ public static class Rigs
             Kangaroo k = Alpha<Kangaroo, KangarooLegMovement>("Kangaroo", 7, limbs, Prefabs.Fist, "Animals/Squadaroo");
             k.pouch = Prefabs.Node("Pouch", Armature(k), 0, -0.6f, 0.5f).transform;
             k.strongManTrigger = Prefabs.BigPunch;
-            k.abOneTrigger = Prefabs.Smash;
             k.abTwoTrigger = Prefabs.Kick;
             // the backflip kick rides on the tail
             GameObject tail = Part("Tail", Armature(k), 0, 0.8f, 0.3f, Armature(k).GetComponent<Rigidbody>()).gameObject;
@@ -49,7 +57,6 @@ public static class Rigs
             Ostrich o = Alpha<Ostrich, LegMovement>("Ostrich", 5, limbs, Prefabs.Peck, null);
             o.oHead = o.bodyParts.neck.transform.GetChild(0).GetComponent<Rigidbody>();
             o.eggBomb = Prefabs.EggBomb;
-            o.diveTrigger = Prefabs.Dive;
             o.springTrigger = Prefabs.Dive;
             o.buttShootPos = Prefabs.Node("ButtShootPos", Armature(o), 0, 1, 0.5f).transform;
             return o.gameObject;
@@ -66,7 +73,7 @@ public static class Rigs
         r.main.mass = 50;
         r.main.GetComponent<ExtraGravity>().gravity = 1250;
         LegMovement legs = Legs<LegMovement>(r, limbs, true);
-        MouseLook look = Look(r, legs, true);
+        MouseLook look = Look(r, true);
         look.chest = r.neck.transform;
         h.body = legs;
         h.cam = r.cam;
@@ -84,19 +91,6 @@ public static class Rigs
         return r.root;
     }
 
-    static GameObject Gorilla(string name, GameObject[] limbs)
-    {
-        Gorilla g = Alpha<Gorilla, LegMovement>(name, 15, limbs, Prefabs.Fist, "Animals/SquadGorilla");
-        g.jumpTrigger = Prefabs.Smash;
-        g.abOneTrigger = Prefabs.Smash;
-        g.springTrigger = Prefabs.Lunge;
-        g.jumpEffect = Armature(g).gameObject.AddComponent<ParticleSystem>();
-        g.backSpot = Prefabs.Node("BackSpot", Armature(g), 0, 0.8f, 1.2f).transform;
-        g.bbLeftHand = Prefabs.Node("BabyLeftHand", g.backSpot, -0.5f, 0, 0).transform;
-        g.bbRightHand = Prefabs.Node("BabyRightHand", g.backSpot, 0.5f, 0, 0).transform;
-        return g.gameObject;
-    }
-
     // An animal alpha: rig, legs, mouse look, AI and abilities; babies under squad
     static T Alpha<T, L>(string name, int poses, GameObject[] limbs, GameObject basicTrigger, string squad) where T : Animal where L : LegMovement
     {
@@ -107,7 +101,7 @@ public static class Rigs
         r.main.GetComponent<ExtraGravity>().gravity = 500;
         T a = r.root.AddComponent<T>();
         a.body = Legs<L>(r, limbs, false);
-        a.mouseLook = Look(r, a.body, false);
+        a.mouseLook = Look(r, false);
         a.mouseLook.animalShakeTarget = r.head;
         a.mouseLook.offset = new Vector3(0, 2, 0);
         a.ai = r.root.AddComponent<AnimalAI>();
@@ -116,7 +110,6 @@ public static class Rigs
         a.aimer.SetActive(false);
         a.basicTrigger = basicTrigger;
         a.abOneTrigger = Prefabs.Smash;
-        a.abTwoTrigger = Prefabs.Kick;
         a.animationHolder = r.animations;
         a.bodyParts = Parts(r);
         a.squadPrefabs = squad == null ? new string[0] : new string[] { squad, squad };
@@ -133,7 +126,6 @@ public static class Rigs
         SquadMovement move = r.root.AddComponent<SquadMovement>();
         move.main = r.main;
         move.massCenter = Prefabs.Node("MassCenter", r.main.transform, 0, 0, 0.5f).transform;
-        move.myPosition = r.root.transform;
         Wire(r, out move.legs, out move.calfs, out move.feets);
         move.limbCols = r.limbCols;
         move.limbMeshes = r.meshes;
@@ -311,13 +303,12 @@ public static class Rigs
         feet = r.feet;
     }
 
-    static MouseLook Look(Rig r, LegMovement legs, bool human)
+    static MouseLook Look(Rig r, bool human)
     {
         MouseLook look = r.root.AddComponent<MouseLook>();
         look.isHuman = human;
         look.cam = r.cam;
         look.character = r.main;
-        look.charLegs = legs;
         look.rotationPoint = r.rotationPoint;
         look.cameraPoint = r.cameraPoint;
         look.head = r.head.transform;

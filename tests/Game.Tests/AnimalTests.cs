@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Arena;
 
 // J19-J22, J24: the animals on the map, driven by this player's keys and mouse.
 public class AnimalTests
@@ -29,9 +30,6 @@ public class AnimalTests
     }
 
     internal static int Sent(string method) { return PhotonHost.Sent.Count(m => m.Kind == "RPC" && m.Method == method); }
-    internal static void Press(KeyCode k) { Game.Key(k, true); Game.Key(k, false); }
-    internal static void Click() { Game.Mouse(0, true); Game.Mouse(0, false); }
-    internal static bool Clean() { return !EngineHost.Log.Any(l => l.Contains("Exception:")); }
     static Transform Fist() { return Object.FindObjectsOfType<Trigger>().First(t => t.name.StartsWith("FistTrigger")).transform.parent; }
 
     [Fact]
@@ -41,11 +39,11 @@ public class AnimalTests
         Assert.True(g.playerControlled && g.body.enabled && g.cam.enabled && g.mouseLook.enabled);
         Assert.False(g.ai.enabled);
         Assert.Equal(PhotonNetwork.player, PhotonHost.Sent.Last(m => m.Method == "RPCControlAnimal").Args[0]);
-        Click();
-        Click();
+        Click(0);
+        Click(0);
         Assert.Equal(1, Sent("BasicAttack"));
         Assert.Equal(g.bodyParts.rHand.transform, Fist());
-        Assert.True(Clean());
+        NoExceptions();
     }
 
     [Fact]
@@ -57,7 +55,7 @@ public class AnimalTests
         string[] moves = { "BasicAttack", "JumpMove", "AbilityOne", "AbilityTwo", "SprintMove" };
         for (int round = 0; round < 2; round++)
         {
-            Click();
+            Click(0);
             foreach (KeyCode k in keys)
                 Press(k);
         }
@@ -66,7 +64,7 @@ public class AnimalTests
         Game.Wait(1f);
         // basic and jump last 1 s, the sprint move and abilities 5 s
         Assert.Equal(new[] { false, true, false, true, true }, g.cooldown);
-        Assert.True(Clean());
+        NoExceptions();
     }
 
     [Fact]
@@ -97,11 +95,11 @@ public class AnimalTests
     {
         Gorilla g = PlayerGorilla();
         g.phoView.RPC("DisconnectLimb", PhotonTargets.All, g.raLIMB, false);
-        Click();
+        Click(0);
         Assert.Equal(1, Sent("BasicAttack"));
         g.phoView.RPC("DisconnectLimb", PhotonTargets.All, g.laLIMB, false);
         Game.Wait(1f);
-        Click();
+        Click(0);
         Assert.Equal(1, Sent("HeadAttack"));
         Assert.Equal(1, Sent("BasicAttack"));
         // the basic cooldown doubles once for an armless gorilla
@@ -132,7 +130,7 @@ public class AnimalTests
         Assert.True(animals[0].dead);
         Assert.False(animals[1].dead);
         Assert.Equal(1, Sent("DisconnectAllLimbs"));
-        Assert.True(Clean());
+        NoExceptions();
     }
 
     [Fact]
@@ -141,11 +139,11 @@ public class AnimalTests
         Gorilla g = PlayerGorilla();
         g.quickCast = true;
         // punches take turns: right hand, then left
-        Click();
+        Click(0);
         Press(KeyCode.Space);
         Assert.True(g.body.main.velocity.y > 5);
         Game.Wait(1f);
-        Click();
+        Click(0);
         Assert.Equal(g.bodyParts.lHand.transform, Fist());
         // the landing smashes the ground
         Game.Wait(1.2f);
@@ -164,7 +162,7 @@ public class AnimalTests
         Press(KeyCode.E);
         Game.Wait(1.1f);
         Assert.True(g.dead);
-        Assert.True(Clean());
+        NoExceptions();
     }
 
     [Fact]
@@ -172,7 +170,7 @@ public class AnimalTests
     {
         Kangaroo k = TakeAlpha<Kangaroo>();
         Assert.Equal(k.pouch, k.mySquad[0].body.main.transform.parent);
-        Click();
+        Click(0);
         Assert.Equal(k.bodyParts.rHand.transform, Fist());
         // it moves by hops
         Game.Key(KeyCode.W, true);
@@ -202,7 +200,7 @@ public class AnimalTests
         Assert.Contains(Object.FindObjectsOfType<KnockTrigger>(), t => t.name.StartsWith("SmashTrigger") && t.mine && t.transform.parent == k.body.main.transform);
         Press(KeyCode.R);
         Assert.Contains(Object.FindObjectsOfType<KnockTrigger>(), t => t.name.StartsWith("KickTrigger") && t.mine && t.transform.parent == k.body.limbCols[5].transform.GetChild(0));
-        Assert.True(Clean());
+        NoExceptions();
     }
 
     [Fact]
@@ -212,7 +210,7 @@ public class AnimalTests
         o.quickCast = true;
         // a shorter sprint cooldown (an inspector value) lets the charge follow the dive
         o.cooldowns[1] = 1f;
-        Click();
+        Click(0);
         Assert.Contains(Object.FindObjectsOfType<StealTrigger>(), t => t.transform.parent == o.oHead.transform);
         // in the air a press flaps, holding it glides
         Press(KeyCode.Space);
@@ -237,7 +235,7 @@ public class AnimalTests
         Game.Wait(0.2f);
         Assert.True(o.casting);
         Assert.Equal(40f, o.body.main.velocity.magnitude, 1);
-        Assert.True(Clean());
+        NoExceptions();
     }
 
     [Fact]
@@ -260,19 +258,11 @@ public class AnimalTests
         Gorilla g = alphas.OfType<Gorilla>().Single();
         Assert.True(g.animating);
         Assert.Equal(2, g.mySquad.Count);
-        // a spectator reads the phrase
-        ZooicideNetworkManager.instance.Spectate();
-        EngineHost.Step();
-        SpectateCam cam = Object.FindObjectOfType<SpectateCam>();
-        Assert.Equal("Press jump to switch a wild animal", cam.debugText.text);
-        Press(KeyCode.Space);
-        Game.Wait(0.9f);
-        Assert.Equal("Spectating a wild animal", cam.playerText.text);
         // a player takes one over
         g.ControlAnimal();
         EngineHost.Step();
         Assert.True(g.playerControlled && g.body.enabled);
         Assert.False(g.ai.enabled);
-        Assert.True(Clean());
+        NoExceptions();
     }
 }

@@ -1,18 +1,32 @@
 using ExitGames.Client.Photon;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Xunit;
 
 // The quick way into a round for the character tests: a player connected by the menu, master of a
 // classic custom room (lobby "Public"), on the map "MapModeling 1" with nothing spawned yet.
 public static class Arena
 {
+    // The main menu of a connected player named bob
+    public static void Connect(int seed)
+    {
+        Game.Start();
+        EngineHost.SeedRandom(seed);
+        Game.Type("NameInput", "bob");
+        Game.Click("Play");
+        Game.Wait(1);
+    }
+
+    public static void Press(KeyCode k) { Game.Key(k, true); Game.Key(k, false); }
+    public static void Click(int button) { Game.Mouse(button, true); Game.Mouse(button, false); }
+    public static void NoExceptions() { Assert.DoesNotContain(EngineHost.Log, l => l.Contains("Exception:")); }
+    public static string Team(PhotonPlayer p) { return (string)p.customProperties["team"]; }
+
     // Loads the map for a player of team "human" or "animal"
     public static void Map(string team)
     {
-        Game.Start();
-        Game.Type("NameInput", "Tester");
-        Game.Click("Play");
-        Game.Wait(1.2f);
+        Connect(0);
+        Game.Wait(0.2f);
         RoomOptions options = new RoomOptions { MaxPlayers = 8 };
         options.CustomRoomProperties = new Hashtable { { "mode", "Classic" }, { "map", MainScene.MapName }, { "p", "" }, { "inGame", 0 }, { "curHumans", 0 }, { "curAnimals", 0 } };
         PhotonNetwork.CreateRoom("Arena" + System.Guid.NewGuid(), options, new TypedLobby("Public", LobbyType.Default));

@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Arena;
 using static HumanTests;
 
 // J17-J18: hit zones of another side on this player's human, special hits and traps.
@@ -26,7 +27,7 @@ public class DamageTests
         Assert.False(legs.bodyMeatMeshes[4].enabled);
         Assert.True(legs.limbMeshes[4].enabled && legs.limbCols[4].GetComponent<Collider>().enabled);
         Assert.True(arm == null);
-        Assert.True(Clean());
+        NoExceptions();
     }
 
     [Fact]
@@ -72,7 +73,7 @@ public class DamageTests
         Assert.Same(h.headPos, other.transform.parent);
         Click(0);
         Assert.Equal("BatTrigger(Clone)", Zones(h.head));
-        Assert.True(Clean());
+        NoExceptions();
     }
 
     [Fact]
@@ -153,7 +154,7 @@ public class DamageTests
         Assert.Null(h.heldItemRight);
         Assert.Null(bat.transform.parent);
         Assert.Equal(5, legs.limbHealths.Sum());
-        Assert.True(Clean());
+        NoExceptions();
     }
 
     // a launched squad member's hit zone, here on a human of the other side
@@ -203,7 +204,7 @@ public class DamageTests
         Game.Key(KeyCode.W, true);
         Game.Wait(0.3f);
         Assert.True(h.dead && h.body.dcedLimbs.All(d => d));
-        Assert.True(Clean());
+        NoExceptions();
     }
 
     [Fact]
@@ -235,6 +236,6 @@ public class DamageTests
         Limb leg = Object.FindObjectOfType<Limb>();
         Assert.Equal(2, leg.limbNumber);
         Assert.True(Vector3.Distance(caught, leg.transform.position) < 0.1f);
-        Assert.True(Clean());
+        NoExceptions();
     }
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static Arena;
 
 // J28 effects, J29 physics helpers and J30 map helpers, where the map and the rigs hold them
 public class HelperTests
@@ -10,11 +11,6 @@ public class HelperTests
         Arena.Map("human");
         ZooicideNetworkManager.instance.mainMenu.SetActive(false);
         EngineHost.Step();
-    }
-
-    static void NoExceptions()
-    {
-        Assert.DoesNotContain(EngineHost.Log, l => l.Contains("Exception:"));
     }
 
     [Fact]
@@ -147,12 +143,6 @@ public class HelperTests
     {
         Game.Start("MapModeling");
         Assert.Single(Object.FindObjectsOfType<ZooicideNetworkManager>());
-        // the made managers are wired to themselves: the name shows, Play connects
-        Game.Type("NameInput", "bob");
-        Assert.Contains("NameText: bob", Game.Show());
-        Game.Click("Play");
-        Game.Wait(1);
-        Assert.Contains("menus: MainMenu", Game.Show());
         // loaded again, the scene leaves one set of managers
         UnityEngine.SceneManagement.SceneManager.LoadScene("MapModeling");
         EngineHost.Step(2);

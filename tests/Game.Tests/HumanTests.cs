@@ -1,14 +1,11 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
+using static Arena;
 
 // J14-J15: this player's human, driven by its keys and mouse.
 public class HumanTests
 {
-    internal static void Press(KeyCode k) { Game.Key(k, true); Game.Key(k, false); }
-    internal static void Click(int button) { Game.Mouse(button, true); Game.Mouse(button, false); }
-    internal static bool Clean() { return !EngineHost.Log.Any(l => l.Contains("Exception:")); }
     internal static string Vision() { return UIManager.instance.visionText.text; }
     // the hit zones a limb swings
     internal static string Zones(Component limb) { return string.Join(",", limb.GetComponentsInChildren<Trigger>().Where(t => !t.isItem).Select(t => t.name)); }
@@ -60,7 +57,7 @@ public class HumanTests
         Assert.Equal(189, h.mouse.rotationPoint.eulerAngles.y, 0);
         Game.Key(KeyCode.Tab, false);
         Assert.Equal(9, h.mouse.rotationPoint.eulerAngles.y, 0);
-        Assert.True(Clean());
+        NoExceptions();
     }
 
     [Fact]
@@ -98,6 +95,6 @@ public class HumanTests
         Assert.Equal("Bat(Clone)", Vision());
         Press(KeyCode.Alpha1);
         Assert.Same(bat, h.heldItemLeft);
-        Assert.True(Clean());
+        NoExceptions();
     }
 }

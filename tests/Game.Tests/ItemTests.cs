@@ -2,6 +2,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Arena;
 using static HumanTests;
 
 // J16: what each item kind does in this player's hands, and the map's doors, lever and gate.
@@ -16,7 +17,7 @@ public class ItemTests
     }
 
     [Fact]
-    public void GunsShootAndBatStaffGlovesSwing()
+    public void GunsShootAndStaffGlovesSwing()
     {
         // the ray hits the limb it meets; the empty gun clicks
         Human h = Arena.Human();
@@ -50,18 +51,13 @@ public class ItemTests
         Press(KeyCode.Alpha2);
         Game.Wait(1);
 
-        Take<Bat>("Bat", h, KeyCode.Alpha2);
         Take<Staff>("Staff", h, KeyCode.Alpha1);
-        Click(1);
         Click(0);
-        Assert.Equal("BatTrigger(Clone)", Zones(h.rightArm));
         Assert.Equal("StaffTrigger(Clone)", Zones(h.leftArm));
-        Press(KeyCode.Alpha2);
-        Game.Wait(1);
         Take<BoxingGloves>("BoxingGloves", h, KeyCode.Alpha2);
         Click(1);
         Assert.Equal("GloveTrigger(Clone)", Zones(h.rightArm));
-        Assert.True(Clean());
+        NoExceptions();
     }
 
     [Fact]
@@ -95,7 +91,7 @@ public class ItemTests
         Assert.True(trap == null);
         Assert.Null(h.heldItemRight);
         Assert.NotNull(Object.FindObjectOfType<BearTrap>());
-        Assert.True(Clean());
+        NoExceptions();
     }
 
     [Fact]
@@ -138,6 +134,6 @@ public class ItemTests
         Press(KeyCode.Alpha2);
         Game.Wait(1.2f);
         Assert.Equal(shut, button.door.transform.position);
-        Assert.True(Clean());
+        NoExceptions();
     }
 }

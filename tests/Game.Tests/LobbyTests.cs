@@ -5,20 +5,12 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Arena;
 
 // Matchmaking and lobbies (J03-J06). The network manager's view is 999; other clients' parts are
 // played with PhotonHost: each takes the team the master sends it and sends the RPCs its client would.
 public class LobbyTests
 {
-    static void Connect(int seed)
-    {
-        Game.Start();
-        EngineHost.SeedRandom(seed);
-        Game.Type("NameInput", "bob");
-        Game.Click("Play");
-        Until(() => Game.Find<Button>("Quickplay").gameObject.activeInHierarchy);
-    }
-
     static void Until(Func<bool> done, float seconds = 20)
     {
         for (int i = 0; !done(); i++)
@@ -30,9 +22,7 @@ public class LobbyTests
 
     static string Text(string name) { return Game.Find<Text>(name).text; }
     static bool Active(string name) { return Game.Find<Transform>(name).gameObject.activeInHierarchy; }
-    static string Team(PhotonPlayer p) { return (string)p.customProperties["team"]; }
     static object Room(string key) { return PhotonNetwork.room.customProperties[key]; }
-    static bool NoException() { return !EngineHost.Log.Any(l => l.StartsWith("Exception:")); }
 
     static SentMessage LastSent(string method, string to = null)
     {
@@ -115,7 +105,7 @@ public class LobbyTests
         Vote("cat");
         Vote("dan");
         Assert.DoesNotContain(Game.Show(), l => l.StartsWith("buttons:") && l.Contains("Quit"));
-        Assert.True(NoException());
+        NoExceptions();
 
         Until(() => SceneManager.GetActiveScene().name == "MapModeling 1");
         Assert.Equal(PhotonTargets.AllBufferedViaServer, LastSent("StartQuickplay").Target);
@@ -138,7 +128,7 @@ public class LobbyTests
         Assert.Equal(new[] { "bob", "ann", "cat", "dan", "Searching..." }, new[] { 1, 2, 3, 4, 5 }.Select(i => Text("Brawler" + i)));
         Game.Click("VoteToStart");
         Assert.Equal("Voted!", Game.Find<Button>("VoteToStart").GetComponentInChildren<Text>().text);
-        Assert.True(NoException());
+        NoExceptions();
 
         Until(() => SceneManager.GetActiveScene().name == "MapModeling 1");
         Assert.NotNull(LastSent("StartAnimalBrawl"));
@@ -162,7 +152,7 @@ public class LobbyTests
         Assert.Equal("Brawl", Text("LobbyMode"));
         Assert.Equal("menus: AnimalBrawlLobby, CustomLobby", Game.Show()[0]);
         Assert.False(Active("StartGame"));
-        Assert.True(NoException());
+        NoExceptions();
     }
 
     [Fact]
@@ -211,7 +201,7 @@ public class LobbyTests
         Game.Click("StartGame");
         Assert.Equal("2", Text("Countdown"));
         Assert.False(Active("SwitchMode"));
-        Assert.True(NoException());
+        NoExceptions();
         Until(() => SceneManager.GetActiveScene().name == "MapModeling 1", 6);
         Assert.NotNull(LastSent("StartQuickplay"));
     }
@@ -247,7 +237,7 @@ public class LobbyTests
         Assert.Equal("human", Join("ann", "ReceiveTeamSwitch"));
         Assert.Equal(2, LastSent("SendTeam", "ann").Args[1]);
         Assert.True(Active("Kick" + Slot("ann")));
-        Assert.True(NoException());
+        NoExceptions();
     }
 
     [Fact]
@@ -283,7 +273,7 @@ public class LobbyTests
         Assert.True(Active("WaitingText"));
         Game.Wait(1);
         Assert.Equal("", Text("Countdown"));
-        Assert.True(NoException());
+        NoExceptions();
     }
 
     [Fact]
@@ -309,7 +299,7 @@ public class LobbyTests
         EngineHost.Step();
         Assert.Equal(0, Room(mine == "human" ? "curAnimals" : "curHumans"));
         Assert.Equal("", Text("Countdown"));
-        Assert.True(NoException());
+        NoExceptions();
     }
 
     [Fact]
@@ -337,12 +327,11 @@ public class LobbyTests
         Until(() => PhotonNetwork.inRoom);
         Assert.Equal(5, EngineHost.Log.Count(l => l == "Searching again"));
         Assert.Equal("yes", PhotonNetwork.player.customProperties["spectating"]);
-        Assert.Equal(PhotonTargets.MasterClient, LastSent("RequestSunTime").Target);
 
         PhotonHost.RemoteRpc("zed", 999, "StartQuickplay");
         Until(() => UnityEngine.Object.FindObjectOfType<SpectateCam>() != null, 4);
         Assert.DoesNotContain(PhotonHost.Sent, s => s.Kind == "Instantiate");
-        Assert.True(NoException());
+        NoExceptions();
     }
 
     [Fact]

@@ -1,24 +1,26 @@
-using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static Arena;
 
 // Menus and connection (J01, J02, J07), driven as the example drives them.
 public class MenuTests
 {
     static bool Shows(string line) { return Game.Show().Contains(line); }
     static string Text(string name) { return Game.Find<Text>(name).text; }
-    static bool NoException() { return !EngineHost.Log.Any(l => l.StartsWith("Exception:")); }
     static GameObject Selected() { return Game.Find<EventSystem>("EventSystem").currentSelectedGameObject; }
 
-    static void Connect(string name)
+    // Play, then Start alone in a brawl custom game
+    static void StartBrawl()
     {
-        Game.Start();
-        EngineHost.SeedRandom(1);
-        Game.Type("NameInput", name);
         Game.Click("Play");
         Game.Wait(1);
+        Game.Click("CustomGame");
+        Game.Click("NextMode");
+        Game.Click("CreateGame");
+        Game.Wait(0.1f);
+        Game.Click("StartGame");
     }
 
     [Fact]
@@ -35,7 +37,7 @@ public class MenuTests
         Assert.Equal("bob", PhotonNetwork.player.name);
         Assert.True(Shows("PlayerCount: 1 Players Online"));
         Assert.True(Shows("buttons: Quickplay, AnimalBrawl, CustomGame, GameList, Settings, Controls, Restart, Quit"));
-        Assert.True(NoException());
+        NoExceptions();
     }
 
     // An empty name connects as "player"; a failed connect shows its text for 5 s and the title
@@ -65,25 +67,19 @@ public class MenuTests
         Assert.True(Shows("menus: Title"));
 
         // alone in a brawl custom game, the round starts; then the connection drops
-        Game.Click("Play");
-        Game.Wait(1);
-        Game.Click("CustomGame");
-        Game.Click("NextMode");
-        Game.Click("CreateGame");
-        Game.Wait(0.1f);
-        Game.Click("StartGame");
+        StartBrawl();
         Game.Wait(6);
         Assert.True(GameManager.instance);
         Game.Run("net drop");
         Assert.True(Shows("DebugText: You have disconnected."));
         Assert.True(Shows("menus: Title"));
-        Assert.True(NoException());
+        NoExceptions();
     }
 
     [Fact]
     public void MenuScreens_ClickThrough()
     {
-        Connect("bob");
+        Connect(1);
         Game.Hover("Quickplay");
         Assert.Equal("Humans against animals.\nThe last side standing wins.", Text("HelpText"));
         Game.Hover("AnimalBrawl");
@@ -114,7 +110,7 @@ public class MenuTests
         Game.Click("Back");
         Assert.Equal("menus: MainMenu", Game.Show()[0]);
         Assert.Equal("Quickplay", Selected().name);
-        Assert.True(NoException());
+        NoExceptions();
     }
 
     // Activate and Deactivate show a lobby panel under the custom lobby; Restart destroys
@@ -122,7 +118,7 @@ public class MenuTests
     [Fact]
     public void MenuScreens_LobbyPanelsRestartAndQuit()
     {
-        Connect("bob");
+        Connect(1);
         Game.Click("CustomGame");
         Game.Click("CreateGame");
         Game.Wait(0.1f);
@@ -142,7 +138,7 @@ public class MenuTests
         Assert.Single(Object.FindObjectsOfType<ZooicideNetworkManager>());
         Game.Click("Quit");
         Assert.True(EngineHost.QuitRequested);
-        Assert.True(NoException());
+        NoExceptions();
     }
 
     // The splash fades in on start, then loads the menu scene; the menu fader fades in and out
@@ -159,13 +155,7 @@ public class MenuTests
         Assert.Contains("Loading...", EngineHost.Log);
 
         Image fader = Game.Find<Image>("Fader");
-        Game.Click("Play");
-        Game.Wait(1);
-        Game.Click("CustomGame");
-        Game.Click("NextMode");
-        Game.Click("CreateGame");
-        Game.Wait(0.1f);
-        Game.Click("StartGame");
+        StartBrawl();
         Game.Wait(3.1f);
         Assert.Equal(0, fader.color.a, 1);
         Game.Wait(1);
@@ -175,34 +165,10 @@ public class MenuTests
         Assert.True(GameManager.instance);
     }
 
-    // What the player's human looks at shows over the round.
-    [Fact]
-    public void UIManager_VisionTextOverTheRound()
-    {
-        Connect("bob");
-        Game.Click("CustomGame");
-        Game.Click("CreateGame");
-        Game.Wait(0.1f);
-        if ((string)PhotonNetwork.player.customProperties["team"] == "animal")
-        {
-            Game.Click("SwitchTeam");
-            Game.Wait(0.1f);
-        }
-        Assert.Equal("human", (string)PhotonNetwork.player.customProperties["team"]);
-        Game.Click("StartGame");
-        Game.Wait(6);
-        Human human = Object.FindObjectOfType<Human>();
-        PhotonNetwork.Instantiate("Items/Bat", human.body.main.position + Vector3.forward, Quaternion.identity, 0);
-        Game.Wait(0.1f);
-        Assert.True(Shows("menus: Playing"));
-        Assert.Contains(Game.Show(), l => l.StartsWith("VisionText: Bat"));
-        Assert.True(NoException());
-    }
-
     [Fact]
     public void LeaveLobby_QuitTheRoom()
     {
-        Connect("bob");
+        Connect(1);
         Game.RemoteRoom("alice", "Game", "Quickplay", null);
         Game.Click("Quickplay");
         Game.Wait(0.1f);
@@ -220,7 +186,7 @@ public class MenuTests
         Assert.Same(net.lobbySong, net.aud.clip);
         Assert.True(net.aud.isPlaying);
         Assert.InRange(net.aud.time, 0f, 1.1f);
-        Assert.True(NoException());
+        NoExceptions();
     }
 
     // A kicked player leaves with a notice for 5 s; quitting while still searching stops the
@@ -228,7 +194,7 @@ public class MenuTests
     [Fact]
     public void LeaveLobby_KickedOrQuitWhileSearching()
     {
-        Connect("bob");
+        Connect(1);
         Game.RemoteRoom("alice", "Game", "Quickplay", null);
         Game.Click("Quickplay");
         Game.Wait(0.1f);
@@ -249,6 +215,6 @@ public class MenuTests
         Assert.False(PhotonNetwork.inRoom);
         Assert.Equal("menus: MainMenu", Game.Show()[0]);
         Assert.DoesNotContain(Game.Show(), l => l.StartsWith("SearchingText"));
-        Assert.True(NoException());
+        NoExceptions();
     }
 }

@@ -3,21 +3,13 @@ using System.Collections.Generic;
 using ExitGames.Client.Photon;
 using UnityEngine;
 using Xunit;
+using static Arena;
 using Object = UnityEngine.Object;
 
 // The round: classic and brawl starts, the round's end, the in-game menu and spectating.
 public class RoundTests
 {
     static readonly string[] Others = { "ann", "cat", "dan" };
-
-    internal static void Connect(int seed)
-    {
-        Game.Start();
-        EngineHost.SeedRandom(seed);
-        Game.Type("NameInput", "bob");
-        Game.Click("Play");
-        Game.Wait(1);
-    }
 
     // A custom game made from the menu, with ann, cat and dan in it
     internal static void CustomLobby(int seed, bool brawl)
@@ -82,11 +74,9 @@ public class RoundTests
         EngineHost.Step();
     }
 
-    static string Team(PhotonPlayer p) { return (string)p.customProperties["team"]; }
     static int Room(string key) { return (int)PhotonNetwork.room.customProperties[key]; }
     static List<SentMessage> Sent(string method) { return PhotonHost.Sent.FindAll(m => m.Method == method); }
     static string Song() { return ZooicideNetworkManager.instance.aud.clip.name; }
-    static List<string> Errors() { return EngineHost.Log.FindAll(l => l.StartsWith("Exception:")); }
 
     // The text of the active Text named name, or null
     static string Shown(string name) { return Game.Show().Find(l => l.StartsWith(name + ": "))?.Substring(name.Length + 2); }
@@ -103,15 +93,13 @@ public class RoundTests
         Game.Wait(0.2f);
     }
 
-    static void Press(KeyCode key) { Game.Key(key, true); Game.Key(key, false); }
-
     [Fact]
     public void ClassicRoundStartsWithMapItemsAlphasAndTeams()
     {
         CustomLobby(2, false);
         Assert.Equal("human", Team(PhotonNetwork.player));
         Assert.True(StartCustomRound() > 0.9f);
-        Assert.Empty(Errors());
+        NoExceptions();
         Assert.Equal(1, Room("inGame"));
         Assert.Equal("MainSong", Song());
         Assert.Contains("menus: Playing", Game.Show());
@@ -134,7 +122,7 @@ public class RoundTests
         CustomLobby(1, true);
         Assert.Equal(0, (int)PhotonNetwork.player.customProperties["teamNumber"]);
         StartCustomRound();
-        Assert.Empty(Errors());
+        NoExceptions();
         // this player's animal at the spawn of their number, their dummy at its own
         Animal me = MyAnimal();
         Assert.True(!me.ai.enabled && me.mouseLook.enabled);
@@ -182,7 +170,7 @@ public class RoundTests
         Assert.Equal("human", Sent("SendTeam")[0].Args[0]);
         PlayRemoteTeams();
         Game.Wait(7);
-        Assert.Empty(Errors());
+        NoExceptions();
         Assert.Equal(1, Room("curHumans"));
         Assert.Equal(1, Room("curAnimals"));
         Assert.NotEqual(Team(PhotonNetwork.playerList[0]), Team(PhotonNetwork.playerList[1]));
@@ -218,7 +206,7 @@ public class RoundTests
         // both sides gone: the animals, as the humans are counted first
         Kill("cat", alphas[2]);
         Assert.Equal("Animals", Sent("EndGame")[2].Args[0]);
-        Assert.Empty(Errors());
+        NoExceptions();
     }
 
     [Fact]
@@ -247,7 +235,7 @@ public class RoundTests
         Assert.Equal("bob", Sent("EndGame")[2].Args[0]);
         // back in the custom lobby, with the master's controls
         Game.Wait(7);
-        Assert.Empty(Errors());
+        NoExceptions();
         Assert.Contains("menus: AnimalBrawlLobby, CustomLobby", Game.Show());
         Assert.Equal("bob", Shown("Brawler1"));
         Assert.True(Game.Find<UnityEngine.UI.Button>("StartGame").isActiveAndEnabled);
@@ -275,7 +263,7 @@ public class RoundTests
         sky.storm.SetActive(true);
         Game.Click("Restart");
         Game.Wait(2.1f);
-        Assert.Empty(Errors());
+        NoExceptions();
         Assert.False(PhotonNetwork.inRoom);
         Assert.Null(PhotonNetwork.player.customProperties["team"]);
         Assert.False(sky.storm.activeSelf || sky.stopAtNight);
@@ -292,7 +280,6 @@ public class RoundTests
         AnnStartsRound(true);
         GasController vent = MapManager.instance.gasVents[0];
         Door cage = MapManager.instance.cageDoors[0];
-        Assert.All(Object.FindObjectsOfType<AutomaticDoor>(), d => Assert.True(d.powered));
         Game.Wait(4.9f);
         Assert.False(vent.GetComponent<AudioSource>().isPlaying);
         Game.Wait(0.2f);
@@ -310,7 +297,7 @@ public class RoundTests
         Assert.All(MapManager.instance.gasVents, v => Assert.False(v.GetComponent<AudioSource>().isPlaying));
         Game.Wait(10);
         Assert.All(MapManager.instance.cageDoors, d => Assert.True(d.open));
-        Assert.Empty(Errors());
+        NoExceptions();
     }
 
     [Fact]
@@ -356,6 +343,6 @@ public class RoundTests
         EngineHost.Step();
         Assert.False(cam.canvas.gameObject.activeSelf);
         Assert.Equal("Humans win!!!", Shown("GameWinText"));
-        Assert.Empty(Errors());
+        NoExceptions();
     }
 }

@@ -2,40 +2,21 @@ using UnityEngine;
 using UnityEngine.PostProcessing;
 using UnityEngine.UI;
 using Xunit;
+using static Arena;
 
 // J25 controls and J26 graphics, audio and name settings, from the menus
 public class SettingsTests
 {
-    // The main menu of a connected player named bob
-    static void Menu()
-    {
-        Game.Start();
-        Game.Type("NameInput", "bob");
-        Game.Click("Play");
-        Game.Wait(1);
-    }
-
     // What a rebind button shows
     static string Shown(string binding)
     {
         return Game.Find<Text>(binding + "Key").text;
     }
 
-    static void Press(KeyCode key)
-    {
-        Game.Key(key, true);
-        Game.Key(key, false);
-    }
-
-    static void NoExceptions()
-    {
-        Assert.DoesNotContain(EngineHost.Log, l => l.Contains("Exception:"));
-    }
-
     [Fact]
     public void Controls_Rebind_Sensitivity_Invert_Reset_GamepadAxes()
     {
-        Menu();
+        Connect(1);
         Player1Input input = Player1Input.instance;
         // the first run wrote the defaults
         Assert.Equal("Space", PlayerPrefs.GetString("JumpControl"));
@@ -97,7 +78,7 @@ public class SettingsTests
     [Fact]
     public void Controls_RebindsReloadAfterRestart_ButtonAndAxisReplaceEachOther()
     {
-        Menu();
+        Connect(1);
         Game.Click("Controls");
         Game.Click("GamepadAbilityOne");
         Press(KeyCode.JoystickButton2);
@@ -124,7 +105,7 @@ public class SettingsTests
     [Fact]
     public void Settings_ToggleSaveAndApply()
     {
-        Menu();
+        Connect(1);
         Game.Click("Settings");
         PostProcessingProfile profile = Camera.main.GetComponent<PostProcessingBehaviour>().profile;
         Assert.True(profile.bloom.enabled && Game.Find<Toggle>("Bloom").isOn);
@@ -179,7 +160,7 @@ public class SettingsTests
     [Fact]
     public void Settings_SavedSettingsAppliedOnLoad()
     {
-        Menu();
+        Connect(1);
         Game.Click("Settings");
         Game.Toggle("Bloom", false);
         Game.Slide("MusicVolume", 40);

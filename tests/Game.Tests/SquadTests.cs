@@ -1,6 +1,6 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Arena;
 
 // J23: the babies of an alpha, as this player's gorilla and kangaroo lead them.
 public class SquadTests
@@ -20,18 +20,18 @@ public class SquadTests
         Vector3 toAlpha = g.body.main.position - second.body.main.position;
         Assert.True(Vector3.Dot(second.body.main.velocity, toAlpha.normalized) > 4);
         // E smashes the rider into the ground, the next one climbs on and R throws it
-        AnimalTests.Press(KeyCode.E);
+        Press(KeyCode.E);
         Assert.Equal(first.transform, first.body.main.transform.parent);
         Game.Wait(1.3f);
         Assert.True(first.dead);
         Assert.Equal(g.backSpot, second.body.main.transform.parent);
-        AnimalTests.Press(KeyCode.R);
+        Press(KeyCode.R);
         Game.Wait(0.8f);
         Assert.Equal(second.transform, second.body.main.transform.parent);
         Assert.True(second.rbMove == null);
         Assert.True(second.body.main.velocity.magnitude > 10);
         Assert.Empty(g.mySquad);
-        Assert.True(AnimalTests.Clean());
+        NoExceptions();
     }
 
     [Fact]
@@ -46,7 +46,7 @@ public class SquadTests
         Assert.True(baby.dead && baby.body.dcedLimbs[0]);
         Assert.DoesNotContain(g.mySquad, s => s == baby);
         Assert.Single(g.mySquad);
-        Assert.True(AnimalTests.Clean());
+        NoExceptions();
     }
 
     [Fact]
@@ -57,12 +57,12 @@ public class SquadTests
         Squad first = k.mySquad[0], second = k.mySquad[1];
         Assert.Equal(k.pouch, first.body.main.transform.parent);
         Assert.NotEqual(k.pouch, second.body.main.transform.parent);
-        AnimalTests.Press(KeyCode.R);
+        Press(KeyCode.R);
         Game.Wait(0.7f);
         Assert.Contains(PhotonHost.Sent, m => m.Method == "AbilityTwo" && m.ViewID == first.phoView.viewID);
         Assert.True(first.body.main.velocity.magnitude > 10);
         Assert.Equal(k.pouch, second.body.main.transform.parent);
         Assert.Equal(new[] { second }, k.mySquad);
-        Assert.True(AnimalTests.Clean());
+        NoExceptions();
     }
 }

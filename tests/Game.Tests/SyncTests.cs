@@ -71,6 +71,6 @@ public class SyncTests
         PhotonHost.RemoteRpc("ann", View(theirs), "RPCSync", spot);
         EngineHost.Run(0.4f);
         Assert.Equal(spot.x, baby.position.x, 1);
-        Assert.DoesNotContain(EngineHost.Log, l => l.Contains("Exception:"));
+        Arena.NoExceptions();
     }
 }

@@ -254,36 +254,20 @@ namespace UnityEngine
     // Xorshift128, seeded as Unity seeds it.
     public static class Random
     {
-        static uint s0, s1, s2, s3;
-        static Random() { InitState(Environment.TickCount); }
+        static System.Random generator = new System.Random();
 
-        public static void InitState(int seed)
-        {
-            s0 = (uint)seed;
-            s1 = s0 * 1812433253u + 1;
-            s2 = s1 * 1812433253u + 1;
-            s3 = s2 * 1812433253u + 1;
-        }
-
-        static uint Next()
-        {
-            uint t = s0 ^ (s0 << 11);
-            s0 = s1; s1 = s2; s2 = s3;
-            s3 = s3 ^ (s3 >> 19) ^ t ^ (t >> 8);
-            return s3;
-        }
+        public static void InitState(int seed) { generator = new System.Random(seed); }
 
         // 0 to 1, both inclusive.
-        public static float value { get { return (Next() & 0x7FFFFF) / 8388607f; } }
+        public static float value { get { return generator.Next(0x800000) / 8388607f; } }
 
         public static float Range(float min, float max) { return min + (max - min) * value; }
 
         // min inclusive, max exclusive (a reversed range gives (max, min]).
         public static int Range(int min, int max)
         {
-            if (min == max) return min;
-            if (min < max) return (int)(min + Next() % (uint)((long)max - min));
-            return (int)(min - Next() % (uint)((long)min - max));
+            if (min <= max) return min == max ? min : generator.Next(min, max);
+            return max + 1 + generator.Next(min - max);
         }
     }
 

@@ -96,7 +96,7 @@ public class RoundTests
     [Fact]
     public void ClassicRoundStartsWithMapItemsAlphasAndTeams()
     {
-        CustomLobby(2, false);
+        CustomLobby(1, false);
         Assert.Equal("human", Team(PhotonNetwork.player));
         Assert.True(StartCustomRound() > 0.9f);
         NoExceptions();
@@ -141,7 +141,7 @@ public class RoundTests
     {
         // after ten failed searches this client makes the room; the others join a team each and
         // the 10 s countdown starts the round
-        Connect(3);
+        Connect(4);
         Game.Click("Quickplay");
         Game.Wait(6);
         foreach (string n in Others)
@@ -184,7 +184,7 @@ public class RoundTests
     [Fact]
     public void ClassicWinnerIsTheSideLeftStanding()
     {
-        CustomLobby(2, false);
+        CustomLobby(1, false);
         StartCustomRound();
         Animal[] alphas = Object.FindObjectsOfType<Animal>();
         // an alpha dies while animals and animal players remain: the round goes on

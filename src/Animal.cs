@@ -6,7 +6,7 @@ using UnityEngine;
 /// <summary>
 /// Base of the alphas (gorilla, kangaroo, ostrich). Each subclass reads its owner's input in its
 /// own Update and sends its moves as RPCs; this holds what they share: control hand-over, the
-/// squad, cooldowns, aiming, the pose animations and death. Until a player takes control the
+/// squad, cooldowns, aiming and death. Until a player takes control the
 /// AnimalAI drives it.
 /// </summary>
 public abstract class Animal : Character
@@ -76,9 +76,6 @@ public abstract class Animal : Character
 	// the player driving this animal, to notice when they leave
 	PhotonPlayer controller;
 	protected bool checkingQuit;
-
-	bool megaRagdolled;
-	RigidbodyConstraints upright;
 
 	protected override void Awake()
 	{
@@ -186,17 +183,6 @@ public abstract class Animal : Character
 	// this client takes the animal (and its squad) and tells the others
 	public void ControlAnimal()
 	{
-		if (!phoView.isMine)
-		{
-			phoView.RequestOwnership();
-		}
-		for (int i = 0; i < mySquad.Count; i++)
-		{
-			if (!mySquad[i].phoView.isMine)
-			{
-				mySquad[i].phoView.RequestOwnership();
-			}
-		}
 		// set at once so the AI does not start its own squad meanwhile
 		playerControlled = true;
 		ai.enabled = false;
@@ -305,26 +291,6 @@ public abstract class Animal : Character
 		}
 	}
 
-	// limp while LegMovement.DisableMega runs
-	public void MegaTempRagdoll()
-	{
-		if (!megaRagdolled)
-		{
-			upright = body.main.constraints;
-			megaRagdolled = true;
-		}
-		body.main.constraints = RigidbodyConstraints.None;
-	}
-
-	public void UnMegaTempRagdoll()
-	{
-		megaRagdolled = false;
-		if (!dead)
-		{
-			body.main.constraints = upright;
-		}
-	}
-
 	protected void SetJointsKinematic(Rigidbody[] rbs, bool kinematic)
 	{
 		for (int i = 0; i < rbs.Length; i++)
@@ -350,28 +316,6 @@ public abstract class Animal : Character
 		{
 			joints[i].connectedBody = connectedBodies[i];
 		}
-	}
-	#endregion
-
-	#region animation
-	protected IEnumerator SingleSpeedAnimate(Rigidbody limb, Transform pivot, Transform[] targets, float speed, GameObject trigger, int targetIndex, bool keepTrigger, float maxTime)
-	{
-		return BodyAnimation.SingleSpeed(this, limb, pivot, targets, speed, trigger, targetIndex, keepTrigger, maxTime);
-	}
-
-	protected IEnumerator MultiVelocityAnimate(Rigidbody limb, Transform pivot, Transform[] targets, float duration, float speed)
-	{
-		return BodyAnimation.MultiVelocity(limb, pivot, targets, duration, speed);
-	}
-
-	protected IEnumerator MultiVelocityAnimateLoop(Rigidbody limb, Transform pivot, Transform[] targets, float duration, float speed)
-	{
-		return BodyAnimation.MultiVelocityLoop(limb, pivot, targets, duration, speed);
-	}
-
-	protected IEnumerator RotationAnimation(Transform t, Quaternion[] keys, float[] durations)
-	{
-		return BodyAnimation.Rotation(t, keys, durations);
 	}
 	#endregion
 }

@@ -53,13 +53,10 @@ public class Human : Character
 	public int laLIMB = 3;
 	public int raLIMB = 4;
 
-	public bool ragdolled;
-
 	// Items and interactables in reach, newest last
 	List<GameObject> inReach = new List<GameObject>();
 	// raised arms: left, right
 	bool[] armsUp = new bool[2];
-	RigidbodyConstraints upright;
 
 	protected override void Awake()
 	{
@@ -508,32 +505,6 @@ public class Human : Character
 	public void ArmDown(bool right)
 	{
 		armsUp[right ? 1 : 0] = false;
-	}
-
-	// drives a limb to a pose with this human's hit zone on it (BodyAnimation.SingleSpeed)
-	public IEnumerator SingleSpeedAnimate(Rigidbody limb, Transform pivot, Transform[] targets, float speed, GameObject trigger, int targetIndex, bool keepTrigger, float maxTime)
-	{
-		return BodyAnimation.SingleSpeed(this, limb, pivot, targets, speed, trigger, targetIndex, keepTrigger, maxTime);
-	}
-
-	// goes limp for a while: the torso may fall over
-	public void MegaTempRagdoll()
-	{
-		if (!ragdolled)
-		{
-			upright = body.main.constraints;
-		}
-		ragdolled = true;
-		body.main.constraints = RigidbodyConstraints.None;
-	}
-
-	public void UnMegaTempRagdoll()
-	{
-		if (!dead && ragdolled)
-		{
-			ragdolled = false;
-			body.main.constraints = upright;
-		}
 	}
 
 	// the head is gone

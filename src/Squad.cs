@@ -192,16 +192,4 @@ public abstract class Squad : Character
 		StartCoroutine(Limp(time));
 	}
 	#endregion
-
-	#region animation
-	protected IEnumerator MultiVelocityAnimate(Rigidbody limb, Transform pivot, Transform[] targets, float duration, float speed)
-	{
-		return BodyAnimation.MultiVelocity(limb, pivot, targets, duration, speed);
-	}
-
-	protected IEnumerator RotationAnimation(Transform t, Quaternion[] keys, float[] durations)
-	{
-		return BodyAnimation.Rotation(t, keys, durations);
-	}
-	#endregion
 }

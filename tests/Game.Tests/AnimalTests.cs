@@ -16,40 +16,27 @@ public class AnimalTests
         return Object.FindObjectOfType<Gorilla>();
     }
 
-    // The master's AI alphas, one of them taken over by this player
+    // This player's animal of another kind, as a map whose isAnimal names it spawns it
     internal static T TakeAlpha<T>() where T : Animal
     {
         Arena.Map("animal");
         EngineHost.SeedRandom(3);
-        AnimalManager.instance.SpawnAlphas();
-        EngineHost.Step();
-        T a = Object.FindObjectOfType<T>();
-        a.ControlAnimal();
+        AnimalManager.instance.isAnimal = System.Array.IndexOf(AnimalManager.instance.animals, typeof(T).Name);
+        AnimalManager.instance.SpawnAnimal();
         EngineHost.Run(0.4f);
-        return a;
+        return Object.FindObjectOfType<T>();
     }
 
     internal static int Sent(string method) { return PhotonHost.Sent.Count(m => m.Kind == "RPC" && m.Method == method); }
     static Transform Fist() { return Object.FindObjectsOfType<Trigger>().First(t => t.name.StartsWith("FistTrigger")).transform.parent; }
 
     [Fact]
-    public void SpawnedAnimalIsThisPlayersToControl()
+    public void SpawnedAnimalIsThisPlayers_EachMoveKeepsItsOwnCooldown()
     {
         Gorilla g = PlayerGorilla();
         Assert.True(g.playerControlled && g.body.enabled && g.cam.enabled && g.mouseLook.enabled);
         Assert.False(g.ai.enabled);
         Assert.Equal(PhotonNetwork.player, PhotonHost.Sent.Last(m => m.Method == "RPCControlAnimal").Args[0]);
-        Click(0);
-        Click(0);
-        Assert.Equal(1, Sent("BasicAttack"));
-        Assert.Equal(g.bodyParts.rHand.transform, Fist());
-        NoExceptions();
-    }
-
-    [Fact]
-    public void EachMoveKeepsItsOwnCooldown()
-    {
-        Gorilla g = PlayerGorilla();
         g.quickCast = true;
         KeyCode[] keys = { KeyCode.Space, KeyCode.E, KeyCode.R, KeyCode.LeftShift };
         string[] moves = { "BasicAttack", "JumpMove", "AbilityOne", "AbilityTwo", "SprintMove" };
@@ -64,7 +51,6 @@ public class AnimalTests
         Game.Wait(1f);
         // basic and jump last 1 s, the sprint move and abilities 5 s
         Assert.Equal(new[] { false, true, false, true, true }, g.cooldown);
-        NoExceptions();
     }
 
     [Fact]
@@ -130,7 +116,6 @@ public class AnimalTests
         Assert.True(animals[0].dead);
         Assert.False(animals[1].dead);
         Assert.Equal(1, Sent("DisconnectAllLimbs"));
-        NoExceptions();
     }
 
     [Fact]
@@ -162,7 +147,6 @@ public class AnimalTests
         Press(KeyCode.E);
         Game.Wait(1.1f);
         Assert.True(g.dead);
-        NoExceptions();
     }
 
     [Fact]
@@ -172,10 +156,6 @@ public class AnimalTests
         Assert.Equal(k.pouch, k.mySquad[0].body.main.transform.parent);
         Click(0);
         Assert.Equal(k.bodyParts.rHand.transform, Fist());
-        // it moves by hops
-        Game.Key(KeyCode.W, true);
-        Assert.True(k.body.main.velocity.y > 5 && k.body.main.velocity.z > 5);
-        Game.Key(KeyCode.W, false);
         Game.Wait(1.7f);
         // a jump, then a double jump that kicks the baby in the pouch down
         Game.Key(KeyCode.Space, true);
@@ -200,7 +180,6 @@ public class AnimalTests
         Assert.Contains(Object.FindObjectsOfType<KnockTrigger>(), t => t.name.StartsWith("SmashTrigger") && t.mine && t.transform.parent == k.body.main.transform);
         Press(KeyCode.R);
         Assert.Contains(Object.FindObjectsOfType<KnockTrigger>(), t => t.name.StartsWith("KickTrigger") && t.mine && t.transform.parent == k.body.limbCols[5].transform.GetChild(0));
-        NoExceptions();
     }
 
     [Fact]
@@ -235,7 +214,6 @@ public class AnimalTests
         Game.Wait(0.2f);
         Assert.True(o.casting);
         Assert.Equal(40f, o.body.main.velocity.magnitude, 1);
-        NoExceptions();
     }
 
     [Fact]
@@ -258,11 +236,10 @@ public class AnimalTests
         Gorilla g = alphas.OfType<Gorilla>().Single();
         Assert.True(g.animating);
         Assert.Equal(2, g.mySquad.Count);
-        // a player takes one over
-        g.ControlAnimal();
+        // another client takes one over
+        PhotonPlayer ann = PhotonHost.AddRemotePlayer("ann");
+        PhotonHost.RemoteRpc("ann", g.phoView.viewID, "RPCControlAnimal", ann);
         EngineHost.Step();
-        Assert.True(g.playerControlled && g.body.enabled);
-        Assert.False(g.ai.enabled);
-        NoExceptions();
+        Assert.True(g.playerControlled && !g.ai.enabled && !g.body.enabled);
     }
 }

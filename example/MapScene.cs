@@ -138,7 +138,7 @@ public static class MapScene
         speaker.AddComponent<AudioSource>();
         speaker.AddComponent<VoiceFX>();
         TalkingEffect.SoundProfile voice = new TalkingEffect.SoundProfile();
-        voice.sounds = new AudioClip[] { Prefabs.Clip("Hello", 1), Prefabs.Clip("Key", 0.5f) };
+        voice.sounds = new AudioClip[] { Prefabs.Clip("Hello", 1), Prefabs.Clip("Hi", 1), Prefabs.Clip("Key", 0.5f) };
         speaker.AddComponent<TalkingEffect>().soundProfiles = new TalkingEffect.SoundProfile[] { voice };
         GameObject wheel = new GameObject("Wheel");
         wheel.transform.position = new Vector3(10, 1, 60);

@@ -107,8 +107,7 @@ namespace UnityEngine
 
     public class ReflectionProbe : Behaviour
     {
-        static int renders;
-        public int RenderProbe() { return ++renders; }
+        public void RenderProbe() { }
     }
 
     public class Canvas : Behaviour { }

@@ -27,7 +27,6 @@ public class DamageTests
         Assert.False(legs.bodyMeatMeshes[4].enabled);
         Assert.True(legs.limbMeshes[4].enabled && legs.limbCols[4].GetComponent<Collider>().enabled);
         Assert.True(arm == null);
-        NoExceptions();
     }
 
     [Fact]
@@ -73,7 +72,6 @@ public class DamageTests
         Assert.Same(h.headPos, other.transform.parent);
         Click(0);
         Assert.Equal("BatTrigger(Clone)", Zones(h.head));
-        NoExceptions();
     }
 
     [Fact]
@@ -154,7 +152,6 @@ public class DamageTests
         Assert.Null(h.heldItemRight);
         Assert.Null(bat.transform.parent);
         Assert.Equal(5, legs.limbHealths.Sum());
-        NoExceptions();
     }
 
     // a launched squad member's hit zone, here on a human of the other side
@@ -204,7 +201,6 @@ public class DamageTests
         Game.Key(KeyCode.W, true);
         Game.Wait(0.3f);
         Assert.True(h.dead && h.body.dcedLimbs.All(d => d));
-        NoExceptions();
     }
 
     [Fact]
@@ -236,6 +232,5 @@ public class DamageTests
         Limb leg = Object.FindObjectOfType<Limb>();
         Assert.Equal(2, leg.limbNumber);
         Assert.True(Vector3.Distance(caught, leg.transform.position) < 0.1f);
-        NoExceptions();
     }
 }

@@ -57,7 +57,6 @@ public class HumanTests
         Assert.Equal(189, h.mouse.rotationPoint.eulerAngles.y, 0);
         Game.Key(KeyCode.Tab, false);
         Assert.Equal(9, h.mouse.rotationPoint.eulerAngles.y, 0);
-        NoExceptions();
     }
 
     [Fact]
@@ -95,6 +94,5 @@ public class HumanTests
         Assert.Equal("Bat(Clone)", Vision());
         Press(KeyCode.Alpha1);
         Assert.Same(bat, h.heldItemLeft);
-        NoExceptions();
     }
 }

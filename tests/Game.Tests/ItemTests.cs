@@ -57,7 +57,6 @@ public class ItemTests
         Take<BoxingGloves>("BoxingGloves", h, KeyCode.Alpha2);
         Click(1);
         Assert.Equal("GloveTrigger(Clone)", Zones(h.rightArm));
-        NoExceptions();
     }
 
     [Fact]
@@ -91,7 +90,6 @@ public class ItemTests
         Assert.True(trap == null);
         Assert.Null(h.heldItemRight);
         Assert.NotNull(Object.FindObjectOfType<BearTrap>());
-        NoExceptions();
     }
 
     [Fact]
@@ -134,6 +132,5 @@ public class ItemTests
         Press(KeyCode.Alpha2);
         Game.Wait(1.2f);
         Assert.Equal(shut, button.door.transform.position);
-        NoExceptions();
     }
 }

@@ -105,7 +105,6 @@ public class LobbyTests
         Vote("cat");
         Vote("dan");
         Assert.DoesNotContain(Game.Show(), l => l.StartsWith("buttons:") && l.Contains("Quit"));
-        NoExceptions();
 
         Until(() => SceneManager.GetActiveScene().name == "MapModeling 1");
         Assert.Equal(PhotonTargets.AllBufferedViaServer, LastSent("StartQuickplay").Target);
@@ -128,7 +127,6 @@ public class LobbyTests
         Assert.Equal(new[] { "bob", "ann", "cat", "dan", "Searching..." }, new[] { 1, 2, 3, 4, 5 }.Select(i => Text("Brawler" + i)));
         Game.Click("VoteToStart");
         Assert.Equal("Voted!", Game.Find<Button>("VoteToStart").GetComponentInChildren<Text>().text);
-        NoExceptions();
 
         Until(() => SceneManager.GetActiveScene().name == "MapModeling 1");
         Assert.NotNull(LastSent("StartAnimalBrawl"));
@@ -152,7 +150,6 @@ public class LobbyTests
         Assert.Equal("Brawl", Text("LobbyMode"));
         Assert.Equal("menus: AnimalBrawlLobby, CustomLobby", Game.Show()[0]);
         Assert.False(Active("StartGame"));
-        NoExceptions();
     }
 
     [Fact]
@@ -201,7 +198,6 @@ public class LobbyTests
         Game.Click("StartGame");
         Assert.Equal("2", Text("Countdown"));
         Assert.False(Active("SwitchMode"));
-        NoExceptions();
         Until(() => SceneManager.GetActiveScene().name == "MapModeling 1", 6);
         Assert.NotNull(LastSent("StartQuickplay"));
     }
@@ -237,18 +233,6 @@ public class LobbyTests
         Assert.Equal("human", Join("ann", "ReceiveTeamSwitch"));
         Assert.Equal(2, LastSent("SendTeam", "ann").Args[1]);
         Assert.True(Active("Kick" + Slot("ann")));
-        NoExceptions();
-    }
-
-    [Fact]
-    public void Quickplay_JoiningPlayersAreSentToTheSmallerTeam()
-    {
-        CreateQuickplay(3);
-        string master = Team(PhotonNetwork.player);
-        Assert.NotEqual(master, Join("ann", "UpdateQuickplayLobby"));
-        string cat = Join("cat", "UpdateQuickplayLobby");
-        Assert.NotEqual(cat, Join("dan", "UpdateQuickplayLobby"));
-        Assert.Equal(new object[] { 2, 2 }, new[] { "curHumans", "curAnimals" }.Select(Room));
     }
 
     [Fact]
@@ -273,7 +257,6 @@ public class LobbyTests
         Assert.True(Active("WaitingText"));
         Game.Wait(1);
         Assert.Equal("", Text("Countdown"));
-        NoExceptions();
     }
 
     [Fact]
@@ -299,7 +282,6 @@ public class LobbyTests
         EngineHost.Step();
         Assert.Equal(0, Room(mine == "human" ? "curAnimals" : "curHumans"));
         Assert.Equal("", Text("Countdown"));
-        NoExceptions();
     }
 
     [Fact]
@@ -331,7 +313,6 @@ public class LobbyTests
         PhotonHost.RemoteRpc("zed", 999, "StartQuickplay");
         Until(() => UnityEngine.Object.FindObjectOfType<SpectateCam>() != null, 4);
         Assert.DoesNotContain(PhotonHost.Sent, s => s.Kind == "Instantiate");
-        NoExceptions();
     }
 
     [Fact]

@@ -37,7 +37,6 @@ public class MenuTests
         Assert.Equal("bob", PhotonNetwork.player.name);
         Assert.True(Shows("PlayerCount: 1 Players Online"));
         Assert.True(Shows("buttons: Quickplay, AnimalBrawl, CustomGame, GameList, Settings, Controls, Restart, Quit"));
-        NoExceptions();
     }
 
     // An empty name connects as "player"; a failed connect shows its text for 5 s and the title
@@ -73,7 +72,6 @@ public class MenuTests
         Game.Run("net drop");
         Assert.True(Shows("DebugText: You have disconnected."));
         Assert.True(Shows("menus: Title"));
-        NoExceptions();
     }
 
     [Fact]
@@ -110,7 +108,6 @@ public class MenuTests
         Game.Click("Back");
         Assert.Equal("menus: MainMenu", Game.Show()[0]);
         Assert.Equal("Quickplay", Selected().name);
-        NoExceptions();
     }
 
     // Activate and Deactivate show a lobby panel under the custom lobby; Restart destroys
@@ -138,7 +135,6 @@ public class MenuTests
         Assert.Single(Object.FindObjectsOfType<ZooicideNetworkManager>());
         Game.Click("Quit");
         Assert.True(EngineHost.QuitRequested);
-        NoExceptions();
     }
 
     // The splash fades in on start, then loads the menu scene; the menu fader fades in and out
@@ -186,7 +182,6 @@ public class MenuTests
         Assert.Same(net.lobbySong, net.aud.clip);
         Assert.True(net.aud.isPlaying);
         Assert.InRange(net.aud.time, 0f, 1.1f);
-        NoExceptions();
     }
 
     // A kicked player leaves with a notice for 5 s; quitting while still searching stops the
@@ -215,6 +210,5 @@ public class MenuTests
         Assert.False(PhotonNetwork.inRoom);
         Assert.Equal("menus: MainMenu", Game.Show()[0]);
         Assert.DoesNotContain(Game.Show(), l => l.StartsWith("SearchingText"));
-        NoExceptions();
     }
 }

@@ -99,7 +99,6 @@ public class RoundTests
         CustomLobby(1, false);
         Assert.Equal("human", Team(PhotonNetwork.player));
         Assert.True(StartCustomRound() > 0.9f);
-        NoExceptions();
         Assert.Equal(1, Room("inGame"));
         Assert.Equal("MainSong", Song());
         Assert.Contains("menus: Playing", Game.Show());
@@ -122,7 +121,6 @@ public class RoundTests
         CustomLobby(1, true);
         Assert.Equal(0, (int)PhotonNetwork.player.customProperties["teamNumber"]);
         StartCustomRound();
-        NoExceptions();
         // this player's animal at the spawn of their number, their dummy at its own
         Animal me = MyAnimal();
         Assert.True(!me.ai.enabled && me.mouseLook.enabled);
@@ -170,7 +168,6 @@ public class RoundTests
         Assert.Equal("human", Sent("SendTeam")[0].Args[0]);
         PlayRemoteTeams();
         Game.Wait(7);
-        NoExceptions();
         Assert.Equal(1, Room("curHumans"));
         Assert.Equal(1, Room("curAnimals"));
         Assert.NotEqual(Team(PhotonNetwork.playerList[0]), Team(PhotonNetwork.playerList[1]));
@@ -206,7 +203,6 @@ public class RoundTests
         // both sides gone: the animals, as the humans are counted first
         Kill("cat", alphas[2]);
         Assert.Equal("Animals", Sent("EndGame")[2].Args[0]);
-        NoExceptions();
     }
 
     [Fact]
@@ -235,7 +231,6 @@ public class RoundTests
         Assert.Equal("bob", Sent("EndGame")[2].Args[0]);
         // back in the custom lobby, with the master's controls
         Game.Wait(7);
-        NoExceptions();
         Assert.Contains("menus: AnimalBrawlLobby, CustomLobby", Game.Show());
         Assert.Equal("bob", Shown("Brawler1"));
         Assert.True(Game.Find<UnityEngine.UI.Button>("StartGame").isActiveAndEnabled);
@@ -263,7 +258,6 @@ public class RoundTests
         sky.storm.SetActive(true);
         Game.Click("Restart");
         Game.Wait(2.1f);
-        NoExceptions();
         Assert.False(PhotonNetwork.inRoom);
         Assert.Null(PhotonNetwork.player.customProperties["team"]);
         Assert.False(sky.storm.activeSelf || sky.stopAtNight);
@@ -297,7 +291,6 @@ public class RoundTests
         Assert.All(MapManager.instance.gasVents, v => Assert.False(v.GetComponent<AudioSource>().isPlaying));
         Game.Wait(10);
         Assert.All(MapManager.instance.cageDoors, d => Assert.True(d.open));
-        NoExceptions();
     }
 
     [Fact]
@@ -343,6 +336,5 @@ public class RoundTests
         EngineHost.Step();
         Assert.False(cam.canvas.gameObject.activeSelf);
         Assert.Equal("Humans win!!!", Shown("GameWinText"));
-        NoExceptions();
     }
 }

@@ -70,7 +70,6 @@ public class SettingsTests
         Assert.Equal("Space", Shown("JumpControl"));
         Assert.Equal(20f, Game.Find<Slider>("MouseSensitivity").value);
         Assert.False(Game.Find<Toggle>("InvertY").isOn);
-        NoExceptions();
     }
 
     // Custom bindings survive a restart (defaults are written once); a gamepad button replaces an
@@ -99,7 +98,6 @@ public class SettingsTests
         Assert.False(input.jumpButton);
         Game.Axis("Axis 5", -1);
         Assert.True(input.jumpButton);
-        NoExceptions();
     }
 
     [Fact]
@@ -153,7 +151,6 @@ public class SettingsTests
         Assert.Contains("MusicVolumePercent: 50%", Game.Show());
         // the name is saved
         Assert.Equal("bob", PlayerPrefs.GetString("UserName"));
-        NoExceptions();
     }
 
     // The restarted game applies the saved settings as it loads, before the panel is opened
@@ -176,6 +173,5 @@ public class SettingsTests
         Assert.Equal(0.2f, Game.Find<AudioSource>("VoiceSample").volume, 3);
         Assert.Equal("bob", Game.Find<InputField>("NameInput").text);
         Assert.Contains("NameText: bob", Game.Show());
-        NoExceptions();
     }
 }

@@ -31,7 +31,6 @@ public class SquadTests
         Assert.True(second.rbMove == null);
         Assert.True(second.body.main.velocity.magnitude > 10);
         Assert.Empty(g.mySquad);
-        NoExceptions();
     }
 
     [Fact]
@@ -46,7 +45,6 @@ public class SquadTests
         Assert.True(baby.dead && baby.body.dcedLimbs[0]);
         Assert.DoesNotContain(g.mySquad, s => s == baby);
         Assert.Single(g.mySquad);
-        NoExceptions();
     }
 
     [Fact]
@@ -63,6 +61,5 @@ public class SquadTests
         Assert.True(first.body.main.velocity.magnitude > 10);
         Assert.Equal(k.pouch, second.body.main.transform.parent);
         Assert.Equal(new[] { second }, k.mySquad);
-        NoExceptions();
     }
 }

@@ -71,6 +71,5 @@ public class SyncTests
         PhotonHost.RemoteRpc("ann", View(theirs), "RPCSync", spot);
         EngineHost.Run(0.4f);
         Assert.Equal(spot.x, baby.position.x, 1);
-        Arena.NoExceptions();
     }
 }

@@ -69,6 +69,8 @@ public static class Rigs
     {
         Rig r = Body("Human", 2, limbs);
         Human h = r.root.AddComponent<Human>();
+        // the humans' side; hit zones take their attacker's team
+        h.team = 1;
         // the armature carries the body's weight (its bones ride on it): a jump of 500 lifts it 2 m
         r.main.mass = 50;
         r.main.GetComponent<ExtraGravity>().gravity = 1250;
@@ -100,6 +102,8 @@ public static class Rigs
         r.main.mass = 50;
         r.main.GetComponent<ExtraGravity>().gravity = 500;
         T a = r.root.AddComponent<T>();
+        // the animals' side (a brawl gives each alpha its own); babies take their alpha's
+        a.team = 2;
         a.body = Legs<L>(r, limbs, false);
         a.mouseLook = Look(r, false);
         a.mouseLook.animalShakeTarget = r.head;

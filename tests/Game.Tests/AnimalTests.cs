@@ -39,10 +39,14 @@ public class AnimalTests
         Assert.True(g.playerControlled && g.body.enabled && g.cam.enabled && g.mouseLook.enabled);
         Assert.False(g.ai.enabled);
         Assert.Equal(PhotonNetwork.player, PhotonHost.Sent.Last(m => m.Method == "RPCControlAnimal").Args[0]);
+        // the right fist takes a limb of a human beside it
+        Vector3 p = g.body.main.position;
+        Human human = Arena.Target<Human>("Humans/Human", new Vector3(p.x + 2, 0, p.z));
         Click(0);
         Click(0);
         Assert.Equal(1, Sent("BasicAttack"));
         Assert.Equal(g.bodyParts.rHand.transform, Fist());
+        Assert.Equal(4, human.body.limbHealths.Sum());
         NoExceptions();
     }
 

@@ -52,11 +52,11 @@ public static class Arena
         EngineHost.Step(2);
     }
 
-    // A human of another side standing at a spot: spawned by this client and left to itself
-    public static Human Target(Vector3 at)
+    // A character of a prefab ("Humans/Human", "Animals/Gorilla", ...) standing at a spot, of the
+    // prefab's own team: spawned by this client and left to itself
+    public static T Target<T>(string prefab, Vector3 at) where T : Character
     {
-        Human t = PhotonNetwork.Instantiate("Humans/Human", at, Quaternion.identity, 0).GetComponent<Human>();
-        t.team = 1;
+        T t = PhotonNetwork.Instantiate(prefab, at, Quaternion.identity, 0).GetComponent<T>();
         EngineHost.Run(0.3f);
         return t;
     }
@@ -70,11 +70,12 @@ public static class Arena
         return go.GetComponent<T>();
     }
 
-    // A hit zone of another side dealt by this client at a spot: it touches what is there
-    public static T Hit<T>(GameObject prefab, Vector3 at, int damage = 1) where T : Trigger
+    // A hit zone dealt by this client at a spot, of the team of the attacker's prefab (by default an
+    // animal, the other side of this player's human): it touches what is there
+    public static T Hit<T>(GameObject prefab, Vector3 at, int damage = 1, string by = "Animals/Gorilla") where T : Trigger
     {
         T t = Object.Instantiate(prefab, at, Quaternion.identity).GetComponent<T>();
-        t.team = 99;
+        t.team = Resources.Load<GameObject>(by).GetComponent<Character>().team;
         t.mine = true;
         t.attacker = t.gameObject;
         t.damage = damage;

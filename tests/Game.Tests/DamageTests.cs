@@ -157,10 +157,10 @@ public class DamageTests
         NoExceptions();
     }
 
-    // a launched squad member's hit zone, here on a human of the other side
-    static Human Launched(Vector3 at)
+    // a launched squad member's hit zone, here on an alpha of the other side
+    static Gorilla Launched(Vector3 at)
     {
-        Human owner = Arena.Target(at + Vector3.right * 2);
+        Gorilla owner = Arena.Target<Gorilla>("Animals/Gorilla", at + Vector3.right * 2);
         GameObject zone = new GameObject("LungeZone");
         zone.AddComponent<SphereCollider>().isTrigger = true;
         OnWallDestoryTrigger t = zone.AddComponent<OnWallDestoryTrigger>();
@@ -179,10 +179,10 @@ public class DamageTests
     {
         Human h = Arena.Human();
         // the zone explodes its owner on a character (who is hit) or on a wall
-        Human owner = Launched(h.rightArm.position);
+        Gorilla owner = Launched(h.rightArm.position);
         Assert.True(owner.dead && owner.body.dcedLimbs.All(d => d));
         Assert.True(h.body.dcedLimbs[4]);
-        Human other = Launched(new Vector3(0, 1.5f, 56.8f));
+        Gorilla other = Launched(new Vector3(0, 1.5f, 56.8f));
         Assert.True(other.dead);
 
         // the breakable door breaks on the third punch

@@ -14,7 +14,7 @@ public class HumanTests
     public void WalkRunJumpAndLook()
     {
         Human h = Arena.Human();
-        Human other = Arena.Target(new Vector3(0, 0, -5));
+        Human other = Arena.Target<Human>("Humans/Human", new Vector3(0, 0, -5));
         Rigidbody body = h.body.main;
         Vector3 start = body.position, otherStart = other.body.main.position;
         Game.Key(KeyCode.W, true);
@@ -75,11 +75,17 @@ public class HumanTests
         Assert.Same(boots, h.leftFootItem);
         Assert.Same(h.leftShoe, boots.transform.parent);
 
-        // the right button swings the bat, the empty left hand punches
+        // the right button swings the bat, the empty left hand punches: the bat takes a limb of
+        // an animal beside it, the fist none of a human
+        Vector3 p = h.body.main.position;
+        Gorilla animal = Arena.Target<Gorilla>("Animals/Gorilla", new Vector3(p.x + 2.5f, 0, p.z));
+        Human mate = Arena.Target<Human>("Humans/Human", new Vector3(p.x - 2, 0, p.z));
         Click(1);
         Click(0);
         Assert.Equal("BatTrigger(Clone)", Zones(h.rightArm));
         Assert.Equal("FistTrigger(Clone)", Zones(h.leftArm));
+        Assert.Equal(4, animal.body.limbHealths.Sum());
+        Assert.Equal(5, mate.body.limbHealths.Sum());
 
         // thrown along the camera (looking down), pickable once it has landed
         Game.Axis("Mouse Y", -90);

@@ -24,7 +24,7 @@ public class ItemTests
         Gun gun = Take<Gun>("Gun", h, KeyCode.Alpha2);
         gun.ammoCount = 1;
         Vector3 muzzle = gun.shootPos.position;
-        Human target = Arena.Target(new Vector3(muzzle.x, 0, muzzle.z + 8));
+        Human target = Arena.Target<Human>("Humans/Human", new Vector3(muzzle.x, 0, muzzle.z + 8));
         Click(1);
         Game.Wait(0.6f);
         Assert.Equal(0, gun.ammoCount);

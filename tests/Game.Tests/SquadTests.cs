@@ -39,10 +39,13 @@ public class SquadTests
     {
         Gorilla g = AnimalTests.PlayerGorilla();
         Squad baby = g.mySquad[1];
+        // an animal's hit zone spares it, a human's takes its arm
         Arena.Hit<Trigger>(Prefabs.Fist, baby.bodyParts.lForearm.position);
+        Assert.False(baby.body.dcedLimbs[3]);
+        Arena.Hit<Trigger>(Prefabs.Fist, baby.bodyParts.lForearm.position, 1, "Humans/Human");
         Assert.True(baby.body.dcedLimbs[3]);
         Assert.Contains(g.mySquad, s => s == baby);
-        Arena.Hit<Trigger>(Prefabs.Fist, baby.body.limbCols[0].transform.position);
+        Arena.Hit<Trigger>(Prefabs.Fist, baby.body.limbCols[0].transform.position, 1, "Humans/Human");
         Assert.True(baby.dead && baby.body.dcedLimbs[0]);
         Assert.DoesNotContain(g.mySquad, s => s == baby);
         Assert.Single(g.mySquad);

@@ -58,13 +58,20 @@ public static class MapScene
         items.tier2Spawns = Points("Tier2Spawns", 16, new Vector3(-30, 0, -50));
         items.tier3Spawns = Points("Tier3Spawns", 9, new Vector3(-30, 0, -60));
 
-        // Cage doors keep the animals in until the round opens them
+        // Cage doors keep the animals in until the round opens them: each stands 3 m in front of
+        // three animal spawns, its bars on the panel, hinged at the right edge, that swings outward
         MapManager map = new GameObject("MapManager").AddComponent<MapManager>();
         map.lightMat = new Material(Shader.Find("Standard"));
         map.cageDoors = new Door[3];
         for (int i = 0; i < 3; i++)
         {
-            map.cageDoors[i] = Door("CageDoor " + (i + 1), new Vector3(30, 0, -20 + 10 * i));
+            map.cageDoors[i] = Door("CageDoor " + (i + 1), new Vector3(43 + 9 * i, 0, -17));
+            // the reach sphere left on the root, on a layer no ground check casts against
+            map.cageDoors[i].gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+            map.cageDoors[i].door.localPosition = new Vector3(4.5f, 2, 0);
+            BoxCollider bars = map.cageDoors[i].door.gameObject.AddComponent<BoxCollider>();
+            bars.size = new Vector3(9, 4, 0.5f);
+            bars.center = new Vector3(-4.5f, 0, 0);
         }
         map.lights = new Light[3];
         for (int i = 0; i < 3; i++)
@@ -101,6 +108,8 @@ public static class MapScene
         hingeDoor.GetComponent<Rigidbody>().isKinematic = true;
 
         GameObject broken = Door("BreakableDoor", new Vector3(0, 0, -20)).gameObject;
+        // its box stays on the root: the whole door falls when broken
+        broken.AddComponent<BoxCollider>().size = new Vector3(4, 4, 0.5f);
         broken.tag = "Breakable";
         broken.AddComponent<Rigidbody>().isKinematic = true;
         BreakableDoor breakable = broken.AddComponent<BreakableDoor>();
@@ -210,7 +219,6 @@ public static class MapScene
     static Door Door(string name, Vector3 position)
     {
         GameObject go = Reach(Net(name, position));
-        go.AddComponent<BoxCollider>().size = new Vector3(4, 4, 0.5f);
         go.AddComponent<AudioSource>();
         Door door = go.AddComponent<Door>();
         door.door = Prefabs.Node("Panel", go.transform, 0, 2, 0).transform;

@@ -207,7 +207,10 @@ public static class Prefabs
         return EngineHost.BuildPrefab("Items/" + name, () =>
         {
             GameObject go = Solid(name, new Vector3(0.4f, 0.4f, 1.2f));
-            SphereCollider reach = go.AddComponent<SphereCollider>();
+            // the pickup sphere on a child of a layer no ground check casts against
+            GameObject reachNode = Node("Reach", go.transform, 0, 0, 0);
+            reachNode.layer = LayerMask.NameToLayer("Ignore Raycast");
+            SphereCollider reach = reachNode.AddComponent<SphereCollider>();
             reach.isTrigger = true;
             reach.radius = 1.5f;
             PhotonView view = go.AddComponent<PhotonView>();

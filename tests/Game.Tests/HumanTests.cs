@@ -29,7 +29,8 @@ public class HumanTests
         Assert.Equal(0, h.body.legs[0].spring.targetPosition);
         Assert.True(Vector3.Distance(otherStart, other.body.main.position) < 0.01f);
 
-        // a jump from the ground only
+        // a jump from the ground only, an item beside or not
+        Arena.Item<Bat>("Bat", h);
         Press(KeyCode.Space);
         Assert.True(body.velocity.y > 5);
         Game.Wait(0.2f);

@@ -134,6 +134,11 @@ public class RoundTests
         Assert.Single(Sent("StartAnimalBrawlRPC"));
         Assert.All(Object.FindObjectsOfType<AutomaticDoor>(), d => Assert.True(d.powered));
         Assert.All(MapManager.instance.cageDoors, d => Assert.True(d.open));
+        // the animal walks out of its cage
+        Game.Key(KeyCode.W, true);
+        Game.Wait(3);
+        Game.Key(KeyCode.W, false);
+        Assert.True(me.body.main.position.z > -16);
     }
 
     [Fact]

@@ -38,8 +38,9 @@ public static class Rigs
             g.bbRightHand = Prefabs.Node("BabyRightHand", g.backSpot, 0.5f, 0, 0).transform;
             return g.gameObject;
         });
-        // a brawl's practice dummy: a body to hit, not an animal, so it never counts as one left standing
-        Dummy = EngineHost.BuildPrefab("Dummies/Dummy", () => Body("Dummy", 1, limbs).root);
+        // a brawl's practice dummy: a human nobody controls, so what hits it finds a Character and it
+        // never counts as an animal left standing
+        Dummy = EngineHost.BuildPrefab("Dummies/Dummy", () => Human(limbs, "Dummy"));
         EngineHost.BuildPrefab("Animals/Kangaroo", () =>
         {
             Kangaroo k = Alpha<Kangaroo, KangarooLegMovement>("Kangaroo", 7, limbs, Prefabs.Fist, "Animals/Squadaroo");
@@ -65,9 +66,9 @@ public static class Rigs
         EngineHost.BuildPrefab("Animals/Squadaroo", () => Baby<Squadaroo>("Squadaroo", 1, limbs).gameObject);
     }
 
-    static GameObject Human(GameObject[] limbs)
+    static GameObject Human(GameObject[] limbs, string name = "Human")
     {
-        Rig r = Body("Human", 2, limbs);
+        Rig r = Body(name, 2, limbs);
         Human h = r.root.AddComponent<Human>();
         // the humans' side; hit zones take their attacker's team
         h.team = 1;

@@ -134,11 +134,17 @@ public class RoundTests
         Assert.Single(Sent("StartAnimalBrawlRPC"));
         Assert.All(Object.FindObjectsOfType<AutomaticDoor>(), d => Assert.True(d.powered));
         Assert.All(MapManager.instance.cageDoors, d => Assert.True(d.open));
-        // the animal walks out of its cage
+        // the animal walks out of its cage; its right fist takes a limb of the dummy
         Game.Key(KeyCode.W, true);
         Game.Wait(3);
         Game.Key(KeyCode.W, false);
         Assert.True(me.body.main.position.z > -16);
+        Human practice = Object.FindObjectOfType<Human>();
+        me.body.main.position = practice.body.main.position - Vector3.right * 2;
+        EngineHost.Step(2);
+        Click(0);
+        Assert.Contains(0, practice.body.limbHealths);
+        NoExceptions();
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Reflection;
 using ExitGames.Client.Photon;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -17,6 +18,7 @@ public static class Game
     {
         EngineHost.Reset();
         PhotonHost.Reset();
+        sentSeen = 0;
         EngineHost.RegisterScene("Main", MainScene.Build);
         EngineHost.RegisterScene("MapModeling", MenuScene.Build);
         EngineHost.RegisterScene("MapModeling 1", MapScene.Build);
@@ -171,6 +173,88 @@ public static class Game
         }
     }
 
+    // The object named name (or ROOT/CHILD/..., ROOT a name or a view ID): where it is and whether
+    // it is active, then for each of its components the public fields and properties of plain types
+    // (an object it refers to by name).
+    public static List<string> Look(string name)
+    {
+        string[] path = name.Split(new[] { '/' }, 2);
+        int id;
+        PhotonView view = int.TryParse(path[0], out id) ? PhotonView.Find(id) : null;
+        Transform t = view ? view.transform : Find<Transform>(path[0]);
+        if (t != null && path.Length > 1)
+        {
+            t = t.Find(path[1]);
+        }
+        if (t == null)
+        {
+            throw new ArgumentException("no object named " + name);
+        }
+        List<string> lines = new List<string>();
+        lines.Add(name + ": position " + t.position + ", rotation " + t.eulerAngles + ", active " + t.gameObject.activeInHierarchy);
+        foreach (Component c in t.GetComponents<Component>())
+        {
+            List<string> values = new List<string>();
+            foreach (MemberInfo m in c.GetType().GetMembers(BindingFlags.Public | BindingFlags.Instance))
+            {
+                string value = Plain(c, m);
+                if (value != null)
+                {
+                    values.Add(m.Name + "=" + value);
+                }
+            }
+            lines.Add("  " + c.GetType().Name + ": " + string.Join(", ", values));
+        }
+        return lines;
+    }
+
+    // A member's value as text when it is of a plain type, else null. What every component has
+    // (gameObject, transform, name, tag) is left out, and material, whose reading copies it.
+    static string Plain(Component c, MemberInfo m)
+    {
+        FieldInfo f = m as FieldInfo;
+        PropertyInfo p = m as PropertyInfo;
+        Type type = f != null ? f.FieldType : p != null && p.CanRead && p.GetIndexParameters().Length == 0 ? p.PropertyType : null;
+        if (type == null || m.DeclaringType == typeof(Component) || m.DeclaringType == typeof(Object) || m.Name == "material")
+        {
+            return null;
+        }
+        bool refers = typeof(Object).IsAssignableFrom(type);
+        if (!refers && !type.IsPrimitive && !type.IsEnum && type != typeof(string) && type != typeof(Vector2) && type != typeof(Vector3) && type != typeof(Quaternion))
+        {
+            return null;
+        }
+        object v;
+        try
+        {
+            v = f != null ? f.GetValue(c) : p.GetValue(c);
+        }
+        catch (TargetInvocationException)
+        {
+            return null;
+        }
+        if (refers)
+        {
+            Object o = (Object)v;
+            return o ? o.name : "null";
+        }
+        return v is Quaternion ? ((Quaternion)v).eulerAngles.ToString() : Convert.ToString(v, CultureInfo.InvariantCulture);
+    }
+
+    // What this client has sent since the last call, from the Photon stand-in's record
+    static int sentSeen;
+
+    public static List<string> Sent()
+    {
+        List<string> lines = new List<string>();
+        for (int i = Math.Min(sentSeen, PhotonHost.Sent.Count); i < PhotonHost.Sent.Count; i++)
+        {
+            lines.Add(PhotonHost.Sent[i].ToString());
+        }
+        sentSeen = PhotonHost.Sent.Count;
+        return lines;
+    }
+
     // The component T on the object named name: an active one first, else an inactive one.
     public static T Find<T>(string name) where T : Component
     {
@@ -233,12 +317,22 @@ public static class Game
         EngineHost.Step();
     }
 
-    // A command value: int, float, bool, null, @NAME for that player, else the string.
+    // A command value: int, float, bool, null, @NAME for that player, x,y,z a Vector3, x,y,z,w a
+    // Quaternion, else the string.
     public static object Parse(string value)
     {
         int i;
         float f;
         bool b;
+        float[] n = Array.ConvertAll(value.Split(','), s => float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out f) ? f : float.NaN);
+        if (n.Length == 3 && !Array.Exists(n, float.IsNaN))
+        {
+            return new Vector3(n[0], n[1], n[2]);
+        }
+        if (n.Length == 4 && !Array.Exists(n, float.IsNaN))
+        {
+            return new Quaternion(n[0], n[1], n[2], n[3]);
+        }
         if (int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out i))
         {
             return i;
@@ -284,6 +378,8 @@ public static class Game
             case "mouse": Mouse(int.Parse(w[1]), w[2] == "down"); break;
             case "wait": Wait(Float(w[1])); break;
             case "show": output.AddRange(Show()); break;
+            case "look": output.AddRange(Look(string.Join(" ", w, 1, w.Length - 1))); break;
+            case "sent": output.AddRange(Sent()); break;
             case "peer": Peer(w); break;
             case "net": Net(w[1]); break;
             default: output.Add("unknown command: " + w[0]); break;
@@ -325,12 +421,12 @@ public static class Game
         }
         else if (w[2] == "rpc")
         {
-            object[] args = new object[w.Length - 5];
-            for (int i = 0; i < args.Length; i++)
-            {
-                args[i] = Parse(w[5 + i]);
-            }
-            PhotonHost.RemoteRpc(w[1], int.Parse(w[3]), w[4], args);
+            PhotonHost.RemoteRpc(w[1], int.Parse(w[3]), w[4], Values(w, 5));
+        }
+        else if (w[2] == "stream")
+        {
+            // that player, the view's owner, sends its update: this client's copy reads it
+            PhotonHost.RemoteSerialize(int.Parse(w[3]), Values(w, 4));
         }
         else if (w[2] == "room")
         {
@@ -354,6 +450,17 @@ public static class Game
             throw new ArgumentException("unknown peer command: " + w[2]);
         }
         EngineHost.Step();
+    }
+
+    // The command's words from index from on, each parsed
+    static object[] Values(string[] w, int from)
+    {
+        object[] values = new object[w.Length - from];
+        for (int i = 0; i < values.Length; i++)
+        {
+            values[i] = Parse(w[from + i]);
+        }
+        return values;
     }
 
     static float Float(string s)

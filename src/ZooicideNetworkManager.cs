@@ -1021,8 +1021,10 @@ public class ZooicideNetworkManager : MonoBehaviour {
 		stopCountdown = true; 
 
 		countingDown = false;
+		lockCountdown = false;
 		waitingText.SetActive(true);
 		countdown.text = string.Empty;
+		EnableQuitButtons ();
 	}
 
 	IEnumerator Countdown() {

@@ -299,6 +299,10 @@ public class LobbyTests
         EngineHost.Step();
         Assert.Equal(0, Room(mine == "human" ? "curAnimals" : "curHumans"));
         Assert.Equal("", Text("Countdown"));
+        // the lock goes with it: Quit is back and the next player does not resume the countdown
+        Assert.True(Active("Quit"));
+        Join("eve", "UpdateQuickplayLobby");
+        Assert.Equal("", Text("Countdown"));
         NoExceptions();
     }
 

@@ -365,7 +365,6 @@ public class GameManager : MonoBehaviour {
 			Debug.Log ("Animals Win!!!!!");
 			// The win music plays only on the master here; other clients get only the EndGame
 			// text.
-			phoView.RPC ("EndGame", PhotonTargets.AllBuffered, "Animals");
 			if ((string)PhotonNetwork.player.customProperties ["team"] == "animal") {
 				ZooicideNetworkManager.instance.aud.clip = ZooicideNetworkManager.instance.animalWinSong;
 				ZooicideNetworkManager.instance.aud.Play ();
@@ -373,10 +372,10 @@ public class GameManager : MonoBehaviour {
 				ZooicideNetworkManager.instance.aud.clip = ZooicideNetworkManager.instance.humanLoseSong;
 				ZooicideNetworkManager.instance.aud.Play ();
 			}
+			phoView.RPC ("EndGame", PhotonTargets.AllBuffered, "Animals");
 
 		} else if (!animalAlive || !spareAnimal) { // Humans Win
 			Debug.Log ("Humans Win!!!!!");
-			phoView.RPC ("EndGame", PhotonTargets.AllBuffered, "Humans");
 			if ((string)PhotonNetwork.player.customProperties ["team"] == "human") {
 				ZooicideNetworkManager.instance.aud.clip = ZooicideNetworkManager.instance.humanWinSong;
 				ZooicideNetworkManager.instance.aud.Play ();
@@ -384,6 +383,7 @@ public class GameManager : MonoBehaviour {
 				ZooicideNetworkManager.instance.aud.clip = ZooicideNetworkManager.instance.animalLoseSong;
 				ZooicideNetworkManager.instance.aud.Play ();
 			}
+			phoView.RPC ("EndGame", PhotonTargets.AllBuffered, "Humans");
             
         }
     }

@@ -136,11 +136,10 @@ public class RoundTests
         Assert.All(MapManager.instance.cageDoors, d => Assert.True(d.open));
     }
 
-    [Fact]
-    public void QuickplayRoundEndsWhenASideLeavesAndSwapsTeams()
+    // After ten failed searches this client makes a Quickplay room; the others join a team each
+    // and the 10 s countdown starts the round, with this player an animal
+    static void QuickplayRound()
     {
-        // after ten failed searches this client makes the room; the others join a team each and
-        // the 10 s countdown starts the round
         Connect(4);
         Game.Click("Quickplay");
         Game.Wait(6);
@@ -152,6 +151,12 @@ public class RoundTests
         }
         Game.Wait(12.5f);
         Assert.Equal("animal", Team(PhotonNetwork.player));
+    }
+
+    [Fact]
+    public void QuickplayRoundEndsWhenASideLeavesAndSwapsTeams()
+    {
+        QuickplayRound();
         // this player's animal among the master's three alphas, which keep their AI
         Assert.Equal(4, Object.FindObjectsOfType<Animal>().Length);
         Assert.Equal(MyAnimal(), Assert.Single(Array.FindAll(Object.FindObjectsOfType<Animal>(), a => !a.ai.enabled)));
@@ -206,6 +211,18 @@ public class RoundTests
         // both sides gone: the animals, as the humans are counted first
         Kill("cat", alphas[2]);
         Assert.Equal("Animals", Sent("EndGame")[2].Args[0]);
+        NoExceptions();
+    }
+
+    // no human is spawned here: an alpha's death ends the round for the animals, and this animal
+    // player hears the win song though EndGame at once sends them to the humans
+    [Fact]
+    public void QuickplayWinnerHearsTheWinSong()
+    {
+        QuickplayRound();
+        Kill("ann", Array.Find(Object.FindObjectsOfType<Animal>(), a => a.ai.enabled));
+        Assert.Equal("Animals", Assert.Single(Sent("EndGame")).Args[0]);
+        Assert.Equal("AnimalWinSong", Song());
         NoExceptions();
     }
 

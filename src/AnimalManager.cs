@@ -70,8 +70,7 @@ public class AnimalManager : MonoBehaviour {
     try {
        dummy = PhotonNetwork.Instantiate ("Dummies/" + dummyObject.name, dummySpawnPositions.GetChild (index).position, Quaternion.identity, 0);
     } catch {
-      // The fallback index is bounded by the animal spawn count, not the dummy spawn count.
-      dummy = PhotonNetwork.Instantiate ("Dummies/" + dummyObject.name, dummySpawnPositions.GetChild (Random.Range (0, animalSpawnPositions.childCount)).position + new Vector3(0.5f, 0, 0.5f), Quaternion.identity, 0);
+      dummy = PhotonNetwork.Instantiate ("Dummies/" + dummyObject.name, dummySpawnPositions.GetChild (Random.Range (0, dummySpawnPositions.childCount)).position + new Vector3(0.5f, 0, 0.5f), Quaternion.identity, 0);
     }
   }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using ExitGames.Client.Photon;
 using UnityEngine;
 using Xunit;
@@ -119,16 +120,18 @@ public class RoundTests
     [Fact]
     public void BrawlRoundSpawnsEachPlayersAnimalAndOpensTheCages()
     {
-        CustomLobby(1, true);
+        CustomLobby(3, true);
         Assert.Equal(0, (int)PhotonNetwork.player.customProperties["teamNumber"]);
+        // numbered past the last of the four dummy points
+        PhotonNetwork.player.SetCustomProperties(new Hashtable { { "teamNumber", 6 } });
         StartCustomRound();
         NoExceptions();
-        // this player's animal at the spawn of their number, their dummy at its own
+        // this player's animal at the spawn of their number, their dummy beside a dummy point
         Animal me = MyAnimal();
         Assert.True(!me.ai.enabled && me.mouseLook.enabled);
-        Assert.Equal(AnimalManager.instance.animalSpawnPositions.GetChild(0).position, me.transform.position);
+        Assert.Equal(AnimalManager.instance.animalSpawnPositions.GetChild(6).position, me.transform.position);
         SentMessage dummy = Assert.Single(PhotonHost.Sent.FindAll(m => m.Kind == "Instantiate" && m.Method.StartsWith("Dummies/")));
-        Assert.Equal(AnimalManager.instance.dummySpawnPositions.GetChild(0).position, (Vector3)dummy.Args[0]);
+        Assert.Contains(AnimalManager.instance.dummySpawnPositions.Cast<Transform>(), p => p.position + new Vector3(0.5f, 0, 0.5f) == (Vector3)dummy.Args[0]);
         // no alphas, no items; doors powered and the cages open at once
         Assert.Empty(PhotonHost.Sent.FindAll(m => m.Kind == "Instantiate" && m.Method.StartsWith("Items/")));
         Assert.Single(Sent("StartAnimalBrawlRPC"));

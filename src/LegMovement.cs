@@ -541,9 +541,7 @@ public class LegMovement : MonoBehaviour
 
 			// goes through each foot and adds them to the list
 			for (int i = 0; i < feets.Length; i ++) {
-				// feets and dcedLimbs share indices here, but UnlockFoot calls DisconnectLimb(i +
-				// 1), so the two places do not agree on a foot's limb number.
-				if (!lockedFeet.Contains(feets[i]) && !dcedLimbs[i]) {
+				if (!lockedFeet.Contains(feets[i]) && !dcedLimbs[i + 1]) {
 					nearFeet.Add(feets[i]);
 				}
 			}

@@ -211,13 +211,19 @@ public class DamageTests
     public void BearTrapClampsTheNearestFootUntilThreeJumps()
     {
         Human h = Arena.Human();
-        Vector3 p = h.body.main.position;
-        BearTrap trap = PhotonNetwork.Instantiate("Items/BearTrapSet", new Vector3(p.x + 0.3f, 0.2f, p.z + 2), Quaternion.identity, 0).GetComponent<BearTrap>();
-        trap.isMine = true;
-        Game.Wait(1.1f);
-        Game.Key(KeyCode.W, true);
-        Game.Wait(0.2f);
-        Game.Key(KeyCode.W, false);
+        // a trap set ahead, a little to the right, and walked into
+        BearTrap Trap()
+        {
+            Vector3 p = h.body.main.position;
+            BearTrap t = PhotonNetwork.Instantiate("Items/BearTrapSet", new Vector3(p.x + 0.3f, 0.2f, p.z + 2), Quaternion.identity, 0).GetComponent<BearTrap>();
+            t.isMine = true;
+            Game.Wait(1.1f);
+            Game.Key(KeyCode.W, true);
+            Game.Wait(0.2f);
+            Game.Key(KeyCode.W, false);
+            return t;
+        }
+        BearTrap trap = Trap();
         Rigidbody foot = h.body.feets[1];
         Assert.Null(foot.transform.parent);
         Assert.Equal(RigidbodyConstraints.FreezeAll, foot.constraints);
@@ -236,6 +242,11 @@ public class DamageTests
         Limb leg = Object.FindObjectOfType<Limb>();
         Assert.Equal(2, leg.limbNumber);
         Assert.True(Vector3.Distance(caught, leg.transform.position) < 0.1f);
+        // with the right leg gone, clear of the first trap, the next one takes the left foot
+        Arena.Put(h, h.body.main.position.x + 3, 0);
+        trap = Trap();
+        Assert.NotNull(foot.transform.parent);
+        Assert.Equal(trap.transform.position, h.body.feets[0].position);
         NoExceptions();
     }
 }

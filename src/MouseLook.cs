@@ -214,17 +214,19 @@ public class MouseLook : MonoBehaviour
         StartCoroutine(QuickRotate(0.2f));
     }
     /// <summary>
-    /// slerpTime is raised tenfold for the given time and then restored. quickrotating is never set
-    /// here, so overlapping calls can save the already boosted value and leave it in place.
+    /// slerpTime is raised tenfold for the given time and then restored. quickrotating is set
+    /// meanwhile, so an overlapping call does nothing.
     /// </summary>
     IEnumerator QuickRotate(float time)
     {
         if (!quickrotating)
         {
+            quickrotating = true;
             float startSlerp = slerpTime;
             slerpTime *= 10f;
             yield return new WaitForSeconds(time);
             slerpTime = startSlerp;
+            quickrotating = false;
         }
         else
         {

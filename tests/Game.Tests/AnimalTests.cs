@@ -51,6 +51,7 @@ public class AnimalTests
     {
         Gorilla g = PlayerGorilla();
         g.quickCast = true;
+        float slerp = g.mouseLook.slerpTime;
         KeyCode[] keys = { KeyCode.Space, KeyCode.E, KeyCode.R, KeyCode.LeftShift };
         string[] moves = { "BasicAttack", "JumpMove", "AbilityOne", "AbilityTwo", "SprintMove" };
         for (int round = 0; round < 2; round++)
@@ -64,6 +65,8 @@ public class AnimalTests
         Game.Wait(1f);
         // basic and jump last 1 s, the sprint move and abilities 5 s
         Assert.Equal(new[] { false, true, false, true, true }, g.cooldown);
+        // the quick turns of the attack and abilities overlapped and left the turn speed as it was
+        Assert.Equal(slerp, g.mouseLook.slerpTime);
         NoExceptions();
     }
 

@@ -395,8 +395,6 @@ public class Player1Input : OurInputManager {
     /// </summary>
     public void SaveSensitivity(float input) {
         if(!changable) {
-            // After a reset, the next call is swallowed once and only clears the flag, so it does
-            // not write back over the defaults or mark them as custom.
             if(!reset) {
                 PlayerPrefs.SetString("UsingCustom", "true");
                 // The stored value is the raw slider value. It is applied to both axes when the
@@ -555,9 +553,6 @@ public class Player1Input : OurInputManager {
 
         PlayerPrefs.Save();
 
-        // Set just before the reload so the Save callbacks skip one write that would otherwise
-        // mark the defaults as custom.
-        reset = true;
         LoadControlScheme();
     }
 
@@ -593,7 +588,6 @@ public class Player1Input : OurInputManager {
 
         PlayerPrefs.Save();
 
-        reset = true;
         LoadGamepadControlScheme();
     }
 
@@ -808,6 +802,7 @@ public class Player1Input : OurInputManager {
             if(waiting) {
                 string result = GetAxisInput();
                 if(result != string.Empty) {
+                    PlayerPrefs.SetString("GamepadUsingCustom", "true");
                     // Nulling the button key makes Enum.Parse fail on load, which routes this
                     // control to the axis value stored next.
                     PlayerPrefs.SetString(waitingFor, null);

@@ -34,9 +34,7 @@ public class SettingsTests
         Assert.True(input.jumpButton);
         Game.Key(KeyCode.J, false);
 
-        // mouse sensitivity and invert are saved and applied (the first change after the defaults
-        // were written is let pass once)
-        Game.Slide("MouseSensitivity", 30);
+        // mouse sensitivity and invert are saved and applied, the first change after the defaults too
         Game.Slide("MouseSensitivity", 40);
         Game.Toggle("InvertY", true);
         Game.Axis("Mouse X", 0.5f);
@@ -73,23 +71,26 @@ public class SettingsTests
         NoExceptions();
     }
 
-    // Custom bindings survive a restart (defaults are written once); a gamepad button replaces an
-    // axis binding and an axis replaces a button
+    // A custom binding survives a restart (defaults are written once), an axis rebind as the only
+    // change too; a gamepad button replaces an axis binding and an axis replaces a button
     [Fact]
     public void Controls_RebindsReloadAfterRestart_ButtonAndAxisReplaceEachOther()
     {
         Connect(1);
         Game.Click("Controls");
-        Game.Click("GamepadAbilityOne");
-        Press(KeyCode.JoystickButton2);
         Game.Click("GamepadJumpControl");
         Game.Axis("Axis 5", -1);
         Game.Axis("Axis 5", 0);
         Game.Click("Back");
         Game.Click("Restart");
         Game.Wait(1.5f);
-        Assert.Equal("JoystickButton2", Shown("GamepadAbilityOne"));
         Assert.Equal("- Axis 5", Shown("GamepadJumpControl"));
+        Game.Click("Play");
+        Game.Wait(1);
+        Game.Click("Controls");
+        Game.Click("GamepadAbilityOne");
+        Press(KeyCode.JoystickButton2);
+        Assert.Equal("JoystickButton2", Shown("GamepadAbilityOne"));
         Player1Input input = Player1Input.instance;
         Game.Axis("Axis 3", 1);
         Assert.False(input.eButton);

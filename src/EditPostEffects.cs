@@ -131,9 +131,8 @@ public class EditPostEffects : MonoBehaviour
     {
         if (!doNotToggle)
         {
-            // Only an exact ambient intensity of 2 switches to 5; any other value, including 5,
-            // switches to 0.5, so the two branches do not simply alternate between 2 and 5.
-            if (RenderSettings.ambientIntensity == 2)
+            // Any ambient intensity but 5 (the scene's 2, or the 0.5 set below) switches to 5.
+            if (RenderSettings.ambientIntensity != 5)
             {
                 RenderSettings.ambientIntensity = 5;
                 PlayerPrefs.SetInt("UseLowQualityLighting", 1);

@@ -122,7 +122,7 @@ public class SettingsTests
         Assert.Equal(1, QualitySettings.vSyncCount);
         Assert.Equal(1, PlayerPrefs.GetInt("PPFX_Vsync"));
 
-        // low-quality lighting puts the sun out (and the shadows setting with it), and back
+        // low-quality lighting puts the sun out (and the shadows setting with it), back and out again
         Light sun = Game.Find<Light>("Sun");
         Game.Toggle("LowQualityLighting", true);
         Assert.False(sun.enabled);
@@ -131,6 +131,9 @@ public class SettingsTests
         Game.Toggle("LowQualityLighting", false);
         Assert.True(sun.enabled);
         Assert.Equal(0, PlayerPrefs.GetInt("UseLowQualityLighting"));
+        Game.Toggle("LowQualityLighting", true);
+        Assert.False(sun.enabled);
+        Assert.Equal(1, PlayerPrefs.GetInt("UseLowQualityLighting"));
 
         // resolution and fullscreen change on Apply only
         Game.Click("ResolutionDown");

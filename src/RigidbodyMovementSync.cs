@@ -5,9 +5,10 @@ public class RigidbodyMovementSync : Photon.MonoBehaviour
 {
 
     // Use this for initialization
-    void Start()
+    void Awake()
     {
-
+        syncEndPosition = r.position;
+        syncEndRot = r.rotation;
     }
     public Rigidbody r;
     private float lastSynchronizationTime = 0f;

@@ -10,10 +10,10 @@ public class SquadMovement : MonoBehaviour
 {
 
     public HingeJoint[] legs;
-    private JointSpring[] legSprings;
+    private JointSpring[] legSprings = new JointSpring[0];
     public Rigidbody[] feets;
     public HingeJoint[] calfs;
-    private JointSpring[] calfSprings;
+    private JointSpring[] calfSprings = new JointSpring[0];
 
     public Transform myPosition;
 

@@ -40,6 +40,11 @@ public class SyncTests
         EngineHost.Step();
         GameObject ann = PhotonHost.RemoteInstantiate("ann", "Humans/Human", new Vector3(0, 1, 10), Quaternion.identity);
         Rigidbody body = ann.GetComponent<Human>().body.main;
+        // before her first update it stays where it came in, upright
+        Vector3 came = body.position;
+        Quaternion upright = body.rotation;
+        EngineHost.Run(0.2f);
+        Assert.True(Vector3.Distance(came, body.position) < 0.5f && Quaternion.Angle(upright, body.rotation) < 1);
         Quaternion turned = Quaternion.Euler(-90, 90, 0);
         PhotonHost.RemoteSerialize(View(ann), new Vector3(5, 1, 10), turned, new Vector3(3, 0, 0), 30f, Quaternion.identity);
         EngineHost.Run(0.5f);
@@ -61,9 +66,11 @@ public class SyncTests
         Assert.Equal(me.rightHandHolder, bat.transform.parent);
         Assert.True(Vector3.Distance(me.rightHandHolder.position, bat.transform.position) < 0.01f);
 
-        // a remote baby re-synced to where its owner has it, inside the stream's 1-unit dead zone
+        // a remote baby, updating a frame before its AddSquadMember arrives, re-synced to where its
+        // owner has it, inside the stream's 1-unit dead zone
         GameObject alpha = PhotonHost.RemoteInstantiate("ann", "Animals/Gorilla", new Vector3(-20, 1, 40), Quaternion.identity);
         GameObject theirs = PhotonHost.RemoteInstantiate("ann", "Animals/SquadGorilla", new Vector3(-20, 1, 45), Quaternion.identity);
+        EngineHost.Step();
         Rigidbody baby = theirs.GetComponent<SquadMovement>().main;
         PhotonHost.RemoteRpc("ann", View(alpha), "AddSquadMember", View(theirs));
         PhotonHost.RemoteSerialize(View(theirs), baby.position, baby.rotation, Vector3.zero);

@@ -14,6 +14,8 @@ public class Human : Character
 	public MouseLook mouse;
 	[HideInInspector]
 	public OurInputManager myInput;
+	// set by ControlHuman: only the human this client controls acts on input
+	bool controlled;
 
 	// Held items
 	public Item headItem;
@@ -64,6 +66,8 @@ public class Human : Character
 	protected override void Awake()
 	{
 		base.Awake();
+		// every copy holds the input, as the items read it (Sprayer)
+		myInput = Player1Input.instance;
 		if (!body)
 		{
 			body = GetComponent<LegMovement>();
@@ -89,7 +93,7 @@ public class Human : Character
 	// this client takes the human
 	public void ControlHuman()
 	{
-		myInput = Player1Input.instance;
+		controlled = true;
 		body.enabled = true;
 		mouse.enabled = true;
 		cam.enabled = true;
@@ -98,7 +102,7 @@ public class Human : Character
 	// owner's input
 	void Update()
 	{
-		if (!myInput || dead)
+		if (!controlled || dead)
 		{
 			return;
 		}

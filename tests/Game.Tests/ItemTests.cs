@@ -84,6 +84,17 @@ public class ItemTests
         Assert.Equal(sprayed, Object.FindObjectsOfType<SlowTrigger>().Length);
         Assert.False(h.cooldown[h.BASIC]);
 
+        // another client's human sprays here until its owner stops
+        PhotonHost.AddRemotePlayer("ann");
+        Human ann = PhotonHost.RemoteInstantiate("ann", "Humans/Human", new Vector3(5, 1, 0), Quaternion.identity).GetComponent<Human>();
+        int hers = PhotonHost.RemoteInstantiate("ann", "Items/Sprayer", new Vector3(5, 1, 1), Quaternion.identity).GetComponent<PhotonView>().viewID;
+        PhotonHost.RemoteRpc("ann", ann.phoView.viewID, "PickUpItem", hers, ann.laLIMB);
+        PhotonHost.RemoteRpc("ann", ann.phoView.viewID, "UseLeft", Vector3.forward);
+        Game.Wait(0.3f);
+        PhotonHost.RemoteRpc("ann", hers, "StopSpray");
+        Game.Wait(0.1f);
+        Assert.False(ann.cooldown[ann.BASIC]);
+
         // the trap item is used up setting a trap
         BearTrap_Item trap = Take<BearTrap_Item>("BearTrap", h, KeyCode.Alpha2);
         Click(1);

@@ -57,7 +57,7 @@ public class Human : Character
 
 	public bool ragdolled;
 
-	// Items and interactables in reach, newest last
+	// Items and interactables in reach, once for each body part touching them, newest last
 	List<GameObject> inReach = new List<GameObject>();
 	// raised arms: left, right
 	bool[] armsUp = new bool[2];
@@ -106,6 +106,8 @@ public class Human : Character
 		{
 			return;
 		}
+		// what is gone (a limb put back) or held leaves the offer
+		ShowOffer();
 
 		// jumps from the ground
 		if (myInput.jumpButton && !ragdolled && body.CheckGrounded())
@@ -244,11 +246,8 @@ public class Human : Character
 
 	public void SetInteractable(GameObject obj)
 	{
-		if (!inReach.Contains(obj))
-		{
-			inReach.Add(obj);
-			ShowOffer();
-		}
+		inReach.Add(obj);
+		ShowOffer();
 	}
 
 	public void RemoveInteractable(GameObject obj)

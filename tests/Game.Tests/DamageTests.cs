@@ -27,6 +27,7 @@ public class DamageTests
         Assert.False(legs.bodyMeatMeshes[4].enabled);
         Assert.True(legs.limbMeshes[4].enabled && legs.limbCols[4].GetComponent<Collider>().enabled);
         Assert.True(arm == null);
+        Assert.Equal("", Vision());
         NoExceptions();
     }
 

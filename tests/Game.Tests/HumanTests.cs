@@ -66,6 +66,11 @@ public class HumanTests
         Human h = Arena.Human();
         Bat bat = Arena.Item<Bat>("Bat", h);
         Assert.Equal("Bat(Clone)", Vision());
+        // a short step back: one body part leaves the bat, the others still reach it
+        Game.Key(KeyCode.S, true);
+        Game.Wait(0.12f);
+        Game.Key(KeyCode.S, false);
+        Assert.Equal("Bat(Clone)", Vision());
         Press(KeyCode.Alpha2);
         Assert.Same(bat, h.heldItemRight);
         Assert.Same(h.rightHandHolder, bat.transform.parent);

@@ -14,6 +14,8 @@ public class Human : Character
 	public MouseLook mouse;
 	[HideInInspector]
 	public OurInputManager myInput;
+	// set by ControlHuman: only the human this client controls acts on input
+	bool controlled;
 
 	// Held items
 	public Item headItem;
@@ -53,7 +55,7 @@ public class Human : Character
 	public int laLIMB = 3;
 	public int raLIMB = 4;
 
-	// Items and interactables in reach, newest last
+	// Items and interactables in reach, once for each body part touching them, newest last
 	List<GameObject> inReach = new List<GameObject>();
 	// raised arms: left, right
 	bool[] armsUp = new bool[2];
@@ -61,6 +63,8 @@ public class Human : Character
 	protected override void Awake()
 	{
 		base.Awake();
+		// every copy holds the input, as the items read it (Sprayer)
+		myInput = Player1Input.instance;
 		if (!body)
 		{
 			body = GetComponent<LegMovement>();
@@ -86,7 +90,7 @@ public class Human : Character
 	// this client takes the human
 	public void ControlHuman()
 	{
-		myInput = Player1Input.instance;
+		controlled = true;
 		body.enabled = true;
 		mouse.enabled = true;
 		cam.enabled = true;
@@ -95,10 +99,12 @@ public class Human : Character
 	// owner's input
 	void Update()
 	{
-		if (!myInput || dead)
+		if (!controlled || dead)
 		{
 			return;
 		}
+		// what is gone (a limb put back) or held leaves the offer
+		ShowOffer();
 
 		// jumps from the ground
 		if (myInput.jumpButton && !ragdolled && body.CheckGrounded())
@@ -237,11 +243,8 @@ public class Human : Character
 
 	public void SetInteractable(GameObject obj)
 	{
-		if (!inReach.Contains(obj))
-		{
-			inReach.Add(obj);
-			ShowOffer();
-		}
+		inReach.Add(obj);
+		ShowOffer();
 	}
 
 	public void RemoveInteractable(GameObject obj)

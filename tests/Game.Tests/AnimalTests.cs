@@ -37,6 +37,7 @@ public class AnimalTests
         Assert.True(g.playerControlled && g.body.enabled && g.cam.enabled && g.mouseLook.enabled);
         Assert.False(g.ai.enabled);
         Assert.Equal(PhotonNetwork.player, PhotonHost.Sent.Last(m => m.Method == "RPCControlAnimal").Args[0]);
+        float slerp = g.mouseLook.slerpTime;
         // the right fist takes a limb of a human beside it
         Vector3 p = g.body.main.position;
         Human human = Arena.Target<Human>("Humans/Human", new Vector3(p.x + 2, 0, p.z));
@@ -57,6 +58,8 @@ public class AnimalTests
         Game.Wait(1f);
         // basic and jump last 1 s, the sprint move and abilities 5 s
         Assert.Equal(new[] { false, true, false, true, true }, g.cooldown);
+        // the quick turns of the attack and abilities overlapped and left the turn speed as it was
+        Assert.Equal(slerp, g.mouseLook.slerpTime);
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using ExitGames.Client.Photon;
 using UnityEngine;
 using Xunit;
@@ -118,15 +119,17 @@ public class RoundTests
     [Fact]
     public void BrawlRoundSpawnsEachPlayersAnimalAndOpensTheCages()
     {
-        CustomLobby(1, true);
+        CustomLobby(3, true);
         Assert.Equal(0, (int)PhotonNetwork.player.customProperties["teamNumber"]);
+        // numbered past the last of the four dummy points
+        PhotonNetwork.player.SetCustomProperties(new Hashtable { { "teamNumber", 6 } });
         StartCustomRound();
-        // this player's animal at the spawn of their number, their dummy at its own
+        // this player's animal at the spawn of their number, their dummy beside a dummy point
         Animal me = MyAnimal();
         Assert.True(!me.ai.enabled && me.mouseLook.enabled);
-        Assert.Equal(AnimalManager.instance.animalSpawnPositions.GetChild(0).position, me.transform.position);
+        Assert.Equal(AnimalManager.instance.animalSpawnPositions.GetChild(6).position, me.transform.position);
         SentMessage dummy = Assert.Single(PhotonHost.Sent.FindAll(m => m.Kind == "Instantiate" && m.Method.StartsWith("Dummies/")));
-        Assert.Equal(AnimalManager.instance.dummySpawnPositions.GetChild(0).position, (Vector3)dummy.Args[0]);
+        Assert.Contains(AnimalManager.instance.dummySpawnPositions.Cast<Transform>(), p => p.position + new Vector3(0.5f, 0, 0.5f) == (Vector3)dummy.Args[0]);
         // no alphas, no items; doors powered and the cages open at once
         Assert.Empty(PhotonHost.Sent.FindAll(m => m.Kind == "Instantiate" && m.Method.StartsWith("Items/")));
         Assert.Single(Sent("StartAnimalBrawlRPC"));
@@ -144,11 +147,10 @@ public class RoundTests
         Assert.Contains(0, practice.body.limbHealths);
     }
 
-    [Fact]
-    public void QuickplayRoundEndsWhenASideLeavesAndSwapsTeams()
+    // After ten failed searches this client makes a Quickplay room; the others join a team each
+    // and the 10 s countdown starts the round, with this player an animal
+    static void QuickplayRound()
     {
-        // after ten failed searches this client makes the room; the others join a team each and
-        // the 10 s countdown starts the round
         Connect(4);
         Game.Click("Quickplay");
         Game.Wait(6);
@@ -160,6 +162,12 @@ public class RoundTests
         }
         Game.Wait(12.5f);
         Assert.Equal("animal", Team(PhotonNetwork.player));
+    }
+
+    [Fact]
+    public void QuickplayRoundEndsWhenASideLeavesAndSwapsTeams()
+    {
+        QuickplayRound();
         // this player's animal among the master's three alphas, which keep their AI
         Assert.Equal(4, Object.FindObjectsOfType<Animal>().Length);
         Assert.Equal(MyAnimal(), Assert.Single(Array.FindAll(Object.FindObjectsOfType<Animal>(), a => !a.ai.enabled)));
@@ -213,6 +221,17 @@ public class RoundTests
         // both sides gone: the animals, as the humans are counted first
         Kill("cat", alphas[2]);
         Assert.Equal("Animals", Sent("EndGame")[2].Args[0]);
+    }
+
+    // no human is spawned here: an alpha's death ends the round for the animals, and this animal
+    // player hears the win song though EndGame at once sends them to the humans
+    [Fact]
+    public void QuickplayWinnerHearsTheWinSong()
+    {
+        QuickplayRound();
+        Kill("ann", Array.Find(Object.FindObjectsOfType<Animal>(), a => a.ai.enabled));
+        Assert.Equal("Animals", Assert.Single(Sent("EndGame")).Args[0]);
+        Assert.Equal("AnimalWinSong", Song());
     }
 
     [Fact]

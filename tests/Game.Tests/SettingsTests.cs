@@ -34,9 +34,7 @@ public class SettingsTests
         Assert.True(input.jumpButton);
         Game.Key(KeyCode.J, false);
 
-        // mouse sensitivity and invert are saved and applied (the first change after the defaults
-        // were written is let pass once)
-        Game.Slide("MouseSensitivity", 30);
+        // mouse sensitivity and invert are saved and applied, the first change after the defaults too
         Game.Slide("MouseSensitivity", 40);
         Game.Toggle("InvertY", true);
         Game.Axis("Mouse X", 0.5f);
@@ -72,23 +70,26 @@ public class SettingsTests
         Assert.False(Game.Find<Toggle>("InvertY").isOn);
     }
 
-    // Custom bindings survive a restart (defaults are written once); a gamepad button replaces an
-    // axis binding and an axis replaces a button
+    // A custom binding survives a restart (defaults are written once), an axis rebind as the only
+    // change too; a gamepad button replaces an axis binding and an axis replaces a button
     [Fact]
     public void Controls_RebindsReloadAfterRestart_ButtonAndAxisReplaceEachOther()
     {
         Connect(1);
         Game.Click("Controls");
-        Game.Click("GamepadAbilityOne");
-        Press(KeyCode.JoystickButton2);
         Game.Click("GamepadJumpControl");
         Game.Axis("Axis 5", -1);
         Game.Axis("Axis 5", 0);
         Game.Click("Back");
         Game.Click("Restart");
         Game.Wait(1.5f);
-        Assert.Equal("JoystickButton2", Shown("GamepadAbilityOne"));
         Assert.Equal("- Axis 5", Shown("GamepadJumpControl"));
+        Game.Click("Play");
+        Game.Wait(1);
+        Game.Click("Controls");
+        Game.Click("GamepadAbilityOne");
+        Press(KeyCode.JoystickButton2);
+        Assert.Equal("JoystickButton2", Shown("GamepadAbilityOne"));
         Player1Input input = Player1Input.instance;
         Game.Axis("Axis 3", 1);
         Assert.False(input.eButton);
@@ -119,7 +120,7 @@ public class SettingsTests
         Assert.Equal(1, QualitySettings.vSyncCount);
         Assert.Equal(1, PlayerPrefs.GetInt("PPFX_Vsync"));
 
-        // low-quality lighting puts the sun out (and the shadows setting with it), and back
+        // low-quality lighting puts the sun out (and the shadows setting with it), back and out again
         Light sun = Game.Find<Light>("Sun");
         Game.Toggle("LowQualityLighting", true);
         Assert.False(sun.enabled);
@@ -128,6 +129,9 @@ public class SettingsTests
         Game.Toggle("LowQualityLighting", false);
         Assert.True(sun.enabled);
         Assert.Equal(0, PlayerPrefs.GetInt("UseLowQualityLighting"));
+        Game.Toggle("LowQualityLighting", true);
+        Assert.False(sun.enabled);
+        Assert.Equal(1, PlayerPrefs.GetInt("UseLowQualityLighting"));
 
         // resolution and fullscreen change on Apply only
         Game.Click("ResolutionDown");

@@ -27,7 +27,6 @@ public abstract class Squad : Character
 	public float syncTime = 5f;
 	float syncTimer;
 
-	RigidbodyConstraints upright;
 	// ragdoll parts made kinematic while riding the alpha
 	List<Rigidbody> stiffened = new List<Rigidbody>();
 	bool riding;
@@ -39,7 +38,6 @@ public abstract class Squad : Character
 		{
 			body = GetComponent<SquadMovement>();
 		}
-		upright = body.main.constraints;
 	}
 
 	protected virtual void Update()
@@ -105,11 +103,11 @@ public abstract class Squad : Character
 
 	IEnumerator Limp(float time)
 	{
-		body.main.constraints = RigidbodyConstraints.None;
+		MegaTempRagdoll();
 		yield return body.Disable(time);
-		if (!dead && body.main)
+		if (body.main)
 		{
-			body.main.constraints = upright;
+			UnMegaTempRagdoll();
 		}
 	}
 

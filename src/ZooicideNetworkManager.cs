@@ -1019,6 +1019,7 @@ public class ZooicideNetworkManager : MonoBehaviour {
 	[PunRPC]
 	public void StopCountdown () {
 		stopCountdown = true; 
+		countdownTimer = 10f;
 
 		countingDown = false;
 		lockCountdown = false;
@@ -1032,7 +1033,7 @@ public class ZooicideNetworkManager : MonoBehaviour {
 
 		while (countdownTimer > 0) {
 			countdownTimer -= Time.deltaTime;
-			if (countdownTimer < 3f) {
+			if (countdownTimer < 3f && !stopCountdown) {
 				if (!disabledQuits) {
 					DisableQuitButtons ();
 				}

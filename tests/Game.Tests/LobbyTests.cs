@@ -236,7 +236,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public void Quickplay_CountdownRestartsForEachJoiner_AndStopsBelowFourPlayers()
+    public void Quickplay_CountdownRestartsForEachJoiner_AndStopsBelowFourPlayers_EvenInItsLastSeconds()
     {
         CreateQuickplay(1);
         Join("ann", "UpdateQuickplayLobby");
@@ -248,8 +248,11 @@ public class LobbyTests
         Assert.Equal("7", Text("Countdown"));
         Join("eve", "UpdateQuickplayLobby");
         Assert.Equal("9", Text("Countdown"));
-
         PhotonHost.RemoveRemotePlayer("eve");
+        Game.Wait(7.2f);
+        Assert.Equal("2", Text("Countdown"));
+        Assert.False(Active("Quit"));
+
         PhotonHost.RemoveRemotePlayer("dan");
         EngineHost.Step();
         Assert.Equal(3, (int)Room("curHumans") + (int)Room("curAnimals"));
@@ -257,6 +260,12 @@ public class LobbyTests
         Assert.True(Active("WaitingText"));
         Game.Wait(1);
         Assert.Equal("", Text("Countdown"));
+        Assert.True(Active("Quit"));
+        // all three vote: the locked countdown starts again from ten
+        Game.Click("VoteToStart");
+        Vote("ann");
+        Vote("cat");
+        Assert.Equal("9", Text("Countdown"));
     }
 
     [Fact]

@@ -53,9 +53,9 @@ public class Sprayer : Item
 				sprayAud.Play();
 			}
 
-			// Releasing the button of the holding hand stops spraying on every client through an
-			// RPC. The loop exits once StopSpray has run.
-			if (myHuman.myInput.mouseLeftUp && !isRight || myHuman.myInput.mouseRightUp && isRight) {
+			// Releasing the button of the holding hand on the holder's client stops spraying on
+			// every client through an RPC. The loop exits once StopSpray has run.
+			if (myHuman.phoView.isMine && (myHuman.myInput.mouseLeftUp && !isRight || myHuman.myInput.mouseRightUp && isRight)) {
 				phoView.RPC("StopSpray", PhotonTargets.All, new object[] { });
 			}
 

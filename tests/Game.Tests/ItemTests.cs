@@ -90,6 +90,10 @@ public class ItemTests
         PhotonHost.RemoteRpc("ann", ann.phoView.viewID, "PickUpItem", hers, ann.laLIMB);
         PhotonHost.RemoteRpc("ann", ann.phoView.viewID, "UseLeft", Vector3.forward);
         Game.Wait(0.3f);
+        // this client's release stops its own sprayer only
+        Click(0);
+        Game.Wait(0.1f);
+        Assert.True(ann.cooldown[ann.BASIC]);
         PhotonHost.RemoteRpc("ann", hers, "StopSpray");
         Game.Wait(0.1f);
         Assert.False(ann.cooldown[ann.BASIC]);

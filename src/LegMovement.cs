@@ -547,7 +547,7 @@ public class LegMovement : MonoBehaviour
 			}
 
 			// picks the first foot as a plceholder, closest foot will be selected later
-			Rigidbody foot = nearFeet[0];
+			Rigidbody foot = nearFeet.Count > 0 ? nearFeet[0] : null;
 
 			// goes through the list to find the closest foot to the position
 			// then moves it to the point to lock it
@@ -855,8 +855,7 @@ public class LegMovement : MonoBehaviour
 
 			// sets the limb to be disconnected - used for locking
 			dcedLimbs[input] = true;
-			// limbsLost goes up only here and nothing shown brings it down, so reattaching a limb
-			// does not undo the count.
+			// limbsLost goes back down when ReconnectLimb puts the limb back on.
 			limbsLost ++;
 
 			// if lost all limbs, shrinks thge main cols
@@ -889,6 +888,8 @@ public class LegMovement : MonoBehaviour
 		// if the limb has been disconnected
 		if (!limbCols[input.limbNumber].GetComponent<CapsuleCollider>().enabled)
 		{
+			limbsLost --;
+
 			// enables main col boost if it coming back
 			if (isHuman && input.limbNumber <= 1) {
 				CapsuleCollider col = main.GetComponent<CapsuleCollider>();

@@ -28,6 +28,17 @@ public class DamageTests
         Assert.True(legs.limbMeshes[4].enabled && legs.limbCols[4].GetComponent<Collider>().enabled);
         Assert.True(arm == null);
         Assert.Equal("", Vision());
+
+        // a limb put back counts as on: lost three more times, the next hit still takes the arm
+        for (int i = 0; i < 3; i++)
+        {
+            Arena.Hit<Trigger>(Prefabs.Fist, h.rightArm.position);
+            Press(KeyCode.Alpha2);
+            Game.Wait(0.3f);
+        }
+        Arena.Hit<Trigger>(Prefabs.Fist, h.rightArm.position);
+        Assert.True(legs.dcedLimbs[4]);
+        Assert.False(legs.dcedLimbs[0]);
     }
 
     [Fact]
@@ -244,5 +255,9 @@ public class DamageTests
         trap = Trap();
         Assert.NotNull(foot.transform.parent);
         Assert.Equal(trap.transform.position, h.body.feets[0].position);
+        // a third trap finds no free foot and clamps none
+        Arena.Put(h, h.body.main.position.x + 3, 0);
+        Trap();
+        Assert.False(h.body.dcedLimbs[0]);
     }
 }

@@ -19,6 +19,7 @@ public static class Game
         EngineHost.Reset();
         PhotonHost.Reset();
         sentSeen = 0;
+        streamSeen.Clear();
         EngineHost.RegisterScene("Main", MainScene.Build);
         EngineHost.RegisterScene("MapModeling", MenuScene.Build);
         EngineHost.RegisterScene("MapModeling 1", MapScene.Build);
@@ -241,8 +242,10 @@ public static class Game
         return v is Quaternion ? ((Quaternion)v).eulerAngles.ToString() : Convert.ToString(v, CultureInfo.InvariantCulture);
     }
 
-    // What this client has sent since the last call, from the Photon stand-in's record
+    // What this client has sent since the last call, from the Photon stand-in's record, then a
+    // line for each view it streamed since then, with the last values it wrote
     static int sentSeen;
+    static readonly Dictionary<int, object[]> streamSeen = new Dictionary<int, object[]>();
 
     public static List<string> Sent()
     {
@@ -252,6 +255,16 @@ public static class Game
             lines.Add(PhotonHost.Sent[i].ToString());
         }
         sentSeen = PhotonHost.Sent.Count;
+        foreach (PhotonView view in Object.FindObjectsOfType<PhotonView>())
+        {
+            object[] values = PhotonHost.Serialized(view.viewID);
+            object[] seen;
+            if (view.isMine && values != null && (!streamSeen.TryGetValue(view.viewID, out seen) || seen != values))
+            {
+                streamSeen[view.viewID] = values;
+                lines.Add("Stream " + view.viewID + " (" + string.Join(", ", Array.ConvertAll(values, v => v == null ? "null" : v.ToString())) + ")");
+            }
+        }
         return lines;
     }
 

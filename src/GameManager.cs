@@ -144,6 +144,7 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	[PunRPC]
 	public void EndGame (string winner) {
+		gameOver = true;
 		if(PhotonNetwork.lobby.Name == "Quickplay") {
 			StartCoroutine (NewQuickplayGame ());
 		}else if(PhotonNetwork.lobby.Name == "AnimalBrawl") {
@@ -333,6 +334,10 @@ public class GameManager : MonoBehaviour {
 	/// checked first.
 	/// </summary>
 	void CheckQuickPlayEndGame () {
+		// A round already ended is not judged again
+		if (gameOver) {
+			return;
+		}
 		bool animalAlive = false;
 		Animal[] animals = FindObjectsOfType<Animal> ();
 		bool humanAlive = false;
@@ -393,6 +398,9 @@ public class GameManager : MonoBehaviour {
 	/// holds the last living animal, which is the only one when count is 1.
 	/// </summary>
 	void CheckAnimalBrawlEndGame () {
+		if (gameOver) {
+			return;
+		}
 		Animal[] animals = FindObjectsOfType<Animal> ();
 		int count = 0;
 		int winnerIndex = 0;

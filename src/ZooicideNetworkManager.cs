@@ -1178,10 +1178,10 @@ public class ZooicideNetworkManager : MonoBehaviour {
 		animals = (int)PhotonNetwork.room.customProperties ["curAnimals"];
 		int inGame = (int)PhotonNetwork.room.customProperties ["inGame"];
 		if (animals == 1) {
-			if (inGame == 1) {
+			if (inGame == 1 && !GameManager.instance.gameOver) {
 				GameManager.instance.phoView.RPC ("EndGame", PhotonTargets.AllBuffered, PhotonNetwork.player.name);
 				// The last animal wins
-			} else {
+			} else if (inGame == 0) {
 				phoView.RPC ("UpdateAnimalBrawlLobby", PhotonTargets.All);
 				CheckStartCountdown ();
 			}

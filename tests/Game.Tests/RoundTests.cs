@@ -213,14 +213,20 @@ public class RoundTests
         Assert.Equal("Humans", Assert.Single(Sent("EndGame")).Args[0]);
         Assert.Equal("Humans win!!!", Shown("GameWinText"));
         Assert.Equal("HumanWinSong", Song());
-        // the last human dies, an alpha still alive: the animals win, this human loses
+        // a death after the round's end judges nothing
         Kill("cat", MyHuman());
+        Assert.Single(Sent("EndGame"));
+        Assert.Equal("HumanWinSong", Song());
+        // the next round: the last human and an alpha die at once, both sides are gone: the
+        // animals win once, as the humans are counted first; this human loses
+        Game.Wait(7);
+        StartCustomRound();
+        PhotonHost.RemoteRpc("cat", MyHuman().phoView.viewID, "Explode");
+        Kill("cat", Object.FindObjectOfType<Animal>());
+        Assert.Equal(2, Sent("EndGame").Count);
         Assert.Equal("Animals", Sent("EndGame")[1].Args[0]);
         Assert.Equal("Animals win!!!", Shown("GameWinText"));
         Assert.Equal("HumanLoseSong", Song());
-        // both sides gone: the animals, as the humans are counted first
-        Kill("cat", alphas[2]);
-        Assert.Equal("Animals", Sent("EndGame")[2].Args[0]);
     }
 
     // no human is spawned here: an alpha's death ends the round for the animals, and this animal
@@ -243,27 +249,44 @@ public class RoundTests
         Animal hers = PhotonHost.RemoteInstantiate("ann", "Animals/Kangaroo", new Vector3(43, 1, -20), Quaternion.identity).GetComponent<Animal>();
         PhotonHost.RemoteRpc("ann", hers.phoView.viewID, "RPCControlAnimal", PhotonHost.Remote("ann"));
         Assert.Empty(Sent("EndGame"));
-        // one animal left: its player wins, this player loses; then none
+        // one animal left: its player wins, this player loses; the last death after the end
+        // changes nothing
         Kill("ann", me);
         Assert.Equal("ann", Assert.Single(Sent("EndGame")).Args[0]);
         Assert.Equal("ann wins!!!", Shown("GameWinText"));
         Assert.Equal("AnimalLoseSong", Song());
         Kill("cat", hers);
-        Assert.Equal("No winner", Sent("EndGame")[1].Args[0]);
-        // the others leave: the last player in the room wins
-        foreach (string n in Others)
-        {
-            PhotonHost.RemoveRemotePlayer(n);
-            EngineHost.Step();
-        }
-        Assert.Equal(3, Sent("EndGame").Count);
-        Assert.Equal("bob", Sent("EndGame")[2].Args[0]);
+        Assert.Single(Sent("EndGame"));
         // back in the custom lobby, with the master's controls
         Game.Wait(7);
         Assert.Contains("menus: AnimalBrawlLobby, CustomLobby", Game.Show());
         Assert.Equal("bob", Shown("Brawler1"));
         Assert.True(Game.Find<UnityEngine.UI.Button>("StartGame").isActiveAndEnabled);
         Assert.Equal(0, Room("inGame"));
+        // the next round: the others leave, the last player in the room wins; a death after that
+        // changes nothing
+        StartCustomRound();
+        foreach (string n in Others)
+        {
+            PhotonHost.RemoveRemotePlayer(n);
+            EngineHost.Step();
+        }
+        Assert.Equal("bob", Sent("EndGame")[1].Args[0]);
+        MyAnimal().phoView.RPC("Explode", PhotonTargets.All);
+        Game.Wait(0.2f);
+        Assert.Equal(2, Sent("EndGame").Count);
+        // ann back, with no animal spawned here: no winner when the only animal dies; her leaving
+        // then changes nothing
+        Game.Wait(7);
+        PhotonHost.AddRemotePlayer("ann");
+        EngineHost.Step();
+        PlayRemoteTeams();
+        StartCustomRound();
+        Kill("ann", MyAnimal());
+        Assert.Equal("No winner", Sent("EndGame")[2].Args[0]);
+        PhotonHost.RemoveRemotePlayer("ann");
+        EngineHost.Step();
+        Assert.Equal(3, Sent("EndGame").Count);
     }
 
     [Fact]

@@ -766,8 +766,8 @@ public class Player1Input : OurInputManager {
     }
 
     /// <summary>
-    /// While waiting, the first key down in this frame becomes the binding. If there is none, the
-    /// first deflected gamepad axis is used.
+    /// While waiting, the first key down in this frame becomes the binding. If there is none, a
+    /// gamepad control takes the first deflected gamepad axis.
     /// </summary>
     protected override void Update() {
         base.Update();
@@ -799,7 +799,7 @@ public class Player1Input : OurInputManager {
                     break;
                 }
             }
-            if(waiting) {
+            if(waiting && waitingFor.Substring(0,7) == "Gamepad") {
                 string result = GetAxisInput();
                 if(result != string.Empty) {
                     PlayerPrefs.SetString("GamepadUsingCustom", "true");

@@ -33,6 +33,12 @@ public class SettingsTests
         Game.Key(KeyCode.J, true);
         Assert.True(input.jumpButton);
         Game.Key(KeyCode.J, false);
+        // a keyboard control waits for a key while a gamepad axis is pushed
+        Game.Click("AbilityTwo");
+        Game.Axis("Axis 4", 1);
+        Game.Axis("Axis 4", 0);
+        Press(KeyCode.T);
+        Assert.Equal("T", PlayerPrefs.GetString("AbilityTwo"));
 
         // mouse sensitivity and invert are saved and applied, the first change after the defaults too
         Game.Slide("MouseSensitivity", 40);

@@ -169,8 +169,11 @@ public class EditPostEffects : MonoBehaviour
     /// </summary>
     public void ToggleFullscreen()
     {
-        useFullScreen = !useFullScreen;
-        applyResolutionButton.interactable = true;
+        if (!doNotToggle)
+        {
+            useFullScreen = !useFullScreen;
+            applyResolutionButton.interactable = true;
+        }
     }
 
     public void ChangeResolution(bool increase)

@@ -149,6 +149,14 @@ public class SettingsTests
         Assert.Equal(1600, Screen.width);
         Assert.False(Screen.fullScreen);
         Assert.False(Game.Find<Button>("Apply").interactable);
+        // a fullscreen change left unapplied is dropped when the panel opens again
+        Game.Toggle("Fullscreen", true);
+        Game.Click("Back");
+        Game.Click("Settings");
+        Assert.False(Game.Find<Toggle>("Fullscreen").isOn);
+        Game.Click("Apply");
+        Game.Wait(0.3f);
+        Assert.False(Screen.fullScreen);
 
         // volumes are saved and applied: master to the listener, music to the song, voice to VoiceFX
         Game.Slide("MasterVolume", 50);

@@ -39,9 +39,8 @@ public class ImageFade : MonoBehaviour
 
         if (fadingOut)
         {
-            // The timer climbs to fadeTime, so alpha only reaches 1 when fadeTime is 1; for a
-            // fadeTime of 2, alpha goes up to 2.
-            while (timer < fadeTime && fadingOut)
+            // The timer climbs to 1 in fadeTime seconds.
+            while (timer < 1 && fadingOut)
             {
                 Color temp = imgComp.color;
                 temp.a = timer;
@@ -63,8 +62,8 @@ public class ImageFade : MonoBehaviour
         }
         else
         {
-            // Counts down from fadeTime; a flip of fadingOut elsewhere stops the loop early.
-            timer = fadeTime;
+            // Counts down from 1; a flip of fadingOut elsewhere stops the loop early.
+            timer = 1;
             while (timer >= 0 && !fadingOut)
             {
                 Color temp = imgComp.color;
@@ -104,8 +103,7 @@ public class ImageFade : MonoBehaviour
 
         if (fadingOut)
         {
-            // Unlike Fade, this climbs to 1 regardless of fadeTime, so the length is fadeTime
-            // seconds.
+            // As in Fade, this climbs to 1, so the length is fadeTime seconds.
             while (timer < 1 && fadingOut)
             {
                 Color temp = imgComp.color;

@@ -138,17 +138,22 @@ public class MenuTests
     }
 
     // The splash fades in on start, then loads the menu scene; the menu fader fades in and out
-    // as a round starts.
+    // as a round starts. A splash of two seconds takes two, whichever way it fades.
     [Fact]
     public void ImageFade_OnStartAndAtRoundStart()
     {
-        Game.Start();
-        Image splash = Game.Find<Image>("Splash");
-        Game.Wait(0.5f);
-        Assert.InRange(splash.color.a, 0.4f, 0.6f);
-        Game.Wait(0.6f);
-        Assert.False(splash);
-        Assert.Contains("Loading...", EngineHost.Log);
+        foreach (bool fadingOut in new[] { false, true })
+        {
+            Game.Start();
+            Image splash = Game.Find<Image>("Splash");
+            splash.GetComponent<ImageFade>().fadeTime = 2;
+            splash.GetComponent<ImageFade>().fadingOut = fadingOut;
+            Game.Wait(1);
+            Assert.InRange(splash.color.a, 0.4f, 0.6f);
+            Game.Wait(1.1f);
+            Assert.False(splash);
+            Assert.Contains("Loading...", EngineHost.Log);
+        }
 
         Image fader = Game.Find<Image>("Fader");
         StartBrawl();

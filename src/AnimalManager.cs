@@ -30,10 +30,11 @@ public class AnimalManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// count builds up across calls, and an index that goes out of range falls back to the first
-	/// spawn point with a 0.5 offset.
+	/// count is the number of spawn points, recounted on each call; an index that goes out of range
+	/// falls back to the first spawn point with a 0.5 offset.
 	/// </summary>
 	public void SpawnAnimal () {
+		count = 0;
 		foreach (Transform t in animalSpawnPositions) {
 			count ++;
 		}

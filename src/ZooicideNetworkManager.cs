@@ -75,6 +75,7 @@ public class ZooicideNetworkManager : MonoBehaviour {
 	bool countingDown = false;
 	bool lockCountdown = false;
 	bool stopCountdown = false;
+	Coroutine countdownRoutine;
 	bool disabledQuits = false;
 
 	// The scene fader
@@ -144,6 +145,7 @@ public class ZooicideNetworkManager : MonoBehaviour {
 		// Ff theres already an instance of the NM, ensure there is only one in the game.
 		else if (instance != this) {
 			DestroyImmediate(gameObject);
+			return;
 		}
 
 		Color c = new Color(0, 0, 0);
@@ -193,7 +195,7 @@ public class ZooicideNetworkManager : MonoBehaviour {
 	#region Server Connections
 
 	public void StartConnection() {
-		PhotonNetwork.ConnectUsingSettings("version");
+		PhotonNetwork.ConnectUsingSettings(version);
 
 		// If no name entered, set the name to "player"
 		if (nickName.text == string.Empty) {
@@ -1008,7 +1010,7 @@ public class ZooicideNetworkManager : MonoBehaviour {
 			} else {
 				countdownTimer = mastersTime;
 			}
-			StartCoroutine (Countdown ());
+			countdownRoutine = StartCoroutine (Countdown ());
 		} else if (locked == false) {
 			countdownTimer = time;
 		} else {
@@ -1019,6 +1021,10 @@ public class ZooicideNetworkManager : MonoBehaviour {
 	[PunRPC]
 	public void StopCountdown () {
 		stopCountdown = true; 
+		// A start that arrives before the next frame then runs one countdown, not two
+		if (countdownRoutine != null) {
+			StopCoroutine (countdownRoutine);
+		}
 		countdownTimer = 10f;
 
 		countingDown = false;

@@ -51,6 +51,7 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, routine);
         }
         public void StopAllCoroutines() { Engine.StopCoroutines(this); }
+        public void StopCoroutine(Coroutine routine) { routine.done = true; }
 
         public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, due = Time.timeD + time, rate = -1 }); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, due = Time.timeD + time, rate = repeatRate }); }

@@ -103,7 +103,7 @@ public class LegMovement : MonoBehaviour
 		}
 
 		// Sets the center of mass
-		main.centerOfMass = massCenter.position;
+		main.centerOfMass = main.transform.InverseTransformPoint(massCenter.position);
 
 		// Sets up the capsule collider for disconnect
 		col = main.gameObject.GetComponent<CapsuleCollider>();

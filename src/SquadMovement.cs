@@ -88,7 +88,7 @@ public class SquadMovement : MonoBehaviour
             calfSprings[i] = calfs[i].spring;
         }
         //Centerize it
-        main.centerOfMass = massCenter.position;
+        main.centerOfMass = main.transform.InverseTransformPoint(massCenter.position);
         //Speed to slerp
         slerpTime = Random.Range(1f, 2f);
         //distance to start following

@@ -16,6 +16,8 @@ public class HumanTests
         Human h = Arena.Human();
         Human other = Arena.Target<Human>("Humans/Human", new Vector3(0, 0, -5));
         Rigidbody body = h.body.main;
+        // spawned away from the origin, its centre of mass is the mass centre's spot in the body
+        Assert.True(Vector3.Distance(h.body.massCenter.localPosition, body.centerOfMass) < 0.01f);
         Vector3 start = body.position, otherStart = other.body.main.position;
         Game.Key(KeyCode.W, true);
         Game.Wait(0.5f);

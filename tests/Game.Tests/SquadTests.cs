@@ -12,6 +12,7 @@ public class SquadTests
         g.quickCast = true;
         Squad first = g.mySquad[0], second = g.mySquad[1];
         Assert.All(g.mySquad, s => Assert.True(s.alpha == g && s.team == g.team));
+        Assert.All(g.mySquad, s => Assert.True(Vector3.Distance(s.body.massCenter.localPosition, s.body.main.centerOfMass) < 0.01f));
         // the first rides on the back, the other follows when the alpha gets away
         Assert.Equal(g.backSpot, first.body.main.transform.parent);
         Assert.DoesNotContain(first.body.GetComponentsInChildren<Collider>(), c => c.enabled);

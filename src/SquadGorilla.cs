@@ -154,15 +154,18 @@ public class SquadGorilla : Squad
             Vector3 curPos = body.main.transform.position;
             curPos.x = Mathf.Lerp(startPos.x, endPos.x, timer);
             curPos.z = Mathf.Lerp(startPos.z, endPos.z, timer);
-            // Height is only set in the second half, dropping from height down to the target
-            // height. In the first half y follows physics while x and z are still interpolated.
+            // Height rises from the start up to height in the first half, then drops from height
+            // down to the target height in the second, while x and z are interpolated throughout.
             // For example, at timer .75, compTime * 2 = .5, so y sits halfway between height and
             // the target's y.
             if (timer > .5f) {
                 float compTime = timer - .5f;
                 curPos.y = Mathf.Lerp(height, endPos.y, compTime * 2f);
-                body.main.transform.position = curPos;
             }
+            else {
+                curPos.y = Mathf.Lerp(startPos.y, height, timer * 2f);
+            }
+            body.main.transform.position = curPos;
             timer += Time.deltaTime * inverseLeap;
         }
         // The trigger is spawned on every client, but only the owning client marks it as its own,

@@ -23,7 +23,12 @@ public class SquadTests
         // E smashes the rider into the ground, the next one climbs on and R throws it
         Press(KeyCode.E);
         Assert.Equal(first.transform, first.body.main.transform.parent);
-        Game.Wait(1.3f);
+        // its leap rises from the start on, toward the spot ahead of the alpha
+        Game.Wait(0.6f);
+        Vector3 from = first.body.main.position;
+        Game.Wait(0.1f);
+        Assert.True(first.body.main.position.y > from.y + 1 && first.body.main.position.z > from.z + 1);
+        Game.Wait(0.6f);
         Assert.True(first.dead);
         Assert.Equal(g.backSpot, second.body.main.transform.parent);
         Press(KeyCode.R);

@@ -333,14 +333,14 @@ IEnumerator SitDown()
         Gorilla myGorilla = (Gorilla)alpha;
         body.main.transform.parent = transform;
         body.main.isKinematic = false;
-        Collider[] colliders = body.GetComponentsInChildren<Collider>();
-        for (int i = 0; i < colliders.Length; i++) {
-            colliders[i].enabled = true;
-        }
         bodyParts.lHand.isKinematic = false;
         bodyParts.lHand.transform.parent = lhParent;
         bodyParts.rHand.isKinematic = false;
         bodyParts.rHand.transform.parent = rhParent;
+        Collider[] colliders = body.GetComponentsInChildren<Collider>();
+        for (int i = 0; i < colliders.Length; i++) {
+            colliders[i].enabled = true;
+        }
         myGorilla.SetNoBaby();
     }
 }

@@ -21,6 +21,8 @@ public class SquadTests
         Vector3 toAlpha = g.body.main.position - second.body.main.position;
         Assert.True(Vector3.Dot(second.body.main.velocity, toAlpha.normalized) > 4);
         // E smashes the rider into the ground, the next one climbs on and R throws it
+        // (the next one's hand with a collider, as a ragdoll's hands have: off on the back, on again after)
+        Collider hand = second.bodyParts.lHand.gameObject.AddComponent<SphereCollider>();
         Press(KeyCode.E);
         Assert.Equal(first.transform, first.body.main.transform.parent);
         // its leap rises from the start on, toward the spot ahead of the alpha
@@ -32,6 +34,7 @@ public class SquadTests
         Assert.True(first.dead);
         Assert.Equal(g.backSpot, second.body.main.transform.parent);
         Press(KeyCode.R);
+        Assert.True(hand.enabled);
         Game.Wait(0.8f);
         Assert.Equal(second.transform, second.body.main.transform.parent);
         Assert.True(second.rbMove == null);

@@ -447,9 +447,8 @@ public class Gorilla : Animal
 
     void DeathJump(Vector3 jumpSpot)
     {
-        // Combines local down with world up, so an upright gorilla gets almost no net push while a
-        // tilted one is flung sideways and up.
-        body.main.AddForce((-body.main.transform.up + Vector3.up) * 750, ForceMode.Impulse);
+        // Combines the way to the aim spot with world up, so the gorilla is flung up and toward it.
+        body.main.AddForce(((jumpSpot - body.main.transform.position).normalized + Vector3.up) * 750, ForceMode.Impulse);
         StartCoroutine(BufferSmash());
     }
 

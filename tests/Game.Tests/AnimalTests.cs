@@ -151,8 +151,12 @@ public class AnimalTests
         // without babies R leaps and E smashes the gorilla itself
         foreach (Squad s in g.mySquad.ToArray())
             s.phoView.RPC("Explode", PhotonTargets.All);
+        Game.Axis("Mouse X", 60);
+        Game.Axis("Mouse X", 0);
         Press(KeyCode.R);
         Assert.True(g.body.main.velocity.magnitude > 5);
+        // the leap heads for the aim spot, where the view turned to the right
+        Assert.True(g.body.main.velocity.x > g.body.main.velocity.z);
         Press(KeyCode.E);
         Game.Wait(1.1f);
         Assert.True(g.dead);

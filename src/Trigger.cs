@@ -95,7 +95,7 @@ public class Trigger : MonoBehaviour
                     }
                 }
             }
-            else if (hasHitNonChar && other.tag != "Character" && other.gameObject.layer != LayerMask.NameToLayer("IgnoreSelf"))
+            else if (hasHitNonChar && other.tag != "Character" && other.tag != "Breakable" && other.gameObject.layer != LayerMask.NameToLayer("IgnoreSelf"))
             {
                 Triggered(other);
                 if (hitSound && !hitSound.isPlaying)

@@ -216,6 +216,17 @@ public class DamageTests
     }
 
     [Fact]
+    public void BlastsThatHitWallsBreakABreakableDoor()
+    {
+        Arena.Map("human");
+        BreakableDoor door = Object.FindObjectOfType<BreakableDoor>();
+        GameObject blast = Prefabs.EggBomb.GetComponent<OstrichBomb>().trigger;
+        for (int i = 0; i < 3; i++)
+            Arena.Hit<KnockTrigger>(blast, door.transform.position + Vector3.up * 2);
+        Assert.False(door.GetComponent<Rigidbody>().isKinematic);
+    }
+
+    [Fact]
     public void BearTrapClampsTheNearestFootUntilThreeJumps()
     {
         Human h = Arena.Human();

@@ -113,6 +113,8 @@ public static class MapScene
         broken.tag = "Breakable";
         broken.AddComponent<Rigidbody>().isKinematic = true;
         BreakableDoor breakable = broken.AddComponent<BreakableDoor>();
+        breakable.hitSound = broken.AddComponent<AudioSource>();
+        breakable.hitSound.clip = Prefabs.Clip("DoorHit", 0.5f);
         breakable.script = broken.GetComponent<Door>();
         breakable.trigger = broken.GetComponent<SphereCollider>();
 

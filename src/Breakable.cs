@@ -19,7 +19,7 @@ public abstract class Breakable : MonoBehaviour {
 	[PunRPC]
 	public void Hit(){
 		curHits ++;
-		if(hitSound && hitSound.time > 0.1f){
+		if(hitSound && (!hitSound.isPlaying || hitSound.time > 0.1f)){
 			hitSound.Play();
 		}
 		// broken makes BreakObject run only once, even though curHits keeps growing.

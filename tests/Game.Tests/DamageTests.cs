@@ -198,6 +198,7 @@ public class DamageTests
         BreakableDoor door = Object.FindObjectOfType<BreakableDoor>();
         Arena.Put(h, 0, -22);
         Click(0);
+        Assert.True(door.hitSound.isPlaying);
         Game.Wait(0.6f);
         Click(0);
         Game.Wait(0.6f);

@@ -61,6 +61,7 @@ public class SquadMovement : MonoBehaviour
     public int limbCount = 5;
     private bool grounded;
     private float speed;
+    private float slowed;
     private float reSyncTimer;
     private float timeToSync;
     private Rigidbody temp;
@@ -120,7 +121,7 @@ public class SquadMovement : MonoBehaviour
         if (initialized && !manualMovement && !disabled)
         {
             //By each squad member speed
-            speed = alpha.speed-2;
+            speed = alpha.speed-2-slowed;
 
             grounded = CheckGrounded();
 
@@ -616,10 +617,10 @@ public class SquadMovement : MonoBehaviour
     {
         if (speed > 0)
         {
-            speed -= amount;
+            slowed += amount;
 
             yield return new WaitForSeconds(time);
-            speed += amount;
+            slowed -= amount;
         }
         else
         {

@@ -20,6 +20,10 @@ public class SquadTests
         EngineHost.Step(2);
         Vector3 toAlpha = g.body.main.position - second.body.main.position;
         Assert.True(Vector3.Dot(second.body.main.velocity, toAlpha.normalized) > 4);
+        // slowed by 3 for a second, it follows at half its pace
+        second.phoView.RPC("SlowMe", PhotonTargets.All, 3f, 1f);
+        EngineHost.Step(2);
+        Assert.True(Vector3.Dot(second.body.main.velocity, toAlpha.normalized) < 4);
         // E smashes the rider into the ground, the next one climbs on and R throws it
         // (the next one's hand with a collider, as a ragdoll's hands have: off on the back, on again after)
         Collider hand = second.bodyParts.lHand.gameObject.AddComponent<SphereCollider>();

@@ -133,7 +133,7 @@ public class Ostrich : Animal {
 	[PunRPC]
 	protected override void AbilityTwo(Vector3 aim, Vector3 dir){
 		// Sniping can start only on the ground; a second press while sniping ends it.
-		if (!sniping && grounded) {
+		if (!sniping && grounded && phoView.isMine) {
 			phoView.RPC ("StartSnipe", PhotonTargets.All);
 		} else if (sniping) {
 			StopSniping();

@@ -32,7 +32,7 @@ public class Ostrich : Animal {
 	private float peckSpeed = 50.0f;
 	/// <summary>
 	/// Slerp time used while gliding or charging; origSlerpTime saved in Awake is restored by
-	/// StopGlide.
+	/// StopGlide and StopCharging.
 	/// </summary>
 	private float newSlerpTime = 1.0f;
 	private float wingSpread = 2.50f;
@@ -415,6 +415,7 @@ public class Ostrich : Animal {
 	public void StopCharging(){
 		charging = false;
 		casting = false;
+		mouseLook.slerpTime = origSlerpTime;
 		chargeSound.Stop();
 	}
 	[PunRPC]

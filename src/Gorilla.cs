@@ -339,7 +339,7 @@ public class Gorilla : Animal
         Transform[] moveSpots = animationHolder.GetChild(SMASHRIGHT).transform.GetComponentsInChildren<Transform>();
         StartCoroutine(MultiVelocityAnimateLoop(bodyParts.rHand, null, moveSpots, time, 60f));
 
-        moveSpots = animationHolder.GetChild(SMASHRIGHT).transform.GetComponentsInChildren<Transform>();
+        moveSpots = animationHolder.GetChild(SMASHLEFT).transform.GetComponentsInChildren<Transform>();
         StartCoroutine(MultiVelocityAnimateLoop(bodyParts.lHand, null, moveSpots, time, 60f));
 
         yield return new WaitForSeconds(time * 2);
@@ -373,7 +373,7 @@ public class Gorilla : Animal
         moveSpots = animationHolder.GetChild(RIGHTUP).transform.GetComponentsInChildren<Transform>();
         StartCoroutine(MultiVelocityAnimate(bodyParts.rHand, null, moveSpots, time * 2, 35f));
 
-        moveSpots = animationHolder.GetChild(RIGHTUP).transform.GetComponentsInChildren<Transform>();
+        moveSpots = animationHolder.GetChild(LEFTUP).transform.GetComponentsInChildren<Transform>();
         StartCoroutine(MultiVelocityAnimate(bodyParts.lHand, null, moveSpots, time * 2, 35f));
 
         yield return new WaitForSeconds(time * 3);
@@ -471,7 +471,7 @@ public class Gorilla : Animal
         moveSpots = animationHolder.GetChild(RIGHTELBOWUP).transform.GetComponentsInChildren<Transform>();
         StartCoroutine(MultiVelocityAnimate(bodyParts.rForearm, null, moveSpots, 1.6f, 10f));
 
-        moveSpots = animationHolder.GetChild(RIGHTELBOWUP).transform.GetComponentsInChildren<Transform>();
+        moveSpots = animationHolder.GetChild(LEFTELBOWUP).transform.GetComponentsInChildren<Transform>();
         StartCoroutine(MultiVelocityAnimate(bodyParts.lForearm, null, moveSpots, 1.6f, 10f));
 
         moveSpots = animationHolder.GetChild(CHESTUP).transform.GetComponentsInChildren<Transform>();

@@ -10,6 +10,7 @@ public class GateDoor : MonoBehaviour
     Vector3 start;
     Vector3 end;
     bool opening;
+    bool moving;
     float timer;
     public float openHeight;
 
@@ -25,9 +26,11 @@ public class GateDoor : MonoBehaviour
     [PunRPC]
     IEnumerator Move()
     {
-        // Each call reverses direction. A second press mid-travel starts another coroutine while
-        // the first still runs, and both step the timer together.
+        // Each call reverses direction. A second press mid-travel only turns the running move
+        // around, so one loop steps the timer.
         opening = !opening;
+        if (moving) yield break;
+        moving = true;
         // A previous run exits just past 0 or 1, so clamping brings the timer back into the loop
         // range and reversal starts from the current spot.
         timer = Mathf.Clamp(timer, 0, 1);
@@ -40,5 +43,6 @@ public class GateDoor : MonoBehaviour
             transform.position = Vector3.Lerp(start, end, timer);
             yield return new WaitForSeconds(0);
         }
+        moving = false;
     }
 }

@@ -76,9 +76,10 @@ public class HingeDoor : Item
             {
                 rb.isKinematic = false;
             }
-            // Plays whatever clip is currently on the source, not openSound specifically.
+            // Plays the open sound, as opening through Equip does.
             if (GetComponent<AudioSource>())
             {
+                GetComponent<AudioSource>().clip = openSound;
                 GetComponent<AudioSource>().Play();
             }
             if (activateObj)

@@ -198,6 +198,7 @@ public class DamageTests
         BreakableDoor door = Object.FindObjectOfType<BreakableDoor>();
         Arena.Put(h, 0, -22);
         Click(0);
+        Assert.True(door.hitSound.isPlaying);
         Game.Wait(0.6f);
         Click(0);
         Game.Wait(0.6f);
@@ -213,6 +214,17 @@ public class DamageTests
         Game.Key(KeyCode.W, true);
         Game.Wait(0.3f);
         Assert.True(h.dead && h.body.dcedLimbs.All(d => d));
+    }
+
+    [Fact]
+    public void BlastsThatHitWallsBreakABreakableDoor()
+    {
+        Arena.Map("human");
+        BreakableDoor door = Object.FindObjectOfType<BreakableDoor>();
+        GameObject blast = Prefabs.EggBomb.GetComponent<OstrichBomb>().trigger;
+        for (int i = 0; i < 3; i++)
+            Arena.Hit<KnockTrigger>(blast, door.transform.position + Vector3.up * 2);
+        Assert.False(door.GetComponent<Rigidbody>().isKinematic);
     }
 
     [Fact]

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Arena;
 
-// J19-J22, J24: the animals on the map, driven by this player's keys and mouse.
+// The animals on the map, driven by this player's keys and mouse.
 public class AnimalTests
 {
     // This player's animal as a round spawns it (AnimalManager picks the gorilla)

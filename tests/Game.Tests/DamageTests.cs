@@ -4,7 +4,7 @@ using Xunit;
 using static Arena;
 using static HumanTests;
 
-// J17-J18: hit zones of another side on this player's human, special hits and traps.
+// Hit zones of another side on this player's human, special hits and traps.
 public class DamageTests
 {
     [Fact]

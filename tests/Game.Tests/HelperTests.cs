@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Arena;
 
-// J28 effects, J29 physics helpers and J30 map helpers, where the map and the rigs hold them
+// Effects, physics helpers and map helpers, where the map and the rigs hold them
 public class HelperTests
 {
     // The map as a round shows it: the main menu (and its camera) put away

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Arena;
 
-// J14-J15: this player's human, driven by its keys and mouse.
+// This player's human, driven by its keys and mouse.
 public class HumanTests
 {
     internal static string Vision() { return UIManager.instance.visionText.text; }

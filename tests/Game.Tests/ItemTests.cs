@@ -5,7 +5,7 @@ using Xunit;
 using static Arena;
 using static HumanTests;
 
-// J16: what each item kind does in this player's hands, and the map's doors, lever and gate.
+// What each item kind does in this player's hands, and the map's doors, lever and gate.
 public class ItemTests
 {
     // picks the item up with a key, uses it with that hand's button

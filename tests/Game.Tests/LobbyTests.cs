@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Arena;
 
-// Matchmaking and lobbies (J03-J06). The network manager's view is 999; other clients' parts are
+// Matchmaking and lobbies. The network manager's view is 999; other clients' parts are
 // played with PhotonHost: each takes the team the master sends it and sends the RPCs its client would.
 public class LobbyTests
 {

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Arena;
 
-// Menus and connection (J01, J02, J07), driven as the example drives them.
+// Menus and connection, driven as the example drives them.
 public class MenuTests
 {
     static bool Shows(string line) { return Game.Show().Contains(line); }

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Arena;
 
-// J25 controls and J26 graphics, audio and name settings, from the menus
+// Controls and the graphics, audio and name settings, from the menus
 public class SettingsTests
 {
     // What a rebind button shows

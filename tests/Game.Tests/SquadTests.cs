@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Arena;
 
-// J23: the babies of an alpha, as this player's gorilla and kangaroo lead them.
+// The babies of an alpha, as this player's gorilla and kangaroo lead them.
 public class SquadTests
 {
     [Fact]

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J27: what owners send and how the other clients' copies follow
+// What owners send and how the other clients' copies follow
 public class SyncTests
 {
     static int View(GameObject go)

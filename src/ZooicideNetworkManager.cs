@@ -285,7 +285,7 @@ public class ZooicideNetworkManager : MonoBehaviour {
 			}
 
 			// Change the menu to the game lobby
-			MenuController.instance.ChangeMenu (8);
+			MenuController.instance.ChangeMenu (MenuController.CUSTOM);
 
 			// Set the game mode buttons so that it is dynamic
 			string mode = (string)PhotonNetwork.room.customProperties ["mode"];
@@ -634,21 +634,21 @@ public class ZooicideNetworkManager : MonoBehaviour {
 
 
 		if(PhotonNetwork.lobby.Name == "Quickplay"){
-		for (int i = humans; i < 4; ++i) {
+		for (int i = humans; i < maxHumans; ++i) {
 			humansInQuickplay [i].text = "Searching...";
 				humansInQuickplay [i].color = defaultTextColor;
 		}
 
-		for (int i = animals; i < 4; ++i) {
+		for (int i = animals; i < maxAnimals; ++i) {
 				animalsInQuickplay [i].text = "Searching...";
 				animalsInQuickplay [i].color = defaultTextColor;
 		}
 
-		for (int i = 4; i < 8; i++) {
+		for (int i = maxHumans; i < 8; i++) {
 			humansInQuickplay [i].text = string.Empty;
 		}
 
-		for (int i = 4; i < 8; i++) {
+		for (int i = maxAnimals; i < 8; i++) {
 			animalsInQuickplay [i].text = string.Empty;
 		}
 		} else {

@@ -148,8 +148,7 @@ public class ZooicideNetworkManager : MonoBehaviour {
 			return;
 		}
 
-		Color c = new Color(0, 0, 0);
-		lightMat.SetColor("_EmissionColor", c);
+		lightMat.SetColor("_EmissionColor", new Color(0, 0, 0));
 
 		aud = GetComponent<AudioSource> ();
 		aud.Play ();
@@ -810,8 +809,7 @@ public class ZooicideNetworkManager : MonoBehaviour {
 
 	void OnLevelWasLoaded(int iLevel) {
 
-		Color c = new Color(0, 0, 0);
-		lightMat.SetColor("_EmissionColor", c);
+		lightMat.SetColor("_EmissionColor", new Color(0, 0, 0));
 
 		levelIsLoaded = true;
 	}
@@ -1255,8 +1253,7 @@ public class ZooicideNetworkManager : MonoBehaviour {
 		ro.IsVisible = true;
 		ro.IsOpen = true;
 		ro.CustomRoomPropertiesForLobby = new string[]{ "mode", "map", "p", "inGame" };
-		int i = int.Parse (maxP.text);
-		ro.MaxPlayers = (byte)i;
+		ro.MaxPlayers = (byte)int.Parse (maxP.text);
 		ro.CustomRoomProperties = new Hashtable { { "mode", gameMode.text }, { "map", map.text }, { "p", password.text }, { "inGame", 0}, { "curHumans", 0}, { "curAnimals", 0 } };
 
 		if (gameName.text == string.Empty) {

@@ -148,8 +148,7 @@ public class ZooicideNetworkManager : MonoBehaviour {
 			return;
 		}
 
-		Color c = new Color(0, 0, 0);
-		lightMat.SetColor("_EmissionColor", c);
+		lightMat.SetColor("_EmissionColor", new Color(0, 0, 0));
 
 		aud = GetComponent<AudioSource> ();
 		aud.Play ();
@@ -285,7 +284,7 @@ public class ZooicideNetworkManager : MonoBehaviour {
 			}
 
 			// Change the menu to the game lobby
-			MenuController.instance.ChangeMenu (8);
+			MenuController.instance.ChangeMenu (MenuController.CUSTOM);
 
 			// Set the game mode buttons so that it is dynamic
 			string mode = (string)PhotonNetwork.room.customProperties ["mode"];
@@ -634,21 +633,21 @@ public class ZooicideNetworkManager : MonoBehaviour {
 
 
 		if(PhotonNetwork.lobby.Name == "Quickplay"){
-		for (int i = humans; i < 4; ++i) {
+		for (int i = humans; i < maxHumans; ++i) {
 			humansInQuickplay [i].text = "Searching...";
 				humansInQuickplay [i].color = defaultTextColor;
 		}
 
-		for (int i = animals; i < 4; ++i) {
+		for (int i = animals; i < maxAnimals; ++i) {
 				animalsInQuickplay [i].text = "Searching...";
 				animalsInQuickplay [i].color = defaultTextColor;
 		}
 
-		for (int i = 4; i < 8; i++) {
+		for (int i = maxHumans; i < 8; i++) {
 			humansInQuickplay [i].text = string.Empty;
 		}
 
-		for (int i = 4; i < 8; i++) {
+		for (int i = maxAnimals; i < 8; i++) {
 			animalsInQuickplay [i].text = string.Empty;
 		}
 		} else {
@@ -810,8 +809,7 @@ public class ZooicideNetworkManager : MonoBehaviour {
 
 	void OnLevelWasLoaded(int iLevel) {
 
-		Color c = new Color(0, 0, 0);
-		lightMat.SetColor("_EmissionColor", c);
+		lightMat.SetColor("_EmissionColor", new Color(0, 0, 0));
 
 		levelIsLoaded = true;
 	}
@@ -1255,8 +1253,7 @@ public class ZooicideNetworkManager : MonoBehaviour {
 		ro.IsVisible = true;
 		ro.IsOpen = true;
 		ro.CustomRoomPropertiesForLobby = new string[]{ "mode", "map", "p", "inGame" };
-		int i = int.Parse (maxP.text);
-		ro.MaxPlayers = (byte)i;
+		ro.MaxPlayers = (byte)int.Parse (maxP.text);
 		ro.CustomRoomProperties = new Hashtable { { "mode", gameMode.text }, { "map", map.text }, { "p", password.text }, { "inGame", 0}, { "curHumans", 0}, { "curAnimals", 0 } };
 
 		if (gameName.text == string.Empty) {

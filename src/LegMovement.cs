@@ -987,8 +987,8 @@ public class LegMovement : MonoBehaviour
 				// if the animal hasn't run out of limbs, damages the closest limb to the contact point
 				if (limbsLost != limbCount - 1)
 				{
-					int minDistance = GetMinInd(distance);
-					phoView.RPC("RPCLoseLimbHealth", PhotonTargets.AllBuffered, minDistance, damage);
+					int limbID = GetMinInd(distance);
+					phoView.RPC("RPCLoseLimbHealth", PhotonTargets.AllBuffered, limbID, damage);
 				}
 				// otherwise damages the head
 				else
@@ -1003,8 +1003,8 @@ public class LegMovement : MonoBehaviour
 				// if the player hasn't run out of limbs, damages the closest limb to the contact point
 				if (limbsLost != limbCount - 1)
 				{
-					int minDistance = GetMinInd(distance);
-					phoView.RPC("RPCLoseLimbHealth", PhotonTargets.AllBuffered, minDistance, damage);
+					int limbID = GetMinInd(distance);
+					phoView.RPC("RPCLoseLimbHealth", PhotonTargets.AllBuffered, limbID, damage);
 				}
 				// otherwise damages the head
 				else

@@ -528,7 +528,7 @@ public class LegMovement : MonoBehaviour
 		DisconnectLimb(4, false);
 		DisconnectLimb(1, false);
 		DisconnectLimb(2, false);
-		DisconnectLimb(0, false);
+		DisconnectLimb(HEADLIMB, false);
 	}
 
 
@@ -702,7 +702,7 @@ public class LegMovement : MonoBehaviour
 			temp.transform.parent = null;
 
 			// swaps the head stuff, including spectator and scripts
-			if (input == 0)
+			if (input == HEADLIMB)
 			{
 				// if its an animal, changes poppedHead to match the new head
 				if (animal)
@@ -819,7 +819,7 @@ public class LegMovement : MonoBehaviour
 			temp.transform.parent = null;
 
 			// swaps the head stuff, including spectator and scripts
-			if (input == 0)
+			if (input == HEADLIMB)
 			{
 				// if its an animal, changes poppedHead to match the new head
 				if (animal)

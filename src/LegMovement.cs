@@ -357,7 +357,7 @@ public class LegMovement : MonoBehaviour
 		{
 			// Humans cast straight down from the first child of the torso; animals cast from 3
 			// units above the torso along its -forward axis, which follows the 90° tilt.
-			return Physics.SphereCast((main.transform.GetChild(0)).transform.position, 1f, -Vector3.up, out hit, distanceToGround + 0.75f, mask);
+			return Physics.SphereCast(main.transform.GetChild(0).position, 1f, -Vector3.up, out hit, distanceToGround + 0.75f, mask);
 		}
 		return Physics.SphereCast(main.transform.position + Vector3.up * 3, 1f, -main.transform.forward, out hit, distanceToGround, mask);
 	}

@@ -30,8 +30,7 @@ public class HumanManager : MonoBehaviour {
 		}
 
 		isPlayer = true;
-		GameObject human;
-		human = PhotonNetwork.Instantiate ("Humans/" + humans [0], humanSpawnPositions.GetChild (Random.Range (0, count)).position, Quaternion.identity, 0);
+		GameObject human = PhotonNetwork.Instantiate ("Humans/" + humans [0], humanSpawnPositions.GetChild (Random.Range (0, count)).position, Quaternion.identity, 0);
     human.GetComponent<Human> ().ControlHuman ();
 	}
 

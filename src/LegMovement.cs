@@ -357,7 +357,7 @@ public class LegMovement : MonoBehaviour
 		{
 			// Humans cast straight down from the first child of the torso; animals cast from 3
 			// units above the torso along its -forward axis, which follows the 90° tilt.
-			return Physics.SphereCast((main.transform.GetChild(0)).transform.position, 1f, -Vector3.up, out hit, distanceToGround + 0.75f, mask);
+			return Physics.SphereCast(main.transform.GetChild(0).position, 1f, -Vector3.up, out hit, distanceToGround + 0.75f, mask);
 		}
 		return Physics.SphereCast(main.transform.position + Vector3.up * 3, 1f, -main.transform.forward, out hit, distanceToGround, mask);
 	}
@@ -528,7 +528,7 @@ public class LegMovement : MonoBehaviour
 		DisconnectLimb(4, false);
 		DisconnectLimb(1, false);
 		DisconnectLimb(2, false);
-		DisconnectLimb(0, false);
+		DisconnectLimb(HEADLIMB, false);
 	}
 
 
@@ -702,7 +702,7 @@ public class LegMovement : MonoBehaviour
 			temp.transform.parent = null;
 
 			// swaps the head stuff, including spectator and scripts
-			if (input == 0)
+			if (input == HEADLIMB)
 			{
 				// if its an animal, changes poppedHead to match the new head
 				if (animal)
@@ -819,7 +819,7 @@ public class LegMovement : MonoBehaviour
 			temp.transform.parent = null;
 
 			// swaps the head stuff, including spectator and scripts
-			if (input == 0)
+			if (input == HEADLIMB)
 			{
 				// if its an animal, changes poppedHead to match the new head
 				if (animal)
@@ -987,8 +987,8 @@ public class LegMovement : MonoBehaviour
 				// if the animal hasn't run out of limbs, damages the closest limb to the contact point
 				if (limbsLost != limbCount - 1)
 				{
-					int minDistance = GetMinInd(distance);
-					phoView.RPC("RPCLoseLimbHealth", PhotonTargets.AllBuffered, minDistance, damage);
+					int limbID = GetMinInd(distance);
+					phoView.RPC("RPCLoseLimbHealth", PhotonTargets.AllBuffered, limbID, damage);
 				}
 				// otherwise damages the head
 				else
@@ -1003,8 +1003,8 @@ public class LegMovement : MonoBehaviour
 				// if the player hasn't run out of limbs, damages the closest limb to the contact point
 				if (limbsLost != limbCount - 1)
 				{
-					int minDistance = GetMinInd(distance);
-					phoView.RPC("RPCLoseLimbHealth", PhotonTargets.AllBuffered, minDistance, damage);
+					int limbID = GetMinInd(distance);
+					phoView.RPC("RPCLoseLimbHealth", PhotonTargets.AllBuffered, limbID, damage);
 				}
 				// otherwise damages the head
 				else

@@ -23,7 +23,7 @@ public class MouseLook : MonoBehaviour
 
     private Quaternion characterStartRot;
     private LayerMask layerMask;
-    private LayerMask layerMask2;
+    private LayerMask stairsMask;
     public bool isHuman;
     public bool clampVerticalRotation = true;
     public float MinimumX = -90F;
@@ -66,7 +66,7 @@ public class MouseLook : MonoBehaviour
 
         torso = character.transform.GetChild(0);
         layerMask = LayerMask.GetMask(new string[] { "GroundOnly", "IgnoreSelf", "Character" });
-        layerMask2 = LayerMask.GetMask(new string[] { "Stairs" });
+        stairsMask = LayerMask.GetMask(new string[] { "Stairs" });
 
         if (isHuman)
         {
@@ -315,7 +315,7 @@ public class MouseLook : MonoBehaviour
                 // climb.
                 Ray ray = new Ray(character.transform.position + (Vector3.up * 2), (-character.transform.up + (-character.transform.forward * 0.5f)));
                 RaycastHit hitinfo;
-                if (Physics.Raycast(ray, out hitinfo, 10, layerMask2))
+                if (Physics.Raycast(ray, out hitinfo, 10, stairsMask))
                 {
                     climbing = true;
                     character.transform.rotation = Quaternion.Slerp(character.transform.rotation, m_CharacterTargetRot * Quaternion.Euler(-25, 0, 0), slerpTime * Time.deltaTime);

@@ -62,9 +62,7 @@ namespace Tellafen.FarlandSkies.LowPoly.DotParams
             var lerpValue = diffTime / diffLerp;
 
             // Lerp params and return value
-            var result = new CloudsParam {TintColor = Color.Lerp(leftTintColor, rightTintColor, lerpValue)};
-
-            return result;
+            return new CloudsParam {TintColor = Color.Lerp(leftTintColor, rightTintColor, lerpValue)};
         }
     }
 }

@@ -75,15 +75,13 @@ namespace Tellafen.FarlandSkies.LowPoly.DotParams
             var lerpValue = diffTime / diffLerp;
 
             // Lerp params and return value
-            var result = new SkyParam
+            return new SkyParam
             {
                 TopColor = Color.Lerp(leftTopColor, rightTopColor, lerpValue),
                 MiddleColor = Color.Lerp(leftMiddleColor, rightMiddleColor, lerpValue),
                 BottomColor = Color.Lerp(leftBottomColor, rightBottomColor, lerpValue),
                 CloudsTint = Color.Lerp(leftCloudsTint, rightCloudsTint, lerpValue)
             };
-
-            return result;
         }
     }
 }

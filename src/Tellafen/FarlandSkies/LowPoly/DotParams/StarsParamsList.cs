@@ -63,9 +63,7 @@ namespace Tellafen.FarlandSkies.LowPoly.DotParams
             var lerpValue = diffTime / diffLerp;
 
             // Lerp params and return value
-            var result = new StarsParam {TintColor = Color.Lerp(leftTintColor, rightTintColor, lerpValue)};
-
-            return result;
+            return new StarsParam {TintColor = Color.Lerp(leftTintColor, rightTintColor, lerpValue)};
         }
     }
 }

@@ -76,14 +76,12 @@ namespace Tellafen.FarlandSkies.LowPoly.DotParams
             var lerpValue = diffTime / diffLerp;
 
             // Lerp params and return value
-            var result = new SunParam
+            return new SunParam
             {
                 TintColor = Color.Lerp(leftTintColor, rightTintColor, lerpValue),
                 LightColor = Color.Lerp(leftLightColor, rightLightColor, lerpValue),
                 LightIntencity = Mathf.Lerp(leftLightIntensity, rightLightIntensity, lerpValue)
             };
-
-            return result;
         }
     }
 }

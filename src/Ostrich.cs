@@ -14,11 +14,11 @@ public class Ostrich : Animal {
 	/// Child indices into animationHolder; each child holds the target pose for one move, so these
 	/// must match the child order.
 	/// </summary>
-	private int PECK = (int) 0;
-	private int LEFTFLAP = (int) 1;
-	private int RIGHTFLAP = (int) 2;
-	private int LEFTLEGBACK = (int) 3;
-	private int RIGHTLEGBACK = (int) 4;
+	private int PECK = 0;
+	private int LEFTFLAP = 1;
+	private int RIGHTFLAP = 2;
+	private int LEFTLEGBACK = 3;
+	private int RIGHTLEGBACK = 4;
 	/// <summary>
 	/// Flaps left before landing; JumpMove resets it to 5 on the ground, and only the owner
 	/// decrements it.

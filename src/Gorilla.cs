@@ -394,10 +394,10 @@ public class Gorilla : Animal
     }
 
     /// <summary>
-    /// The parameter receives the direction, not a spot; the thrown baby flies along the owner's
+    /// dir is not used; the thrown baby flies along the owner's
     /// camera forward instead.
     /// </summary>
-    IEnumerator AnimateThrow(Vector3 aimSpot)
+    IEnumerator AnimateThrow(Vector3 dir)
     {
         body.main.isKinematic = true;
         casting = true;

@@ -465,7 +465,7 @@ public class SquadMovement : MonoBehaviour
 
             dcedLimbs[input] = true;
             // Losing the head removes the member from the squad and ragdolls it.
-            if (input == 0)
+            if (input == HEADLIMB)
             {
                 eye.enabled = false;
                 eye2.enabled = false;
@@ -524,7 +524,7 @@ public class SquadMovement : MonoBehaviour
             clone.transform.localEulerAngles = new Vector3(90, 0, 0);
             clone.transform.parent = null;
 
-            if (input == 0)
+            if (input == HEADLIMB)
             {
                 eye.enabled = false;
                 eye2.enabled = false;

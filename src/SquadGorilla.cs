@@ -87,7 +87,7 @@ public class SquadGorilla : Squad
         body.main.velocity = Vector3.zero;
         // A small upward component gives the launch some lift. The sum is normalized, so the
         // impulse is always 1500 whatever the length of dir.
-        body.main.AddForce((dir + UnityEngine.Vector3.up * .2f).normalized * 1500f, ForceMode.Impulse);
+        body.main.AddForce((dir + Vector3.up * .2f).normalized * 1500f, ForceMode.Impulse);
         screech.Play();
         TempRagdoll();
         // Only the owning client arms the hit trigger, so damage is applied by one client only.

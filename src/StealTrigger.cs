@@ -19,11 +19,11 @@ public class StealTrigger : Trigger
             // head.
             if (h.heldItemRight)
             {
-                h.phoView.RPC("BasicDropItem", PhotonTargets.All, 4);
+                h.phoView.RPC("BasicDropItem", PhotonTargets.All, h.raLIMB);
             }
             else if (h.heldItemLeft)
             {
-                h.phoView.RPC("BasicDropItem", PhotonTargets.All, 3);
+                h.phoView.RPC("BasicDropItem", PhotonTargets.All, h.laLIMB);
             }
 
             else if (h.leftFootItem)

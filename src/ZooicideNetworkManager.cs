@@ -74,7 +74,6 @@ public class ZooicideNetworkManager : MonoBehaviour {
 	private bool levelIsLoaded;
 	bool countingDown = false;
 	bool lockCountdown = false;
-	bool stopCountdown = false;
 	Coroutine countdownRoutine;
 	bool disabledQuits = false;
 
@@ -998,7 +997,6 @@ public class ZooicideNetworkManager : MonoBehaviour {
 			countdownTimer = time;
 		}
 
-		stopCountdown = false;
 		skyBox.stopAtNight = true;
 		waitingText.SetActive (false);
 
@@ -1018,8 +1016,7 @@ public class ZooicideNetworkManager : MonoBehaviour {
 
 	[PunRPC]
 	public void StopCountdown () {
-		stopCountdown = true; 
-		// A start that arrives before the next frame then runs one countdown, not two
+		// Stopped at once, so a start that arrives before the next frame runs one countdown, not two
 		if (countdownRoutine != null) {
 			StopCoroutine (countdownRoutine);
 		}
@@ -1037,15 +1034,10 @@ public class ZooicideNetworkManager : MonoBehaviour {
 
 		while (countdownTimer > 0) {
 			countdownTimer -= Time.deltaTime;
-			if (countdownTimer < 3f && !stopCountdown) {
+			if (countdownTimer < 3f) {
 				if (!disabledQuits) {
 					DisableQuitButtons ();
 				}
-			}
-			if (stopCountdown) {
-				stopCountdown = false;
-				countdown.text = string.Empty;
-				yield break;
 			}
 			countdown.text = ((int)countdownTimer).ToString();
 			yield return null;

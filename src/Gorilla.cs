@@ -394,8 +394,7 @@ public class Gorilla : Animal
     }
 
     /// <summary>
-    /// dir is not used; the thrown baby flies along the owner's
-    /// camera forward instead.
+    /// dir is not used; the thrown baby flies along the owner's camera forward instead.
     /// </summary>
     IEnumerator AnimateThrow(Vector3 dir)
     {
